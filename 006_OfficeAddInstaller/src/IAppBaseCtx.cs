@@ -8,7 +8,7 @@ namespace OfficeAddInstaller
     public interface IAppBaseCtx
     {
         string AppDir { get; }
-        VstoAddinInstallerCore InstallerCore { get; }
+        VstoInstallCore InstallerCore { get; }
         ILogger AppLogger { get; }
     }
 }

@@ -8,6 +8,10 @@ using System.IO;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Management;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.ServiceProcess;
 
 namespace OfficeAddInstaller
 {
@@ -27,7 +31,7 @@ namespace OfficeAddInstaller
 
     }
 
-    public class VstoAddinInstallerCore
+    public class VstoInstallCore
     {
         private VstoInformation _vstoInfo;
         private Dictionary<string, string> _vstoFiles;
@@ -81,7 +85,7 @@ namespace OfficeAddInstaller
         /// Construction never throws on a missing runtime or missing .vsto files; it only logs, and
         /// IsInited is set true either way.
         /// </summary>
-        public VstoAddinInstallerCore(ILogger logger, string[] hosts, InstallerConfig installerConfig)
+        public VstoInstallCore(ILogger logger, string[] hosts, InstallerConfig installerConfig)
         {
             _logger = logger;
             _hosts = hosts;
@@ -266,19 +270,23 @@ namespace OfficeAddInstaller
 
         /// <summary>
         /// Upgrade means uninstall, clear cache, silent install, then a prompted install if no host
-        /// shows the add-in installed. Success needs only one host installed.
+        /// shows the add-in installed. Success needs only one host installed. Without forceInstall
+        /// the uninstall and cache clean are skipped and the install runs over the present state.
         /// </summary>
-        public async Task<bool> UpgradePluginsAsync()
+        public async Task<bool> UpgradePluginsAsync(bool forceInstall = true)
         {
             bool isSuccess = false;
 
             try
             {
-                // uninstall
-                await UninstallPlugins();
+                if (forceInstall)
+                {
+                    // uninstall
+                    await UninstallPlugins();
 
-                // clear online app cache
-                CleanOnlineAppCache();
+                    // clear online app cache
+                    CleanOnlineAppCache();
+                }
 
                 // install 
                 _logger.Information("run as upgrade mode");
@@ -304,6 +312,174 @@ namespace OfficeAddInstaller
                 _logger.Error("error, stack:" + e.StackTrace);
             }
             return isSuccess;
+        }
+
+        // Office's own base service (Click-to-Run); an Office installed without it has nothing to check.
+        private const string OfficeBaseServiceName = "ClickToRunSvc";
+
+        /// <summary>
+        /// The folder 002_InitOfficeAIApp prepares: %ProgramData%\SymeZo\OfficeAI.
+        /// </summary>
+        private static string ConfigDir => Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), @"SymeZo\OfficeAI");
+
+        public bool IsWpsInstalled
+        {
+            get
+            {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Kingsoft\Office"))
+                {
+                    return key != null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// VBA ships with Office as VBE7.DLL under the common files' microsoft shared folder.
+        /// </summary>
+        public Task<bool> CheckVBARuntimeInstalledAsync()
+        {
+            var dirs = new[] { Environment.GetEnvironmentVariable("CommonProgramW6432"), Environment.GetEnvironmentVariable("CommonProgramFiles") };
+            bool found = dirs.Where(d => !string.IsNullOrEmpty(d)).Any(d => File.Exists(Path.Combine(d, @"microsoft shared\VBA\VBA7.1\VBE7.DLL")) || File.Exists(Path.Combine(d, @"microsoft shared\VBA\VBA7\VBE7.DLL")));
+            _logger.Information($"vba runtime found: {found}");
+            return Task.FromResult(found);
+        }
+
+        /// <summary>
+        /// Every host with a .vsto file must have its add-in key; with no .vsto file there is nothing installable.
+        /// </summary>
+        public Task<bool> CheckOfficeAddinRegistrationAsync()
+        {
+            Dictionary<string, bool> installState = IsAddinInstalled();
+            return Task.FromResult(installState.Count > 0 && installState.Values.All(v => v));
+        }
+
+        public Task<bool> CheckBasicServiceStatusAsync()
+        {
+            try
+            {
+                using (var service = new ServiceController(OfficeBaseServiceName))
+                {
+                    return Task.FromResult(service.Status == ServiceControllerStatus.Running);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                return Task.FromResult(true);
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "check base service failed");
+                return Task.FromResult(false);
+            }
+        }
+
+        /// <summary>
+        /// The config folder passes when a file can be written to it and deleted again.
+        /// </summary>
+        public Task<bool> CheckConfigDirectoryPermissionsAsync()
+        {
+            try
+            {
+                string probe = Path.Combine(ConfigDir, Guid.NewGuid().ToString("N") + ".tmp");
+                File.WriteAllText(probe, "");
+                File.Delete(probe);
+                return Task.FromResult(true);
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "config folder is not writable");
+                return Task.FromResult(false);
+            }
+        }
+
+        /// <summary>
+        /// Office turns off the load-at-startup behavior (3) of an add-in that slows its start.
+        /// </summary>
+        public Task<bool> CheckInstallationPerformanceAsync()
+        {
+            bool autoLoaded = _vstoFiles.All(item =>
+            {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Office\" + item.Key + @"\Addins\" + Path.GetFileNameWithoutExtension(item.Value)))
+                {
+                    return key != null && Equals(key.GetValue("LoadBehavior"), 3);
+                }
+            });
+            return Task.FromResult(autoLoaded);
+        }
+
+        /// <summary>
+        /// VBA is part of Office's own setup and cannot be repaired from here.
+        /// </summary>
+        public async Task<bool> RepairIssueItemAsync(IssueItemIdEnum itemId, bool killServiceProcess)
+        {
+            _logger.Information($"repair item: {itemId}");
+            switch (itemId)
+            {
+                case IssueItemIdEnum.OfficeAddins:
+                    await UpgradePluginsAsync(forceInstall: false);
+                    return await CheckOfficeAddinRegistrationAsync();
+                case IssueItemIdEnum.BaseServiceCheck:
+                    await Task.Run(() => StartBaseService(killServiceProcess));
+                    return await CheckBasicServiceStatusAsync();
+                case IssueItemIdEnum.ConfigReadWrite:
+                    RepairConfigDirectory();
+                    return await CheckConfigDirectoryPermissionsAsync();
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// With killServiceProcess a hung service process is killed first so that it can start again.
+        /// </summary>
+        private void StartBaseService(bool killServiceProcess)
+        {
+            try
+            {
+                using (var service = new ServiceController(OfficeBaseServiceName))
+                {
+                    if (killServiceProcess)
+                    {
+                        using (var searcher = new ManagementObjectSearcher($"SELECT ProcessId FROM Win32_Service WHERE Name='{OfficeBaseServiceName}'"))
+                        {
+                            foreach (ManagementObject mo in searcher.Get())
+                            {
+                                int pid = Convert.ToInt32(mo["ProcessId"]);
+                                if (pid > 0) Process.GetProcessById(pid).Kill();
+                            }
+                        }
+                        service.Refresh();
+                    }
+                    if (service.Status != ServiceControllerStatus.Running)
+                    {
+                        service.Start();
+                    }
+                    service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+                }
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "start base service failed");
+            }
+        }
+
+        /// <summary>
+        /// Creates the config folder and gives Users full control of it, as 002_InitOfficeAIApp does for its files.
+        /// </summary>
+        private void RepairConfigDirectory()
+        {
+            try
+            {
+                DirectoryInfo dir = Directory.CreateDirectory(ConfigDir);
+                var security = new DirectorySecurity();
+                security.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.FullControl,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+                dir.SetAccessControl(security);
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "set config folder permission failed");
+            }
         }
     }
 }
