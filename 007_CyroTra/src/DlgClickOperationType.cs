@@ -1,11 +1,15 @@
-namespace CyroTra
+namespace CyroTra.ChatUI
 {
     /// <summary>
-    /// Kind of dialog click operation: Public or Private, with no explicit values.
+    /// Kind of dialog click operation, with no explicit values.
     /// </summary>
     public enum DlgClickOperationType
     {
         Public,
         Private,
+        Default,
+        ChatAIPostMessage,
+        SelectionOperation,
+        Others,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace CyroTra
+namespace CyroTra.ChatUI
 {
     /// <summary>
     /// Numbered from 1, so a default of 0 matches no button.

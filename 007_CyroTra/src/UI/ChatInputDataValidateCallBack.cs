@@ -1,4 +1,4 @@
-namespace CyroTra.UI
+namespace CyroTra
 {
     /// <summary>
     /// Returns whether the input passed, producing the request and the extra result through out

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace CyroTra.UI
+namespace CyroTra
 {
     /// <summary>
     /// Input passed to the check that runs before a prompt is sent.
@@ -10,6 +10,9 @@ namespace CyroTra.UI
         public EnumChatingPageIdx PageIndex { get; set; }
         public string ChatInputText { get; set; }
         public int RequestTokenSizeLimit { get; set; }
+        public FUNCTION_ID UserRequestFunctionId { get; set; }
+        public bool IsDeepConnect { get; set; }
+        public int DeepConnectReservedTokenSize { get; set; }
     }
 
     /// <summary>

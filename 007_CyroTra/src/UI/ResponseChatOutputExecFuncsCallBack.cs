@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace CyroTra.UI
+namespace CyroTra
 {
     /// <summary>
     /// Both return success as a bool and pass the details through the out parameter.
