@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using CyroTra.OAOpLogicDef;
 using System.Runtime.ConstrainedExecution;
 
 namespace CyroTra

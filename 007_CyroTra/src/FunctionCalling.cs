@@ -1,7 +1,3 @@
-using CyroTra.Common;
-using CyroTra.LLMCtx;
-using CyroTra.OAOpLogicDef;
-using CyroTra.OfficeOps;
 using Serilog;
 using System;
 using System.Linq;
@@ -49,7 +45,7 @@ namespace CyroTra
         /// Returns InvalidFunctionId, MissArgs or InvalidArgType on the first failure found; any
         /// unexpected exception leaves the result as ErrCodeUnknown.
         /// </summary>
-        public RespErrorCode IsValidFunction(Common.FunctionDefine function)
+        public RespErrorCode IsValidFunction(FunctionDefine function)
         {
             var ret = RespErrorCode.ErrCodeUnknown;
             try

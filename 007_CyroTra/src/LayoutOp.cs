@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using CyroTra.Common;
-using CyroTra.OAOpLogicDef.LayoutHelper;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

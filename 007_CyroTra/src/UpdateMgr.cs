@@ -1,4 +1,3 @@
-using MacrosCalling;
 using Newtonsoft.Json;
 using CyroTra.Properties;
 using System;

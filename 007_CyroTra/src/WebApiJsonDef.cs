@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using CyroTra.LangHelper;
 using System.Collections.Generic;
 
 namespace CyroTra

@@ -1,4 +1,3 @@
-using CyroTra.Controls.BasePage;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -13,12 +12,9 @@ using System.Windows.Media;
 using System.Threading;
 using Newtonsoft.Json;
 using System.Windows.Media.Animation;
-using HandyControl.Tools;
 using System.Threading.Tasks;
 using System.Windows.Media.Effects;
 using System.Diagnostics;
-using CyroTra.Utilities;
-using CyroTra.StorageSqlite;
 
 namespace CyroTra.Controls
 {
@@ -404,7 +400,7 @@ namespace CyroTra.Controls
                 (resp, providerInfo) = await _UserMgr.CheckLLMProviderUrl(rawUrl);
                 // Success requires a response, a success code and provider info together. Anything
                 // else falls through to the local rule.
-                if (resp != null && resp.Code == EnumErrorCode.EC_SUCCESS && providerInfo != null)
+                if (resp != null && resp.Code == RespErrorCode.ErrCodeNoError && providerInfo != null)
                 {
                     isSuccess = true;
                     _AppLogger.Information($"Cloud check success. baseUrl: {providerInfo.BaseUrl}, chat: {providerInfo.EndpointChatCompletion}, listModels: {providerInfo.EndpointListModels}");
@@ -602,7 +598,7 @@ namespace CyroTra.Controls
                     return (null, msgResult);
                 }
 
-                if (responseModel.Code != EnumErrorCode.EC_SUCCESS)
+                if (responseModel.Code != RespErrorCode.ErrCodeNoError)
                 {
                     return (null, msgResult);
                 }

@@ -1,4 +1,3 @@
-using CyroTra.Controls.BasePage;
 using Serilog;
 using System.Collections.Concurrent;
 using System.IO.Packaging;

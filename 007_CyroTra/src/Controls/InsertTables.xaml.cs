@@ -1,5 +1,3 @@
-using CyroTra.cell;
-using CyroTra.office;
 using CyroTra.Properties;
 using Serilog;
 using System;
@@ -12,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using CyroTra.ChatUI;
 
 namespace CyroTra.Controls
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using CyroTra.ChatUI;
 
 namespace CyroTra.Controls
 {

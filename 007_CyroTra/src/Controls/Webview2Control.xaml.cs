@@ -17,7 +17,6 @@ using Button = System.Windows.Controls.Button;
 using TextBox = System.Windows.Controls.TextBox;
 using ListViewItem = System.Windows.Controls.ListViewItem;
 using UserControl = System.Windows.Controls.UserControl;
-using static CyroTra.OpenAIService;
 using static System.Net.Mime.MediaTypeNames;
 using Serilog.Debugging;
 using static System.Collections.Specialized.BitVector32;
@@ -226,9 +225,9 @@ namespace CyroTra.Controls
                         var stream = new MemoryStream(Encoding.UTF8.GetBytes(chartJs));
                         var response = MywebView.CoreWebView2.Environment.CreateWebResourceResponse(
                                    stream,
-                                   statusCode: 200,
-                                   reasonPhrase: "OK",
-                                   headers: "Content-Type: application/javascript");
+                                   200,
+                                   "OK",
+                                   "Content-Type: application/javascript");
                         args.Response = response;
                     }
                 }

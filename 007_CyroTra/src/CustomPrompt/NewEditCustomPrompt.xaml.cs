@@ -1,5 +1,4 @@
 using CyroTra.ChatUI;
-using CyroTra.LLMs;
 using System;
 using System.Text;
 using System.Windows;

@@ -1,4 +1,3 @@
-using HandyControl.Tools;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Media;

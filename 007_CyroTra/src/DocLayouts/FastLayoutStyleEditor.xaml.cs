@@ -1,6 +1,5 @@
 using HandyControl.Controls;
 using CyroTra.ChatUI;
-using CyroTra.ChatUI.EnumNamespace;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -28,9 +27,6 @@ using Brush = System.Windows.Media.Brush;
 using Application = System.Windows.Application;
 using CyroTra.Properties;
 using Button = System.Windows.Controls.Button;
-using WordTools;
-using TextOp;
-using LayoutManage;
 
 namespace CyroTra.DocLayouts
 {

@@ -1,5 +1,3 @@
-using BaseDemoDesign.ColorChoose;
-using STD_App.DocLayouts.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;

@@ -8,7 +8,6 @@ using CyroTra.ChatUI;
 using System.Collections.ObjectModel;
 using CyroTra.Pages;
 using Serilog;
-using CyroTra.ChatUI.QAGptModels;
 using System.Windows.Media.Animation;
 using Window = System.Windows.Window;
 

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Tools.Extension;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CyroTra.ChatUI;

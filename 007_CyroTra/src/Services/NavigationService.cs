@@ -2,7 +2,6 @@ using CyroTra.Pages;
 using System;
 using System.Windows.Controls;
 using System.Collections.Generic;
-using static CyroTra.Services.CyroTraCommunicateHelper;
 
 namespace CyroTra.Services;
 
