@@ -152,6 +152,7 @@ public static class WPFCommon
                 resourceLocater = new Uri(basePath + @"/en-US.xaml", UriKind.Relative);
             }
             langStyle.Source = resourceLocater;
+            Localization.CurrentLang = langStyle;
             // 动态设置 Lang
             // 先删除再添加:因为合并资源不会覆盖，只会重复出现
             var index = -1;
