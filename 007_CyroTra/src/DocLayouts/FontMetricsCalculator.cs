@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows;
 
-namespace PellaRia
+namespace CyroTra.DocLayouts
 {
     /// <summary>
     /// 字体度量计算器 - 用于精确计算字符尺寸
     /// </summary>
-    internal class FontMetricsCalculator
+    public class FontMetricsCalculator
     {
         // 屏幕 DPI
         public const float DEFAULT_DPI = 96f;
