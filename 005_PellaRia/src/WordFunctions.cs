@@ -25,7 +25,6 @@ using Word = Microsoft.Office.Interop.Word;
 using MSWord = Microsoft.Office.Interop.Word;
 
 using ILogger = Serilog.ILogger;
-using static CyroTra.DocLayouts.DocLayoutsMatchMessageBuilder;
 
 namespace PellaRia
 {

@@ -1,6 +1,5 @@
 using HandyControl.Tools;
 using System.Collections.Generic;
-using static CyroTra.DocLayouts.LayoutConfig;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace CyroTra.DocLayouts
