@@ -68,10 +68,17 @@ namespace CyroTra.DocLayouts
 
         [JsonProperty("underline")]
         public bool Underline { get; set; }
+    }
 
-        public Brush GetMediaColorBrush()
+    /// <summary>
+    /// Kept out of LayoutFontStyle so that the JSON model names no WPF type: Json.NET reflects
+    /// over every method of a class it serializes, and the WPF assemblies are absent under Mono.
+    /// </summary>
+    public static class LayoutFontStyleExtensions
+    {
+        public static Brush GetMediaColorBrush(this LayoutFontStyle font)
         {
-            return Common.HtmlHexColor2BrushColor(FontColor);
+            return Common.HtmlHexColor2BrushColor(font.FontColor);
         }
     }
 
