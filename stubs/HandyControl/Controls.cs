@@ -32,6 +32,15 @@ namespace HandyControl.Controls
 
     public class SimplePanel : System.Windows.Controls.Grid { }
 
+    /// <summary>A drop-down list whose items are checked on and off: a list box with multiple selection.</summary>
+    public class CheckComboBox : System.Windows.Controls.ListBox
+    {
+        public CheckComboBox()
+        {
+            SelectionMode = System.Windows.Controls.SelectionMode.Multiple;
+        }
+    }
+
     public static class InfoElement
     {
         public static readonly DependencyProperty TitleWidthProperty = DependencyProperty.RegisterAttached(
