@@ -1,14 +1,28 @@
 // Stand-in for the add-ins' local model service (the loopback service on port 11535 that
 // 003_HyPrivateServerRemover stops). It listens on 127.0.0.1 only; the port comes from the
-// command line (default 11535).
+// command line (default 11535). Besides /stop_service it answers the model endpoints that
+// CyroTra's PrivateDeployAPI and AddPlatformModels call, from the small model list it holds.
 using System;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace LocalService
 {
     class Program
     {
+        /// <summary>
+        /// The platforms (id, name, title) and their models that this service offers.
+        /// </summary>
+        static readonly (int Id, string Name, string Title, string[] Models)[] Platforms =
+        {
+            (1, "openai-compatible", "OpenAI compatible", new[] { "chat-small", "chat-large" }),
+            (2, "local-llm", "Local LLM", new[] { "local-7b" }),
+        };
+
         static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 11535;
@@ -30,6 +44,23 @@ namespace LocalService
                         body = "{\"code\":0,\"message\":\"service stopped\"}";
                         running = false;
                         break;
+                    case "/get_model_name_list":
+                        int.TryParse(ctx.Request.QueryString["platform_id"], out int platformId);
+                        body = Ok(new JObject { ["models"] = ModelNames(platformId) });
+                        break;
+                    case "/get_llm_models_config":
+                        body = Ok(ModelsConfig());
+                        break;
+                    case "/get_model_name_list_with_auth":
+                        JObject req;
+                        try { req = ReadJson(ctx); } catch (JsonException) { req = new JObject(); }
+                        if (string.IsNullOrEmpty((string)req["api_key"]))
+                        {
+                            body = "{\"code\":\"ErrCodeInvalidAuth\",\"msg\":\"api_key is required\"}";
+                            break;
+                        }
+                        body = Ok(new JObject { ["models"] = ModelNames((int?)req["base_platform_id"] ?? 0) });
+                        break;
                     default:
                         status = 404;
                         body = "{\"code\":404,\"message\":\"not found\"}";
@@ -39,6 +70,50 @@ namespace LocalService
             }
             listener.Stop();
             Console.WriteLine("Local service stopped");
+        }
+
+        static JArray ModelNames(int platformId)
+        {
+            return new JArray(Platforms.Where(p => p.Id == platformId).SelectMany(p => p.Models));
+        }
+
+        /// <summary>
+        /// The held list in the shape of CyroTra's LLMModelsConfigModel.
+        /// </summary>
+        static JObject ModelsConfig()
+        {
+            var platforms = new JObject();
+            var models = new JObject();
+            foreach (var p in Platforms)
+            {
+                platforms[p.Id.ToString()] = new JObject { ["id"] = p.Id, ["name"] = p.Name, ["title"] = p.Title, ["default_model"] = p.Models[0] };
+                var platformModels = new JObject();
+                foreach (string m in p.Models)
+                {
+                    platformModels[m] = new JObject { ["id"] = m, ["model_type"] = "chat", ["access_methods"] = new JArray(p.Id == 2 ? "local-llm" : "local-apikey"), ["name"] = m, ["display_name"] = m, ["platform_id"] = p.Id, ["request_token_limit"] = 8192, ["response_token_limit"] = 4096, ["api_key_required"] = p.Id != 2 };
+                }
+                models[p.Name] = platformModels;
+            }
+            var defaults = new JObject();
+            for (int i = 0; i < Platforms.Length; i++)
+            {
+                defaults[(i + 1).ToString()] = Platforms[i].Name + "/" + Platforms[i].Models[0];
+            }
+            return new JObject { ["platforms"] = platforms, ["models"] = models, ["defaults"] = defaults };
+        }
+
+        static JObject ReadJson(HttpListenerContext ctx)
+        {
+            using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+            {
+                string text = reader.ReadToEnd();
+                return text.Trim().Length == 0 ? new JObject() : JObject.Parse(text);
+            }
+        }
+
+        static string Ok(JToken data)
+        {
+            return new JObject { ["code"] = 0, ["msg"] = "success", ["data"] = data }.ToString(Formatting.None);
         }
 
         static void Reply(HttpListenerContext ctx, int status, string body)
