@@ -284,19 +284,15 @@ namespace CloudService
         }
 
         /// <summary>
-        /// The platforms and models offered by the cloud: one cloud platform with one model.
+        /// The platforms and models offered by the cloud (CyroTra's LLMPlatformsModelsDefines):
+        /// one cloud platform with one model, the default of channel 1.
         /// </summary>
         static JObject ModelsConfig()
         {
             var model = new JObject { ["id"] = "echo-chat", ["title"] = "Echo chat", ["model_type"] = "chat", ["request_token_limit"] = 8192 };
-            var platform = new JObject
-            {
-                ["id"] = 1,
-                ["name"] = "cloud-echo",
-                ["creator_type"] = 0,
-                ["access_methods"] = new JObject { ["cloud"] = new JObject { ["title"] = "Cloud echo", ["models"] = new JArray(model) } }
-            };
-            return new JObject { ["platforms"] = new JArray(platform), ["defaults"] = new JObject { ["1"] = "cloud-echo/echo-chat" } };
+            var cloud = new JObject { ["platform_id"] = 1, ["title"] = "Cloud echo", ["access_method"] = "cloud", ["default_model_id"] = "echo-chat", ["models"] = new JArray(model) };
+            var platform = new JObject { ["id"] = 1, ["name"] = "cloud-echo", ["access_methods"] = new JObject { ["cloud"] = cloud } };
+            return new JObject { ["platforms"] = new JObject { ["1"] = platform }, ["defaults"] = new JObject { ["1"] = "cloud-echo/echo-chat" } };
         }
 
         static JObject ReadJson(HttpListenerContext ctx)
