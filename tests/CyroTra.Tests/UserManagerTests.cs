@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using CyroTra.ChatUI;
 using Xunit;
 
 namespace CyroTra.Tests
@@ -154,8 +153,9 @@ namespace CyroTra.Tests
         [Fact]
         public async Task AConversationStreamsItsAnswerToThePane()
         {
-            var chat = new ChatServiceProvider(NewServices(), "pane1", IntPtr.Zero);
-            var userMgr = chat.AppServicePv.UserManager;
+            // The pane reaches it as ChatServiceProvider.AppServicePv.UserManager; ChatServiceProvider
+            // itself holds the WPF MainWindowUI, which does not load under Mono.
+            var userMgr = NewServices().UserManager;
             await SignIn(userMgr);
             var req = NewRequest("Please echo this sentence back to me.");
 
