@@ -6,7 +6,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using CyroTra.ChatUI;
 using Newtonsoft.Json;
 
 namespace CyroTra
