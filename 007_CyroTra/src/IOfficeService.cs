@@ -36,6 +36,7 @@ namespace CyroTra
         void SetActiveDocLayoutTemplate(LayoutTemplateDef layoutStyleTemplate);
         LayoutTemplateDef GetActiveDocLayoutTemplate();
         void RestoreBackupHistoryBtn_Click();
+        (string titleTip, List<NavFuncItemModel> navFuncs) GetAgentNavigationMenus(FUNCTION_ID FunctionId);
     }
 
     /// <summary>

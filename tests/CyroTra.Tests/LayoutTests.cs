@@ -7,6 +7,7 @@ using Xunit;
 
 namespace CyroTra.Tests
 {
+    [Collection("ProgramData")]
     public class LayoutTests
     {
         // AppBaseCtx keeps its data under %ProgramData%, so each test gets its own folder.

@@ -10,6 +10,7 @@ namespace CyroTra.Tests
     /// Jobs that keep their files under %ProgramData%\SymeZo\OfficeAI; the tests point ProgramData at a
     /// temporary folder (one class, so they do not run in parallel with each other).
     /// </summary>
+    [Collection("ProgramData")]
     public class ProgramDataTests : IDisposable
     {
         private readonly string _ProgramData = Path.Combine(Path.GetTempPath(), $"cyrotra_pd_{Guid.NewGuid():N}");

@@ -110,7 +110,7 @@ namespace CyroTra.Controls
         /// </summary>
         private ObservableCollection<KeyValuePair<int, string>> PlatformList(string accessMethod)
         {
-            return new ObservableCollection<KeyValuePair<int, string>>(LLMConfigs.Platforms
+            return new ObservableCollection<KeyValuePair<int, string>>(LLMConfigs.Platforms.Values
                 .Where(p => LLMConfigs.GetAccessMethodPlatformModels(accessMethod, p.Id) != null)
                 .Select(p => new KeyValuePair<int, string>(p.Id, LLMConfigs.GetAccessMethodPlatformTitle(accessMethod, p.Id))));
         }

@@ -121,6 +121,15 @@ namespace CyroTra
         }
 
         /// <summary>
+        /// Writes a text in the form ReadEncodedString reads: Base64 of its UTF-8 bytes, so a
+        /// multi-line text fits one ini line.
+        /// </summary>
+        public void WriteEncodedString(string section, string key, string value)
+        {
+            WriteString(section, key, Convert.ToBase64String(Encoding.UTF8.GetBytes(value ?? "")));
+        }
+
+        /// <summary>
         /// 读取编码保存的文本（UTF-8文本的Base64，使多行文本能存成一行）；
         /// 不存在时返回空串；无法解码时返回空串，errStr为错误信息
         /// </summary>

@@ -70,6 +70,7 @@ namespace CyroTra.Views
             _IniOp = _AppCtx.IniOp;
             _UserMgr = appService.UserManager;
             _ExtMgr = appService.ExtendManager;
+            _Customer = new Customer(_AppCtx.UserProgramDataDir, _AppLogger);
 
             InitializeComponent();
 
@@ -181,6 +182,14 @@ namespace CyroTra.Views
                     _AppLogger.Error(ex.StackTrace);
                 }
             });
+        }
+
+        /// <summary>
+        /// Fills the server list from the stored servers.
+        /// </summary>
+        private void InitServerListBox()
+        {
+            ServerListComboBox.ItemsSource = _Customer.GetServerList();
         }
 
         private void BackBtn_Click(object sender, RoutedEventArgs e)
