@@ -28,3 +28,13 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
         public int Number { get; }
     }
 }
+
+namespace Microsoft.Office.Tools.Word
+{
+    public class ApplicationFactory
+    {
+        private readonly RibbonFactory _ribbonFactory = new RibbonFactory();
+
+        public RibbonFactory GetRibbonFactory() => _ribbonFactory;
+    }
+}
