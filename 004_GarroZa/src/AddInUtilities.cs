@@ -21,7 +21,7 @@ namespace GarroZa
         /// </summary>
         public void CalnoMex_MacroCallback(int dataType, object data)
         {
-            Globals.ThisAddIn.MyExcelFuncs?.CalnoMex_ExecuteMacroCallback(dataType, data);
+            Globals.ThisAddIn.MyExcelFuncs?.HYOfficeAI_ExecuteMacroCallback(dataType, data);
         }
     }  
 }

@@ -93,7 +93,9 @@ namespace GarroZa
     {
         None = 0,
         RightCell = 1,
-        LeftCell = 2
+        LeftCell = 2,
+        BelowPicture = 3,
+        UpPicture = 4
     }
 
     public enum EnumInsertPictureSizeMode
@@ -135,7 +137,8 @@ namespace GarroZa
         None = 0,
         FirstName,
         LastName,
-        FirstLetter
+        FirstLetter,
+        AskUserSelect
     }
 
     /// <summary>
@@ -169,7 +172,9 @@ namespace GarroZa
         Denominators,
         Prefix,
         Suffix,
-        Latitude
+        Latitude,
+        BigYi,
+        BigWan = BigWan1
     }
 
     public enum EnumRoundingMode

@@ -16,7 +16,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
 using GarroZa.Properties;
 using static GarroZa.ThisAddIn;
-using ExcelAI.Function;
 using CyroTra;
 using Excel = Microsoft.Office.Interop.Excel;
 using Serilog;

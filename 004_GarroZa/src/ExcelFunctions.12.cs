@@ -18,7 +18,6 @@ using System.Windows.Media;
 using Color = System.Drawing.Color;
 using MessageBox = System.Windows.Forms.MessageBox;
 using System.Threading.Tasks;
-using GarroZa.Core.Logger;
 
 namespace GarroZa
 {

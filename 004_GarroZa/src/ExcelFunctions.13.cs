@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using CyroTra;
 using CyroTra.ChatUI;
 using CyroTra.Controls;
-using CyroTra.Util;
 using Serilog;
 using System;
 using System.Collections.Concurrent;
@@ -573,7 +572,7 @@ namespace GarroZa
 
             List<TableDataModel> tableDataList = new List<TableDataModel>();
             InsertTablesDlgContext dlgContext;
-            TableListDlgContext getTableResultCtx = null;
+            InsertTablesDlgContext getTableResultCtx = null;
             string resultRange = "";
             try
             {
@@ -656,7 +655,7 @@ namespace GarroZa
                 ctrl.OnApplyComplated += (obj, ctx) =>
                 {
                     // 保存结果
-                    getTableResultCtx = new TableListDlgContext();
+                    getTableResultCtx = new InsertTablesDlgContext();
                     getTableResultCtx.IsApplyTableStyle = ctx.IsApplyTableStyle;
                     getTableResultCtx.IsAlignTableCell = ctx.IsAlignTableCell;
                     getTableResultCtx.IsInsertAsMultiTable = ctx.IsInsertAsMultiTable;
@@ -666,7 +665,7 @@ namespace GarroZa
                     {
                         for (int i = 0; i < ctx.Tables.Count; i++)
                         {
-                            if (ctx.Tables[i].IsSelected)
+                            if (ctx.SelectedTableIndexes.Contains(i))
                             {
                                 getTableResultCtx.SelectedTableIndexes.Add(i);
                             }

@@ -107,7 +107,7 @@ namespace GarroZa
         /// Rounds every cell of the source range in place. A decimals value of 0 means "ask the
         /// user", so zero decimals can only be chosen through the prompt.
         /// </summary>
-        public bool Rounding(EnumRoundingMode roundMode, int decimals, string srcRangeAddress)
+        public bool Rounding(EnumRoundingMode roundMode, int decimals, string srcRangeAddress = null)
         {
             bool bRes = false;
             try

@@ -11,7 +11,7 @@ namespace GarroZa {
         /// operationValue of 0.0 means no operand was given, so the user is prompted for one.
         /// Returns true only if every cell was processed without an exception.
         /// </summary>
-        public bool CellsOperation(EnumCellsOperationType operation, double operationValue, string srcRangeAddress) {
+        public bool CellsOperation(EnumCellsOperationType operation, double operationValue, string srcRangeAddress = null) {
             bool success = false;
 
             try {
@@ -122,7 +122,7 @@ namespace GarroZa {
         /// Replaces each nonempty cell's formula with its current value, applying either a Text
         /// ("@") or a two-decimal format.
         /// </summary>
-        public bool FormulaResultConvertFormat(EnumFormulaResultFormat formatType, string srcRangeAddress) {
+        public bool FormulaResultConvertFormat(EnumFormulaResultFormat formatType, string srcRangeAddress = null) {
             bool success = false;
 
             try {

@@ -6,16 +6,12 @@ using System.Collections.Generic;
 using Microsoft.Office.Interop.Excel;
 using System;
 using static GarroZa.RangeHelper;
-using static GarroZa.NumberProcessMethods;
-using static GarroZa.DateProcessMethods;
-using static GarroZa.UtilityProcessMethods;
-using static GarroZa.WinFormUI.WinUIAssistant;
 
 namespace GarroZa
 {
     public partial class ExcelFunctions
     {
-        public bool UserNameMasking(EnumMaskUserNameType maskType, string srcRangeAddress)
+        public bool UserNameMasking(EnumMaskUserNameType maskType, string srcRangeAddress = null)
         {
             bool result = false;
             try
@@ -140,7 +136,7 @@ namespace GarroZa
             return ranges;
         }
 
-        public bool UserNameAlign(string srcRangeAddress)
+        public bool UserNameAlign(string srcRangeAddress = null)
         {
             bool result = false;
             try
@@ -202,7 +198,7 @@ namespace GarroZa
         /// <param name="srcRangeAddress">源范围地址</param>
         /// <param name="dstRangeAddress">目的范围地址</param>
         /// <returns></returns>
-        public bool ExtractUserNames(string splitText, string srcRangeAddress, string dstRangeAddress)
+        public bool ExtractUserNames(string splitText, string srcRangeAddress, string dstRangeAddress = null)
         {
             bool result = false;
 
@@ -254,7 +250,7 @@ namespace GarroZa
             return result;
         }
 
-        public bool IDCardMasking(EnumMaskIDCardType maskType, string srcRangeAddress)
+        public bool IDCardMasking(EnumMaskIDCardType maskType, string srcRangeAddress = null)
         {
             bool result = false;
             try
@@ -305,7 +301,7 @@ namespace GarroZa
             return result;
         }
 
-        public bool IDCardValidation(string srcRangeAddress, string dstRangeAddress)
+        public bool IDCardValidation(string srcRangeAddress = null, string dstRangeAddress = null)
         {
             bool result = false;
 

@@ -70,7 +70,7 @@ namespace GarroZa
             return (isOk, respCode);
         }
 
-        public bool FormatPhoneNum(string splitChar, string srcRangeAddress)
+        public bool FormatPhoneNum(string splitChar, string srcRangeAddress = null)
         {
             bool isOk = false;
 
@@ -157,7 +157,7 @@ namespace GarroZa
             }
             return isOk;
         }
-        public bool PhoneNumMasking(string srcRangeAddress)
+        public bool PhoneNumMasking(string srcRangeAddress = null)
         {
             bool isOk = false;
 
@@ -223,7 +223,7 @@ namespace GarroZa
         }
 
 
-        public bool GenerateRandomPhoneNumber(int count, string srcRangeAddress)
+        public bool GenerateRandomPhoneNumber(int count, string srcRangeAddress = null)
         {
             bool isOk = false;
 
@@ -317,7 +317,7 @@ namespace GarroZa
         /// <summary>
         /// 按指定格式类型和小数位数设置数字格式
         /// </summary>
-        public bool DecimalNumberFormatLocal(EnumNumberFormatType formatType, string dstRangeAddress, int decimalPlaces, int defaultDecimalPlaces, int minDecimalPlaces)
+        public bool DecimalNumberFormatLocal(EnumNumberFormatType formatType, string dstRangeAddress = null, int decimalPlaces = -1, int defaultDecimalPlaces = 2, int minDecimalPlaces = 0)
         {
             bool isOk = false;
             try

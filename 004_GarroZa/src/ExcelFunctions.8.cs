@@ -3,8 +3,6 @@ using GarroZa.WinFormUI;
 using Microsoft.Office.Interop.Excel;
 using Newtonsoft.Json;
 using CyroTra;
-using CyroTra.BLL;
-using CyroTra.Interface;
 using Serilog;
 using System;
 using System.Linq;
@@ -20,7 +18,7 @@ namespace GarroZa
         /// <param name="formatType"></param>
         /// <param name="dstRangeAddress"></param>
         /// <returns></returns>
-        public bool FixedNumberFormat(EnumNumberFormatType formatType, String dstRangeAddress)
+        public bool FixedNumberFormat(EnumNumberFormatType formatType, String dstRangeAddress = null)
         {
             var operatorResult = false;
             try
@@ -88,7 +86,7 @@ namespace GarroZa
         /// </summary>
         /// <param name="dstRangeAddress"></param>
         /// <returns></returns>
-        public bool DenominatorsNumberFormat(String dstRangeAddress)
+        public bool DenominatorsNumberFormat(String dstRangeAddress = null)
         {
             var decimalPlaces = 0;
             var operatorResult = false;
@@ -159,7 +157,7 @@ namespace GarroZa
         /// <param name="dstRangeAddress"></param>
         /// <param name="fixStr"></param>
         /// <returns></returns>
-        public bool PresuffixNumberFormatLocal(EnumNumberFormatType formatType, String dstRangeAddress, string fixStr)
+        public bool PresuffixNumberFormatLocal(EnumNumberFormatType formatType, String dstRangeAddress = null, string fixStr = null)
         {
             var operatorResult = false;
             try

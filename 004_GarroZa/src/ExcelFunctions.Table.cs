@@ -1,12 +1,8 @@
 using Microsoft.Office.Interop.Excel;
-using CyroTra.ai.schema;
 using CyroTra.Controls;
-using CyroTra.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GarroZa.ExcelApp;
-using CyroTra.ai;
 using CyroTra;
 
 namespace GarroZa

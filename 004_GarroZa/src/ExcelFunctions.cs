@@ -12,7 +12,7 @@ using System.Linq.Expressions;
 
 namespace GarroZa
 {
-    public class ExcelFunctions
+    public partial class ExcelFunctions
     {
         private List<CellChange> _currentChanges;
         private object[,] _originalValues { get; set; }
@@ -25,6 +25,7 @@ namespace GarroZa
         private readonly CyroTra.IniOperations _IniOp;
         private readonly Serilog.ILogger _AppLogger = null;
         private readonly CyroTra.FunctionCalling MyFunctionCalling;
+        private readonly CyroTra.MacrosCalling _MacrosCallingMgr;
 
         private readonly UserNameProcessMethods _UserNameProcessMethods;
         private readonly UserIDCardProcessMethods _UserIDCardProcessMethods;

@@ -24,7 +24,8 @@ namespace GarroZa
             { EnumNumberFormatType.Chinese1, "[DBNum1][$-zh-CN]G/通用格式"},
             { EnumNumberFormatType.Chinese2, "[DBNum2][$-zh-CN]G/通用格式"},
             { EnumNumberFormatType.Arrows, "[绿色][>0]↑+0[.0];[红色][<0]↓-0[.0];;"},
-            {EnumNumberFormatType.Latitude, "###° 00' 00''" }
+            {EnumNumberFormatType.Latitude, "###° 00' 00''" },
+            { EnumNumberFormatType.BigYi, " 0!.00,,亿"}
         };
     }
 }

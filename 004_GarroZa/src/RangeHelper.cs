@@ -705,7 +705,7 @@ namespace GarroZa
         /// <param name="fixRange"></param>
         /// <param name="UseSelectionIfNotValid"></param>
         /// <returns></returns>
-        public Range GetValidSourceRange(Application excelApp, string srcRangeAddress, bool fixRange, bool UseSelectionIfNotValid)
+        public Range GetValidSourceRange(Application excelApp, string srcRangeAddress, bool fixRange = true, bool UseSelectionIfNotValid = true, bool bExcludeOneValidCell = false, bool allowMultipleSelection = false)
         {
 
             Range srcRange = null;

@@ -1,4 +1,3 @@
-using GarroZa.Common;
 using GarroZa.Properties;
 using CyroTra;
 using Serilog;

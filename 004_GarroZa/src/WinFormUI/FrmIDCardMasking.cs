@@ -1,4 +1,3 @@
-using GarroZa.Common.DataSecure.IDCardMasking;
 using GarroZa.Properties;
 using CyroTra;
 using Serilog;
