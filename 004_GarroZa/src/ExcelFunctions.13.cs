@@ -194,7 +194,7 @@ namespace GarroZa
                 _AppLogger.Error(ex, "Add new VBA module failed.");
             }
         }
-        private bool EnsureXlamLoaded()
+        internal bool EnsureXlamLoaded()
         {
             bool ret = false;
             try
