@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using CyroTra;
+using GarroZa.Properties;
+using GarroZa.WinFormUI;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+using static GarroZa.Tests.TestHost;
+
+namespace GarroZa.Tests
+{
+    /// <summary>
+    /// Each dialog is shown, filled through its controls and confirmed; the tests read the cells
+    /// and the dialog context afterwards.
+    /// </summary>
+    public class DialogTests
+    {
+        private readonly Excel.Application _App = NewExcel();
+        private readonly AppBaseCtx _Ctx = NewAppCtx();
+        private readonly RangeHelper _RangeHelper;
+        private readonly Excel.Worksheet _Sheet;
+
+        public DialogTests()
+        {
+            _RangeHelper = new RangeHelper(_Ctx.AppLogger);
+            _Sheet = _App.ActiveSheet;
+        }
+
+        [Fact]
+        public void FastTypeNumberFormatShowsEachCodeAsItsValue()
+        {
+            var dlgCtx = new FastTypeParamsDlgContext
+            {
+                Args = new Dictionary<string, string> { { "1", "男" }, { "2", "女" } },
+                DataType = EnumFastTypeDataType.NumberFormatLocal,
+                TypeName = "TypeGender"
+            };
+            using (var frm = new FormFastType(_App, _Ctx, _RangeHelper, dlgCtx))
+            {
+                frm.Show();
+                SetRange(frm, "SelectRangeCtl", "A1:A2");
+                Click(frm, "ConfirmBtn");
+            }
+            Assert.Equal("[=1]\"男\";[=2]\"女\"", (string)_Sheet.Range["A2"].NumberFormatLocal);
+        }
+
+        [Fact]
+        public void IDCardGenderIsWrittenForValidNumbersOnly()
+        {
+            _Sheet.Range["A1"].Value = "11010519491231002X";
+            _Sheet.Range["A2"].Value = "110105194912310021";
+            var dlgCtx = new IDCardOperationsDlgContext { OperationType = EnumIDCardOperationType.GetGender };
+            using (var frm = new FrmIDCardOperations(_App, _Ctx, _RangeHelper, dlgCtx))
+            {
+                frm.Show();
+                SetRange(frm, "SrcSelectRangeCtl", "A1:A2");
+                SetRange(frm, "DstSelectRangeCtl", "B1");
+                Click(frm, "ConfirmBtn");
+            }
+            Assert.Equal(Resources.GenderFemale, (string)_Sheet.Range["B1"].Text);
+            Assert.Equal("", (string)_Sheet.Range["B2"].Text);
+            Assert.Equal("B1", dlgCtx.DestRange);
+        }
+
+        [Fact]
+        public void ExtractNamesFillsTheColumnsRightOfTheSource()
+        {
+            _Sheet.Range["A1"].Value = "张三丰、李小龙";
+            var dlgCtx = new ExtractUserNameDlgContext { SplitStr = "、", SourceRange = "A1" };
+            using (var frm = new FrmExtractNames(_App, _Ctx, _RangeHelper, dlgCtx))
+            {
+                frm.Show();
+                Click(frm, "ConfirmBtn");
+            }
+            Assert.Equal("张三丰", (string)_Sheet.Range["B1"].Text);
+            Assert.Equal("李小龙", (string)_Sheet.Range["C1"].Text);
+            Assert.Equal("B1", dlgCtx.DestRange);
+        }
+
+        [Fact]
+        public void ExtractRemoverWorksOnTheSelectionAndReportsItsRanges()
+        {
+            _Sheet.Range["A1"].Value = "abc123";
+            _Sheet.Range["A1"].Select();
+            // ExcelFunctions' constructor needs the started add-in (Globals.ThisAddIn); the dialog
+            // only takes its undo snapshot through it, which an unstarted instance also does.
+            var excelFuncs = (ExcelFunctions)FormatterServices.GetUninitializedObject(typeof(ExcelFunctions));
+            var dlgCtx = new ExtractRemoverDlgContext();
+            using (var frm = new FrmExtractRemover(_App, _Ctx, _RangeHelper, excelFuncs, dlgCtx))
+            {
+                frm.Show();
+                // Default options and operation: English letters, extract.
+                SetRange(frm, "DstSelectRangeCtl", "B1");
+                Click(frm, "button1");
+            }
+            Assert.Equal("abc", (string)_Sheet.Range["B1"].Text);
+            Assert.Equal("A1", dlgCtx.SourceRange);
+            Assert.Equal("B1", dlgCtx.DestRange);
+        }
+
+        [Fact]
+        public void BackupManagerDeletesTheFileAndTheRecord()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "GarroZaTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string workbookPath = Path.Combine(dir, "book.xlsx");
+            string backupPath = Path.Combine(dir, "excel_book_1.xlsx");
+            File.WriteAllText(backupPath, "copy");
+            _Ctx.AppDataDBHelper.SetBackupRecord(new BackupRecord
+            {
+                Command = "test", ExecuteTime = DateTime.Now, FromPath = workbookPath, ToPath = backupPath
+            });
+            var records = _Ctx.AppDataDBHelper.GetBackupHistories(workbookPath, (int[])null);
+            using (var frm = new FrmBackupManager(_App, _Ctx, _RangeHelper, null, records))
+            {
+                frm.Show();
+                Find<ListView>(frm, "BackupLvw").Items[0].Selected = true;
+                Click(frm, "DeleteBtn");
+            }
+            Assert.False(File.Exists(backupPath));
+            Assert.Empty(_Ctx.AppDataDBHelper.GetBackupHistories(workbookPath, (int[])null));
+        }
+    }
+}
