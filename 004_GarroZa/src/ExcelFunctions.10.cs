@@ -6,8 +6,6 @@ using Microsoft.Office.Interop.Excel;
 using Microsoft.Vbe.Interop;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Microsoft.Office.Tools.Excel;
-using Microsoft.Office.Tools.Excel.Extensions;
-using Microsoft.Office.Tools.Excel.Shapes;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Microsoft.Office.Core;

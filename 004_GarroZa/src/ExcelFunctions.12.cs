@@ -113,7 +113,7 @@ namespace GarroZa
         /// that starts at the result range. When a range is missing or invalid, the user is
         /// prompted for it. Cancelling a prompt returns (false, Others).
         /// </summary>
-        public (bool succued, RespErrorCode errCode) FuncConvertToChineseMoney(string srcRangeAddress, string setResultRangeAddress)
+        public (bool succued, RespErrorCode errCode) FuncConvertToChineseMoney(string srcRangeAddress, string setResultRangeAddress = null)
         {
             bool succeed = false;
             RespErrorCode errorCode = RespErrorCode.Others;

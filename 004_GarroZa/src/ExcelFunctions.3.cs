@@ -7,7 +7,6 @@ using CyroTra;
 using Newtonsoft.Json;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using System.Windows;
-using Button = Microsoft.Office.Interop.Excel.Button;
 using Window = System.Windows.Window;
 
 namespace GarroZa

@@ -26,7 +26,7 @@ namespace GarroZa
         /// <summary>
         /// 打开身份证信息操作窗口
         /// </summary>
-        public (bool, RespErrorCode) FuncIDCardExtractInfo(EnumIDCardOperationType operationType, string srcRangeAddress, string dstRangeAddress)
+        public (bool, RespErrorCode) FuncIDCardExtractInfo(EnumIDCardOperationType operationType, string srcRangeAddress = null, string dstRangeAddress = null)
         {
             bool isOk = false;
             RespErrorCode respCode = RespErrorCode.IDCardValidation;

@@ -438,11 +438,11 @@ namespace GarroZa
         {
             RibbonButton btn = sender as RibbonButton;
             EnumFormulaResultFormat mode = EnumFormulaResultFormat.None;
-            if (btn.Id == "FormulaResult2TextBtn")
+            if (btn.Name == "FormulaResult2TextBtn")
             {
                 mode = EnumFormulaResultFormat.Text;
             }
-            else if (btn.Id == "FormulaResult2NormalBtn")
+            else if (btn.Name == "FormulaResult2NormalBtn")
             {
                 mode = EnumFormulaResultFormat.Normal;
             }

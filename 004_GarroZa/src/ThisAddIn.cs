@@ -27,14 +27,12 @@ namespace GarroZa
 
         private void ThisAddIn_Startup(object sender, EventArgs e)
         {
-            var appCtx = new AppBaseCtx("Excel", Application.Version);
+            var addin = System.Reflection.Assembly.GetExecutingAssembly();
+            var appCtx = new AppBaseCtx("Excel", Application.Version, true, addin.GetName().Version.ToString(), System.IO.Path.GetDirectoryName(addin.Location));
             MyRangeHelper = new RangeHelper(appCtx.AppLogger);
             MyExcelFuncs = new ExcelFunctions(appCtx, MyRangeHelper);
             _ExcelService = new OfficeExcelService(appCtx, MyExcelFuncs, MyRangeHelper);
-            AppServiceProvider = new AppServiceProvider(appCtx)
-            {
-                OfficeService = new ExcelCommonOfficeService(appCtx, MyExcelFuncs, MyRangeHelper, _ExcelService)
-            };
+            AppServiceProvider = new AppServiceProvider(appCtx, new ExcelCommonOfficeService(appCtx, MyExcelFuncs, MyRangeHelper, _ExcelService));
             MyExcelFuncs.MacroFunctionExecuted += MyExcelFuncs_MacroFunctionExecuted;
             Application.SheetSelectionChange += Application_SheetSelectionChange;
             Globals.Ribbons.RibbonGarroZaV2.InitRibbon();
@@ -76,7 +74,7 @@ namespace GarroZa
             var pane = GetActiveWindowPane();
             pane.Visible = true;
             args.TaskPaneID = pane.Title + Application.ActiveWindow.Hwnd;
-            AppServiceProvider.SendAIPanelMessage(args);
+            AppServiceProvider.SendToAIPanel(args);
         }
 
         private CustomTaskPane GetActiveWindowPane()

@@ -40,6 +40,8 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>The stand-in has no main window, so no window handle.</summary>
         public int Hwnd => 0;
+        /// <summary>The Office version this stand-in answers as (Office 2016 and later).</summary>
+        public string Version => "16.0";
 
         public Workbook ActiveWorkbook
         {
@@ -165,6 +167,11 @@ namespace Microsoft.Office.Interop.Excel
     /// <summary>The document window; positions are turned from points into screen pixels at 96 dpi.</summary>
     public class Window
     {
+        private static int _lastHwnd;
+
+        /// <summary>The window's handle: each window of the stand-in gets its own number.</summary>
+        public int Hwnd { get; } = System.Threading.Interlocked.Increment(ref _lastHwnd);
+
         public int PointsToScreenPixelsX(double Points) => (int)Math.Round(Points * 96 / 72);
 
         public int PointsToScreenPixelsY(double Points) => (int)Math.Round(Points * 96 / 72);
