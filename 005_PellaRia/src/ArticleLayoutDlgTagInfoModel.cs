@@ -1,4 +1,3 @@
-using CyroTra.APIClientFunc;
 using CyroTra.DocLayouts;
 
 using System.Collections.Generic;

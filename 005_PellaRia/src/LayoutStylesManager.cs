@@ -3,7 +3,6 @@ using Microsoft.Office.Interop.Word;
 using Newtonsoft.Json.Linq;
 
 using CyroTra;
-using CyroTra.APIClientFunc;
 using CyroTra.DocLayouts;
 
 using Serilog;

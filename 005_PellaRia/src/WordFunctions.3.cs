@@ -8,7 +8,6 @@ using Microsoft.Office.Tools;
 using System.Windows.Forms;
 using System.Windows;
 using CyroTra;
-using CyroTra.Utils;
 using CyroTra.ChatUI;
 using CyroTra.DocLayouts;
 using Newtonsoft.Json.Linq;
@@ -17,9 +16,7 @@ using System.Text;
 using Newtonsoft.Json.Serialization;
 using WinDraw = System.Drawing;
 using Serilog;
-using CyroTra.LogUtils.FileLogger;
 using System.Windows.Interop;
-using MS.WindowsAPICodePack.Internal;
 using System.Windows.Media;
 
 namespace PellaRia

@@ -1,7 +1,6 @@
 using PellaRia.Properties;
 using Microsoft.Office.Interop.Word;
 using CyroTra;
-using CyroTra.AIServices;
 using CyroTra.ChatUI;
 using CyroTra.DocLayouts;
 using CyroTra.Services;

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using PellaRia.Properties;
-using PellaRia.UI;
-using PellaRia.UI.Windows;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 using CyroTra;

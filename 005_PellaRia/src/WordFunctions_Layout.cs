@@ -16,28 +16,20 @@ using Serilog;
 
 using File = System.IO.File;
 using M = CyroTra;
-using Task = Microsoft.Office.Interop.Word.Task;
 
 
 using Document = Microsoft.Office.Interop.Word.Document;
-using Field = Microsoft.Office.Tools.Word.Field;
 using Paragraph = Microsoft.Office.Interop.Word.Paragraph;
 using Table = Microsoft.Office.Interop.Word.Table;
 using WdSaveOptions = Microsoft.Office.Interop.Word.WdSaveOptions;
-using CyroTra.DataModels;
 using CyroTra;
 using CyroTra.DocLayouts;
 using CyroTra.WinFormUI;
 using CyroTra.ChatUI;
 using System.Windows.Controls;
-using CyroTra.TangDocPrice;
-using CyroTra.HYOfficeApiDataModels;
-using CyroTra.APIServer.OfficeApiShared;
 
 namespace PellaRia
 {
-    using AppManifest = CyroTra.APIServer.OfficeApiShared.AppManifest;
-    using UserInterface = CyroTra.APIServer.OfficeApiShared.UserInterface;
 
     public partial class WordFunctions
     {

@@ -15,11 +15,11 @@ namespace CyroTra
 
         public event Action<FuncIdChatSendToAIPanelArgs> AIPanelMessageReceived;
 
-        public AppServiceProvider(AppBaseCtx appCtx, IOfficeService officeService)
+        public AppServiceProvider(AppBaseCtx appCtx, IOfficeService officeService, UserManager userManager = null)
         {
             AppCtx = appCtx;
             OfficeService = officeService;
-            UserManager = new UserManager(appCtx);
+            UserManager = userManager ?? new UserManager(appCtx);
             ExtendManager = new ExtendManager(appCtx);
         }
 

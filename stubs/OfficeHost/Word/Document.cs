@@ -42,6 +42,8 @@ namespace Microsoft.Office.Interop.Word
         public WdAlertLevel DisplayAlerts { get; set; } = WdAlertLevel.wdAlertsAll;
         public int Width { get; set; } = 1024;
         public int Height { get; set; } = 768;
+        /// <summary>The Office version this stand-in answers as (Office 2016 and later).</summary>
+        public string Version => "16.0";
 
         internal Document Active { get; set; }
 
@@ -300,6 +302,7 @@ namespace Microsoft.Office.Interop.Word
 
     public class Window
     {
+        private static int _lastHwnd;
         private readonly Document _doc;
 
         internal Window(Document doc)
@@ -308,6 +311,8 @@ namespace Microsoft.Office.Interop.Word
             Selection = new Selection(doc);
         }
 
+        /// <summary>The window's handle: each window of the stand-in gets its own number.</summary>
+        public int Hwnd { get; } = System.Threading.Interlocked.Increment(ref _lastHwnd);
         public Selection Selection { get; }
         public View View { get; } = new View();
         public bool DocumentMap { get; set; }
