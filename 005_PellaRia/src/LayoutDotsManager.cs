@@ -18,6 +18,15 @@ namespace PellaRia
         private Application _thisWordApp;
         private Dictionary<string, Document> _Dots;
 
+        public LayoutDotsManager(AppBaseCtx appCtx)
+        {
+            _AppCtx = appCtx;
+            _IniOp = appCtx.IniOp;
+            _AppLogger = appCtx.AppLogger;
+            _thisWordApp = Globals.ThisAddIn.Application;
+            _Dots = new Dictionary<string, Document>();
+        }
+
         private void Doc_BeforeClose(Document doc, ref bool cancel)
         {
             try

@@ -189,7 +189,7 @@ namespace PellaRia
                         // document is preferred, and the last used template id is the fallback.
                         // The result is dereferenced without a null check, so a failed lookup ends
                         // in the catch block and the method returns false.
-                        DocLayouts.LayoutTemplateDef myLayoutTemplateDef = _MyWordFuncs.GetActiveDocLayoutTemplate();
+                        CyroTra.DocLayouts.LayoutTemplateDef myLayoutTemplateDef = _MyWordFuncs.GetActiveDocLayoutTemplate();
                         if (myLayoutTemplateDef == null)
                         {
                             var templateId = _MyWordFuncs.GetLastLayoutTemplateId();

@@ -201,6 +201,8 @@ namespace PellaRia
       
         public event EventHandler<MacrosExecutedEventArgs> MacroFunctionExecuted;
 
+        private readonly MacrosCalling _MacrosCallingMgr;
+
         public WordFunctions(CyroTra.AppBaseCtx appCtx)
         {
             this._AppCtx = appCtx;

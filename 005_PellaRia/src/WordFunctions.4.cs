@@ -108,7 +108,7 @@ namespace PellaRia
                                     // shortened text, limited by 10. For example, a 25-character
                                     // line gives Item1 = 25 and a shorter Item2, so
                                     // IsAbbreviatedText becomes true.
-                                    var textData = this.GetThumbnailPrefixText(formattedRangeText, 10);
+                                    var textData = GetThumbnailPrefixText(formattedRangeText, 10);
                                     var textLen = textData.Item1;
                                     var tempText = textData.Item2;
                                     DocumentLayoutDataInfo stylematched = new DocumentLayoutDataInfo()

@@ -678,7 +678,7 @@ namespace PellaRia
                     FirstLineIndent = range.ParagraphFormat.CharacterUnitFirstLineIndent,
                     ParagraphSpaceBefore = (float)range.ParagraphFormat.SpaceBefore,
                     ParagraphSpaceAfter = (float)range.ParagraphFormat.SpaceAfter,
-                    RowHeightType = range.ParagraphFormat.LineSpacingRule,
+                    RowHeightType = (EnumRowHeightType)range.ParagraphFormat.LineSpacingRule,
                     RowHeightValue = range.ParagraphFormat.LineSpacing,
                     TextIndentBefore = range.ParagraphFormat.CharacterUnitLeftIndent,
                     TextIndentAfter = range.ParagraphFormat.CharacterUnitRightIndent

@@ -114,7 +114,7 @@ namespace PellaRia
                         TextIndentAfter = docParagraphFormat.CharacterUnitRightIndent,
                         ParagraphSpaceBefore = docParagraphFormat.SpaceBefore,
                         ParagraphSpaceAfter = docParagraphFormat.SpaceAfter,
-                        RowHeightType = docParagraphFormat.LineSpacingRule,
+                        RowHeightType = (EnumRowHeightType)docParagraphFormat.LineSpacingRule,
                         RowHeightValue = docParagraphFormat.LineSpacing,
                     }
                 },

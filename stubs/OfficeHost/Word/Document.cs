@@ -148,6 +148,7 @@ namespace Microsoft.Office.Interop.Word
         internal readonly List<InlineShape> InlineShapeList = new List<InlineShape>();
         internal readonly List<Field> FieldList = new List<Field>();
         internal readonly Dictionary<string, Range> BookmarkList = new Dictionary<string, Range>();
+        internal readonly List<(Range range, object editor)> EditableRanges = new List<(Range range, object editor)>();
         private readonly Stack<(string, List<Dictionary<string, object>>)> _undo = new Stack<(string, List<Dictionary<string, object>>)>();
         private (string, List<Dictionary<string, object>>)? _revisionBase;
         internal int RevisionCount;
@@ -180,7 +181,10 @@ namespace Microsoft.Office.Interop.Word
         public Sections Sections { get; }
         public Revisions Revisions { get; }
         public VBProject VBProject { get; }
-        public PageSetup PageSetup { get; } = new PageSetup();
+        private readonly PageSetup _pageSetup = new PageSetup();
+
+        /// <summary>Setting it copies another page setup's settings to the document's.</summary>
+        public PageSetup PageSetup { get => _pageSetup; set => _pageSetup.CopyFrom(value); }
         public Background Background { get; } = new Background();
         public WdProtectionType ProtectionType { get; set; } = WdProtectionType.wdNoProtection;
         public bool TrackRevisions { get; set; }
@@ -267,6 +271,26 @@ namespace Microsoft.Office.Interop.Word
                 any = true;
             }
             return any;
+        }
+
+        /// <summary>Takes back the grants to edit (of the given editor, or all).</summary>
+        public void DeleteAllEditableRanges(object EditorID = null)
+        {
+            EditableRanges.RemoveAll(g => Word.Range.IsMissing(EditorID) || Equals(g.editor, EditorID));
+        }
+
+        /// <summary>
+        /// Selects the ranges the editor may edit. The stand-in's selection is one span, so it
+        /// runs from the first editable range to the end of the last.
+        /// </summary>
+        public void SelectAllEditableRanges(object EditorID = null)
+        {
+            var ranges = EditableRanges.Where(g => g.range.S == Main && (Word.Range.IsMissing(EditorID) || Equals(g.editor, EditorID))).Select(g => g.range).ToList();
+            if (ranges.Count > 0)
+            {
+                Activate();
+                SelectionRange.SetRange(ranges.Min(r => r.Start), ranges.Max(r => r.End));
+            }
         }
 
         public int ComputeStatistics(WdStatistic Statistic, object IncludeFootnotesAndEndnotes = null) =>
@@ -405,6 +429,14 @@ namespace Microsoft.Office.Interop.Word
         public float LinesPage { get; set; } = 44;
         public WdLayoutMode LayoutMode { get; set; } = WdLayoutMode.wdLayoutModeDefault;
         public int OddAndEvenPagesHeaderFooter { get; set; }
+
+        internal void CopyFrom(PageSetup other)
+        {
+            foreach (var property in typeof(PageSetup).GetProperties())
+            {
+                property.SetValue(this, property.GetValue(other));
+            }
+        }
     }
 
     public class Background

@@ -43,8 +43,10 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public bool Execute(object FindText = null, object MatchCase = null, object MatchWholeWord = null, object MatchWildcards = null,
             object MatchSoundsLike = null, object MatchAllWordForms = null, object Forward = null, object Wrap = null, object Format = null,
-            object ReplaceWith = null, object Replace = null)
+            object ReplaceWith = null, object Replace = null, object MatchKashida = null, object MatchDiacritics = null,
+            object MatchAlefHamza = null, object MatchControl = null)
         {
+            // MatchKashida .. MatchControl concern Arabic and Hebrew text options; the stand-in matches characters as they are.
             if (!Range.IsMissing(FindText)) Text = Convert.ToString(FindText);
             if (!Range.IsMissing(MatchCase)) this.MatchCase = Convert.ToBoolean(MatchCase);
             if (!Range.IsMissing(MatchWholeWord)) this.MatchWholeWord = Convert.ToBoolean(MatchWholeWord);
@@ -129,8 +131,10 @@ namespace Microsoft.Office.Interop.Word
         public int Start { get => Range.Start; set => Range.Start = value; }
         public int End { get => Range.End; set => Range.End = value; }
         public string Text { get => Range.Text; set => Range.Text = value; }
-        public Font Font => Range.Font;
-        public ParagraphFormat ParagraphFormat => Range.ParagraphFormat;
+        /// <summary>Setting it copies another font's settings to the selected text.</summary>
+        public Font Font { get => Range.Font; set => Range.Font.CopyFrom(value); }
+        /// <summary>Setting it copies another paragraph format's settings to the selected paragraphs.</summary>
+        public ParagraphFormat ParagraphFormat { get => Range.ParagraphFormat; set => Range.ParagraphFormat.CopyFrom(value); }
         public Paragraphs Paragraphs => Range.Paragraphs;
         public Tables Tables => Range.Tables;
         public InlineShapes InlineShapes => Range.InlineShapes;

@@ -23,7 +23,8 @@ namespace Microsoft.Office.Interop.Word
             ["P.SpaceBefore"] = 0f, ["P.SpaceAfter"] = 0f, ["P.SpaceBeforeAuto"] = 0, ["P.SpaceAfterAuto"] = 0,
             ["P.FirstLineIndent"] = 0f, ["P.CharacterUnitFirstLineIndent"] = 0f, ["P.CharacterUnitLeftIndent"] = 0f, ["P.CharacterUnitRightIndent"] = 0f,
             ["P.OutlineLevel"] = 10, ["P.KeepTogether"] = 0, ["P.LineUnitBefore"] = 0f, ["P.LineUnitAfter"] = 0f,
-            ["P.Border" + (int)WdBorderType.wdBorderBottom] = WdLineStyle.wdLineStyleNone
+            ["P.Border" + (int)WdBorderType.wdBorderBottom] = WdLineStyle.wdLineStyleNone, ["P.Border" + (int)WdBorderType.wdBorderTop] = WdLineStyle.wdLineStyleNone,
+            ["P.Border" + (int)WdBorderType.wdBorderLeft] = WdLineStyle.wdLineStyleNone, ["P.Border" + (int)WdBorderType.wdBorderRight] = WdLineStyle.wdLineStyleNone
         };
 
         public static T To<T>(object value)
@@ -88,6 +89,24 @@ namespace Microsoft.Office.Interop.Word
             foreach (int i in Positions())
             {
                 TargetRange.S.Props[i][key] = value;
+            }
+        }
+
+        /// <summary>
+        /// Copies the other format's settings of this kind (font or paragraph) here, as assigning
+        /// a Font or ParagraphFormat object does; a setting that differs over the other's text is
+        /// left as it is.
+        /// </summary>
+        internal void CopyFrom(FormatTarget other)
+        {
+            bool paragraph = this is ParagraphFormat;
+            foreach (string key in Fmt.Defaults.Keys.Where(k => k.StartsWith("P.") == paragraph))
+            {
+                object value = other.Get<object>(key);
+                if (!(value is int i && i == Fmt.Undefined))
+                {
+                    Set(key, value);
+                }
             }
         }
 
@@ -202,6 +221,19 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Border this[WdBorderType Index] => new Border(() => _get("P.Border" + (int)Index), v => _set("P.Border" + (int)Index, v));
+
+        /// <summary>1 when all four borders are drawn; setting it draws (1) or removes (0) them all.</summary>
+        public int Enable
+        {
+            get => Enum.GetValues(typeof(WdBorderType)).Cast<WdBorderType>().All(t => this[t].LineStyle != WdLineStyle.wdLineStyleNone) ? 1 : 0;
+            set
+            {
+                foreach (WdBorderType t in Enum.GetValues(typeof(WdBorderType)))
+                {
+                    this[t].LineStyle = value != 0 ? WdLineStyle.wdLineStyleSingle : WdLineStyle.wdLineStyleNone;
+                }
+            }
+        }
     }
 
     public class Border
@@ -282,6 +314,7 @@ namespace Microsoft.Office.Interop.Word
 
         public string NameLocal { get; set; }
         public WdStyleType Type { get; }
+        public bool BuiltIn => Owner.IsBuiltIn(this);
         public Font Font => new Font(this);
         public ParagraphFormat ParagraphFormat => new ParagraphFormat(this);
 

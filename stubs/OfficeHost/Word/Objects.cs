@@ -1,7 +1,7 @@
 // Part of the in-memory Word stand-in (Microsoft.Office.Interop.Word): sections with their
 // headers and footers, fields, pictures and shapes, bookmarks, and the collections of tables,
-// comments and hyperlinks. Nothing the add-in calls creates a table, comment or hyperlink, so
-// those collections of the stand-in's documents stay empty.
+// comments and hyperlinks. Tables are made by Tables.Add; nothing the add-in calls creates a
+// comment or hyperlink, so those collections of the stand-in's documents stay empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,13 +32,17 @@ namespace Microsoft.Office.Interop.Word
         internal Section(Document doc, int index)
         {
             Index = index;
-            PageSetup = doc.PageSetup;
+            _pageSetup = doc.PageSetup;
             Headers = new HeadersFooters(doc);
             Footers = new HeadersFooters(doc);
         }
 
+        private readonly PageSetup _pageSetup;
+
         public int Index { get; }
-        public PageSetup PageSetup { get; }
+
+        /// <summary>Setting it copies another page setup's settings to the section's.</summary>
+        public PageSetup PageSetup { get => _pageSetup; set => _pageSetup.CopyFrom(value); }
         public HeadersFooters Headers { get; }
         public HeadersFooters Footers { get; }
     }
@@ -183,6 +187,23 @@ namespace Microsoft.Office.Interop.Word
         public int Count => _items.Count;
         public Table this[int Index] => _items[Index - 1];
 
+        /// <summary>
+        /// A new empty table in place of the range's text: each cell and each row's end is a
+        /// paragraph mark followed by the host's cell mark (\a).
+        /// </summary>
+        public Table Add(Range Range, int NumRows, int NumColumns, object DefaultTableBehavior = null, object AutoFitBehavior = null)
+        {
+            string cells = string.Concat(Enumerable.Repeat("\r\a", NumRows * (NumColumns + 1)));
+            Range.Text = cells;
+            var table = new Table(Range.Duplicate, NumRows, NumColumns);
+            if (!Word.Range.IsMissing(AutoFitBehavior))
+            {
+                table.AutoFitBehavior((WdAutoFitBehavior)Convert.ToInt32(AutoFitBehavior));
+            }
+            Range.S.Doc.TableList.Add(table);
+            return table;
+        }
+
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
@@ -195,9 +216,12 @@ namespace Microsoft.Office.Interop.Word
             Columns = new Columns(columns);
         }
 
+        private readonly Dictionary<string, WdLineStyle> _borders = new Dictionary<string, WdLineStyle>();
+
         public Range Range { get; }
         public Rows Rows { get; }
         public Columns Columns { get; }
+        public Borders Borders => new Borders(key => _borders.TryGetValue(key, out WdLineStyle v) ? v : WdLineStyle.wdLineStyleNone, (key, v) => _borders[key] = v);
         internal WdAutoFitBehavior AutoFit { get; private set; }
 
         public Cell Cell(int Row, int Column) => Rows[Row].Cells.Cast<Cell>().ElementAt(Column - 1);

@@ -209,7 +209,7 @@ namespace Microsoft.Office.Interop.Word
         public Bookmarks Bookmarks => new Bookmarks(S.Doc);
         public Comments Comments => new Comments();
         public Revisions Revisions => S.Doc.Revisions;
-        public Editors Editors { get; } = new Editors();
+        public Editors Editors => new Editors(this);
         public TextRetrievalMode TextRetrievalMode { get; } = new TextRetrievalMode();
 
         internal static bool IsMissing(object o) => o == null || o is System.Reflection.Missing;
@@ -222,16 +222,27 @@ namespace Microsoft.Office.Interop.Word
         public bool IncludeHiddenText { get; set; }
     }
 
-    /// <summary>Users allowed to edit a range of a protected document.</summary>
+    /// <summary>
+    /// Users allowed to edit a range of a protected document. Each grant is kept by the document
+    /// as an editable range.
+    /// </summary>
     public class Editors
     {
-        private readonly List<object> _items = new List<object>();
+        private readonly Range _range;
 
-        public int Count => _items.Count;
+        internal Editors(Range range)
+        {
+            _range = range;
+        }
+
+        private IEnumerable<(Range range, object editor)> Grants =>
+            _range.S.Doc.EditableRanges.Where(g => g.range.S == _range.S && g.range.StartPos == _range.StartPos && g.range.EndPos == _range.EndPos);
+
+        public int Count => Grants.Count();
 
         public object Add(object EditorID)
         {
-            _items.Add(EditorID);
+            _range.S.Doc.EditableRanges.Add((_range.Duplicate, EditorID));
             return EditorID;
         }
     }
@@ -275,7 +286,9 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Range Range { get; }
-        public ParagraphFormat Format => Range.ParagraphFormat;
+
+        /// <summary>Setting it copies another paragraph format's settings to this paragraph.</summary>
+        public ParagraphFormat Format { get => Range.ParagraphFormat; set => Range.ParagraphFormat.CopyFrom(value); }
         public WdParagraphAlignment Alignment { get => Format.Alignment; set => Format.Alignment = value; }
         public float LineSpacing { get => Format.LineSpacing; set => Format.LineSpacing = value; }
         public WdLineSpacing LineSpacingRule { get => Format.LineSpacingRule; set => Format.LineSpacingRule = value; }
