@@ -381,7 +381,7 @@ namespace PellaRia
                 var backupHistories = _AppCtx.AppDataDBHelper.GetBackupHistories(docFileName, null);
                 if (backupHistories == null || backupHistories.Count < 1)
                 {
-                    System.Windows.Forms.MessageBox.Show("NoBackupHistories");
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoBackupHistories);
                     return;
                 }
                 try

@@ -661,6 +661,47 @@ namespace PellaRia
             return paragraphPositions;
         }
 
+        /// <summary>
+        /// Keeps the inserted translations: their marking colour and their "translate" bookmarks
+        /// made in ShowTranslateParagraphsDiffData are removed.
+        /// </summary>
+        private void TranslateDlgConfirmBtn_Click(object sender, EventArgs e)
+        {
+            Document selfActiveDocument = null;
+            try
+            {
+                selfActiveDocument = _thisWordApp.ActiveDocument;
+                if (selfActiveDocument == null)
+                {
+                    return;
+                }
+                foreach (Bookmark bookmark in selfActiveDocument.Bookmarks)
+                {
+                    if (bookmark.Name.StartsWith("translate"))
+                    {
+                        bookmark.Range.Font.Color = WdColor.wdColorAutomatic;
+                        bookmark.Delete();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                _AppLogger.Error(ex, "Error in confirm translating result.");
+            }
+            finally
+            {
+                OfficeCommon.ReleaseCOMObject(selfActiveDocument);
+            }
+        }
+
+        /// <summary>
+        /// True when the paragraph lies within one of the tables.
+        /// </summary>
+        private bool isParagraphAtTable(List<TableElement> tables, ParagraphElement paragraph)
+        {
+            return tables.Any(t => paragraph.Start >= t.Start && paragraph.End <= t.End);
+        }
+
         private void TranslateDlgCancelBtn_Click(object sender, EventArgs e)
         {
             Document selfActiveDocument = null;

@@ -743,6 +743,14 @@ namespace PellaRia
         /// paragraph not consumed as a domain value is appended to paragraphs. signatureRange
         /// receives the first date-field paragraph.
         /// </summary>
+        /// <summary>
+        /// The document's styles of the given type (paragraph or character styles).
+        /// </summary>
+        private List<Word.Style> GetWordStyles(Word.Document doc, WdStyleType styleType)
+        {
+            return doc.Styles.Cast<Word.Style>().Where(s => s.Type == styleType).ToList();
+        }
+
         private bool ApplyArticleLayoutResultV2(LayoutTemplateDef template, Dictionary<string, dynamic> rules, ref Dictionary<string, string> domains, ref List<Microsoft.Office.Interop.Word.Paragraph> paragraphs, out Microsoft.Office.Interop.Word.Range signatureRange)
         {
             signatureRange = null;

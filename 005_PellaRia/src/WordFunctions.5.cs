@@ -748,7 +748,7 @@ namespace PellaRia
 
                     try
                     {
-                        ApplyArticleLayout(lastLayoutTemplate, _ActiveRecognizedLayoutData);
+                        ApplyArticleLayoutResult(_ActiveRecognizedLayoutData, lastLayoutTemplate);
                     }
                     catch (Exception ex)
                     {

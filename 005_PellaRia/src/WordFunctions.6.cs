@@ -572,6 +572,93 @@ namespace PellaRia
         }
 
         /// <summary>
+        /// The bookmarks ShowParagraphMergedDiffItems set on a paragraph's diffs, with each diff.
+        /// </summary>
+        private List<(DiffBoxItemContext diff, Word.Bookmark mark)> GetParagraphDiffMarks(Word.Range paragraphRange, int paragraphIndex, List<DiffBoxItemContext> diffItems)
+        {
+            var marks = new List<(DiffBoxItemContext, Word.Bookmark)>();
+            Word.Bookmarks bookmarks = paragraphRange.Document.Bookmarks;
+            foreach (var diff in diffItems)
+            {
+                string kind = diff.DiffType == "+" ? "Add" : diff.DiffType == "-" ? "Del" : "Rep";
+                string name = $"OfficeAI_{kind}_{paragraphIndex}_{diff.Position}";
+                if (bookmarks.Exists(name))
+                {
+                    marks.Add((diff, bookmarks[name]));
+                }
+            }
+            return marks;
+        }
+
+        /// <summary>
+        /// 返回段落初始状态：删除插入的文字，恢复被替换的原文，去掉删除标记
+        /// </summary>
+        private bool UndoParagraphMergedDiffItems(Word.Range paragraphRange, int paragraphIndex, List<DiffBoxItemContext> diffItems)
+        {
+            bool result = false;
+            try
+            {
+                foreach (var (diff, mark) in GetParagraphDiffMarks(paragraphRange, paragraphIndex, diffItems))
+                {
+                    Word.Range rangeMark = mark.Range;
+                    switch (diff.DiffType)
+                    {
+                        case "+":
+                            rangeMark.Text = "";
+                            break;
+                        case "-":
+                            rangeMark.Font.Color = WdColor.wdColorAutomatic;
+                            rangeMark.Font.StrikeThrough = 0;
+                            break;
+                        case "~":
+                            rangeMark.Text = diff.OriginText;
+                            rangeMark.Font.Color = WdColor.wdColorAutomatic;
+                            break;
+                    }
+                    mark.Delete();
+                }
+                result = true;
+            }
+            catch (Exception ex)
+            {
+                _AppLogger.Error(ex, $"UndoParagraphMergedDiffItems failed");
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// 段落执行修改：删除标记为删除的文字，插入和替换的文字恢复为正常颜色
+        /// </summary>
+        private bool ApplyParagraphMergedDiffItems(Word.Range paragraphRange, int paragraphIndex, List<DiffBoxItemContext> diffItems)
+        {
+            bool result = false;
+            try
+            {
+                foreach (var (diff, mark) in GetParagraphDiffMarks(paragraphRange, paragraphIndex, diffItems))
+                {
+                    Word.Range rangeMark = mark.Range;
+                    if (diff.DiffType == "-")
+                    {
+                        rangeMark.Text = "";
+                    }
+                    else
+                    {
+                        rangeMark.Font.Color = WdColor.wdColorAutomatic;
+                    }
+                    mark.Delete();
+                }
+                result = true;
+            }
+            catch (Exception ex)
+            {
+                _AppLogger.Error(ex, $"ApplyParagraphMergedDiffItems failed");
+            }
+
+            return result;
+        }
+
+        /// <summary>
         /// 批量返回整个文档段落处理批注
         /// </summary>
         private bool UndoParagraphsMergedDiffBox(ProofreadingClientFunctionsDiffData proofreadingDiffData)
@@ -1018,6 +1105,73 @@ namespace PellaRia
                     OfficeCommon.ReleaseCOMObject(doc);
                 }
             }
+        }
+
+        /// <summary>
+        /// Makes the proofreading changes in the selected paragraphs (or the whole document) as
+        /// tracked revisions, so that the dialog's accept and reject buttons keep or take them
+        /// back (ProofreadingDlgConfirmBtn_ClickV2 / ProofreadingDlgCancelBtn_ClickV2). The
+        /// MergedDiffBoxes keys count the non-empty paragraphs, as in ShowParagraphsMergedDiffData.
+        /// </summary>
+        private (bool, EnumApplyRangeMode) ShowParagraphsMergedDiffDataV2(ProofreadingClientFunctionsDiffData proofreadingDiffData)
+        {
+            bool result = false;
+            Word.Range paragraphRange = null;
+            Word.Document doc = null;
+            Word.Paragraphs paragraphs = null;
+            EnumApplyRangeMode rangeMode = EnumApplyRangeMode.All;
+
+            _thisWordApp.ScreenUpdating = false;
+            try
+            {
+                var diffDataDict = proofreadingDiffData.MergedDiffBoxes;
+                doc = _thisWordApp.ActiveDocument;
+                if (doc == null || diffDataDict == null)
+                    return (false, rangeMode);
+
+                bool hasRange;
+                (hasRange, paragraphRange) = GetSelectedRange();
+                paragraphs = hasRange ? paragraphRange.Paragraphs : doc.Paragraphs;
+                rangeMode = hasRange ? EnumApplyRangeMode.Selected : EnumApplyRangeMode.All;
+
+                // The non-empty paragraphs' ranges are taken before any change, so that each
+                // range follows its paragraph while earlier paragraphs change length.
+                var paragraphRanges = new List<Word.Range>();
+                for (int i = 1; i <= paragraphs.Count; i++)
+                {
+                    Word.Range range = paragraphs[i].Range;
+                    if (!string.IsNullOrWhiteSpace(range?.Text?.Trim()))
+                    {
+                        paragraphRanges.Add(range);
+                    }
+                }
+
+                doc.TrackRevisions = true;
+                doc.ShowRevisions = true;
+                for (int index = 0; index < paragraphRanges.Count; index++)
+                {
+                    if (diffDataDict.ContainsKey(index))
+                    {
+                        ApplyParagraphDiffItems(paragraphRanges[index], diffDataDict[index]);
+                    }
+                }
+
+                result = true;
+            }
+            catch (Exception ex)
+            {
+                _AppLogger.Error(ex, $"ShowParagraphsMergedDiffDataV2 failed");
+            }
+            finally
+            {
+                _thisWordApp.ScreenUpdating = true;
+
+                OfficeCommon.ReleaseCOMObject(paragraphs);
+                OfficeCommon.ReleaseCOMObject(paragraphRange);
+                OfficeCommon.ReleaseCOMObject(doc);
+            }
+
+            return (result, rangeMode);
         }
 
         private bool FuncProofreadingV2(ProofreadingClientFunctionsDiffData proofreadingDiffData, out EnumApplyRangeMode rangeMode)

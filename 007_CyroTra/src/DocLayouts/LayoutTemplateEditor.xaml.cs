@@ -29,6 +29,8 @@ namespace CyroTra.DocLayouts
         // 编辑 - 布局模板视图模型
         private LayoutTemplateEditorViewModel _ViewModel { get; set; }
 
+        public bool IsSaved { get; private set; }
+
         public LayoutTemplateEditor(
             AppBaseCtx appCtx,
             LayoutTemplates layoutTemplatesMgr,
@@ -392,7 +394,7 @@ namespace CyroTra.DocLayouts
                 // The success message appears only after the save call returns. Any exception
                 // thrown from here or earlier in the try block is logged and shows the failure
                 // message instead.
-                _LayoutTemplatesMgr.SaveLayoutTemplate(_TemplateData);
+                IsSaved = _LayoutTemplatesMgr.SaveLayoutTemplate(_TemplateData);
                 MessageBox.Show(_LangMgr.GetStr("LayoutTemplateSaveSuccess"));
             }
             catch (Exception ex) 

@@ -201,5 +201,60 @@ namespace CyroTra.DocLayouts
             dlg.ShowDialog();
             return selector.SelectedTemplateId ?? "";
         }
+
+        /// <summary>
+        /// Opens the template editor on the template the document was laid out with, beside the
+        /// document; the caller lays the recognized rows out again when it closes after a change.
+        /// </summary>
+        public AdjustLayoutTemplateDialog ShowAdjustLayoutTemplateDialog(string title, LayoutTemplateDef template, Dictionary<int, DocumentLayoutDataInfo> layoutData)
+        {
+            var dlg = new AdjustLayoutTemplateDialog(new LayoutTemplateEditor(_AppCtx, this, template.Id, DefaultTemplateId), this, template)
+            {
+                Title = title,
+                WindowStartupLocation = WindowStartupLocation.CenterScreen,
+                WindowStyle = WindowStyle.ToolWindow,
+                Width = 900,
+                Height = 600
+            };
+            dlg.Show();
+            return dlg;
+        }
+    }
+
+    /// <summary>
+    /// The template editor's window. When it closes after a save that changed the template, the
+    /// saved template is copied into the caller's template object before Closed is raised.
+    /// </summary>
+    public class AdjustLayoutTemplateDialog : CustomDialogWindow
+    {
+        private readonly LayoutTemplateEditor _Editor;
+        private readonly LayoutTemplates _LayoutTemplatesMgr;
+        private readonly LayoutTemplateDef _Template;
+        private readonly string _OpenedTemplateJson;
+        private bool _Changed;
+
+        public AdjustLayoutTemplateDialog(LayoutTemplateEditor editor, LayoutTemplates layoutTemplatesMgr, LayoutTemplateDef template)
+            : base(editor, IntPtr.Zero)
+        {
+            _Editor = editor;
+            _LayoutTemplatesMgr = layoutTemplatesMgr;
+            _Template = template;
+            _OpenedTemplateJson = JsonConvert.SerializeObject(template);
+        }
+
+        public bool IsSaved() => _Editor.IsSaved;
+
+        public bool IsLayoutDataChanged() => _Changed;
+
+        protected override void OnClosed(EventArgs e)
+        {
+            string savedJson = JsonConvert.SerializeObject(_LayoutTemplatesMgr.GetLayoutTemplate(_Template.Id));
+            _Changed = IsSaved() && savedJson != _OpenedTemplateJson;
+            if (_Changed)
+            {
+                JsonConvert.PopulateObject(savedJson, _Template, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+            }
+            base.OnClosed(e);
+        }
     }
 }

@@ -157,7 +157,7 @@ namespace Microsoft.Office.Interop.Word
         public void Unlink() => _doc.FieldList.Remove(this);
     }
 
-    public class Bookmarks
+    public class Bookmarks : IEnumerable
     {
         private readonly Document _doc;
 
@@ -168,11 +168,37 @@ namespace Microsoft.Office.Interop.Word
 
         public int Count => _doc.BookmarkList.Count;
 
+        public Bookmark this[object Index] => _doc.BookmarkList.ContainsKey(Convert.ToString(Index))
+            ? new Bookmark(_doc, Convert.ToString(Index))
+            : throw new COMException("The requested member of the collection does not exist.");
+
+        public bool Exists(string Name) => _doc.BookmarkList.ContainsKey(Name);
+
         public object Add(string Name, object Range = null)
         {
             _doc.BookmarkList[Name] = ((Range as Range) ?? _doc.SelectionRange).Duplicate;
             return Name;
         }
+
+        public IEnumerator GetEnumerator() => _doc.BookmarkList.Keys.ToList().Select(name => new Bookmark(_doc, name)).GetEnumerator();
+    }
+
+    /// <summary>A named range of the document; it follows the text as the document is edited.</summary>
+    public class Bookmark
+    {
+        private readonly Document _doc;
+
+        internal Bookmark(Document doc, string name)
+        {
+            _doc = doc;
+            Name = name;
+        }
+
+        public string Name { get; }
+        public Range Range => _doc.BookmarkList[Name];
+
+        /// <summary>Removes the bookmark; its text stays.</summary>
+        public void Delete() => _doc.BookmarkList.Remove(Name);
     }
 
     public class Tables : IEnumerable
