@@ -247,25 +247,30 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
+    /// <summary>
+    /// The paragraphs a range covers when the collection is taken; each one's range follows the
+    /// edits made after that (as the host's paragraph objects do), so a paragraph deleted while
+    /// walking the collection does not shift the ones after it.
+    /// </summary>
     public class Paragraphs : IEnumerable
     {
         private readonly Story _story;
-        private readonly List<(int start, int end)> _spans;
+        private readonly List<Range> _ranges;
 
         internal Paragraphs(Story story, List<(int start, int end)> spans)
         {
             _story = story;
-            _spans = spans;
+            _ranges = spans.Select(p => new Range(story, p.start, p.end)).ToList();
         }
 
-        public int Count => _spans.Count;
-        public Paragraph this[int Index] => new Paragraph(new Range(_story, _spans[Index - 1].start, _spans[Index - 1].end));
+        public int Count => _ranges.Count;
+        public Paragraph this[int Index] => new Paragraph(_ranges[Index - 1].Duplicate);
         public Paragraph First => this[1];
         public Paragraph Last => this[Count];
 
         public IEnumerator GetEnumerator() => Enumerable.Range(1, Count).Select(i => this[i]).GetEnumerator();
 
-        private ParagraphFormat Format => new ParagraphFormat(new Range(_story, _spans[0].start, _spans[Count - 1].end));
+        private ParagraphFormat Format => new ParagraphFormat(new Range(_story, _ranges[0].Start, _ranges[Count - 1].End));
 
         public WdParagraphAlignment Alignment { get => Format.Alignment; set => Format.Alignment = value; }
         public float LineSpacing { get => Format.LineSpacing; set => Format.LineSpacing = value; }
