@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using CyroTra;
-using GarroZa.Properties;
 using GarroZa.WinFormUI;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -18,15 +16,28 @@ namespace GarroZa.Tests
     /// </summary>
     public class DialogTests
     {
-        private readonly Excel.Application _App = NewExcel();
-        private readonly AppBaseCtx _Ctx = NewAppCtx();
+        private readonly Excel.Application _App = new Excel.Application();
+        private readonly ThisAddIn _AddIn;
+        private readonly AppBaseCtx _Ctx;
         private readonly RangeHelper _RangeHelper;
         private readonly Excel.Worksheet _Sheet;
 
         public DialogTests()
         {
-            _RangeHelper = new RangeHelper(_Ctx.AppLogger);
+            _AddIn = StartAddIn(_App);
+            _Ctx = _AddIn.AppServiceProvider.AppCtx;
+            _RangeHelper = _AddIn.MyRangeHelper;
             _Sheet = _App.ActiveSheet;
+        }
+
+        [Fact]
+        public void AddInStartsAndARibbonClickChangesTheSelectedCells()
+        {
+            _Sheet.Range["A1"].Value = "张三";
+            _Sheet.Range["A1"].Select();
+            Assert.NotNull(RibbonControl(_AddIn, "ExtractRemoveTxtBtn"));
+            RibbonControl(_AddIn, "UserNameAlignBtn").PerformClick();
+            Assert.Equal("张    三", (string)_Sheet.Range["A1"].Text);
         }
 
         [Fact]
@@ -60,7 +71,7 @@ namespace GarroZa.Tests
                 SetRange(frm, "DstSelectRangeCtl", "B1");
                 Click(frm, "ConfirmBtn");
             }
-            Assert.Equal(Resources.GenderFemale, (string)_Sheet.Range["B1"].Text);
+            Assert.Equal("Female", (string)_Sheet.Range["B1"].Text);
             Assert.Equal("", (string)_Sheet.Range["B2"].Text);
             Assert.Equal("B1", dlgCtx.DestRange);
         }
@@ -85,9 +96,7 @@ namespace GarroZa.Tests
         {
             _Sheet.Range["A1"].Value = "abc123";
             _Sheet.Range["A1"].Select();
-            // ExcelFunctions' constructor needs the started add-in (Globals.ThisAddIn); the dialog
-            // only takes its undo snapshot through it, which an unstarted instance also does.
-            var excelFuncs = (ExcelFunctions)FormatterServices.GetUninitializedObject(typeof(ExcelFunctions));
+            var excelFuncs = _AddIn.MyExcelFuncs;
             var dlgCtx = new ExtractRemoverDlgContext();
             using (var frm = new FrmExtractRemover(_App, _Ctx, _RangeHelper, excelFuncs, dlgCtx))
             {

@@ -1,25 +1,29 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
-using CyroTra;
+using Microsoft.Office.Tools.Ribbon;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace GarroZa.Tests
 {
     /// <summary>
-    /// A stand-in Excel (stubs/OfficeHost) with one empty workbook, the add-in context the dialogs
-    /// read, and lookups of the dialogs' controls by their designer names.
+    /// Starts the add-in as Excel does, in the stand-in Excel (stubs/OfficeHost) with one empty
+    /// workbook and its data under a temporary ProgramData, and finds controls by their names.
     /// </summary>
     internal static class TestHost
     {
-        internal static Excel.Application NewExcel()
+        internal static ThisAddIn StartAddIn(Excel.Application app)
         {
-            var app = new Excel.Application();
+            Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "GarroZaTests_" + Guid.NewGuid().ToString("N")));
             app.Workbooks.Add();
-            return app;
+            var addIn = new ThisAddIn(new Microsoft.Office.Tools.Excel.ApplicationFactory(), app);
+            addIn.RunStartup();
+            return addIn;
         }
 
-        internal static AppBaseCtx NewAppCtx()
+        internal static RibbonControl RibbonControl(ThisAddIn addIn, string name)
         {
-            return new AppBaseCtx("Excel", "16.0");
+            return ((RibbonBase)addIn.Ribbons[0]).FindControl(name);
         }
 
         internal static T Find<T>(Control parent, string name) where T : Control
