@@ -40,6 +40,12 @@ namespace ExcelHost
                 }
                 Console.WriteLine("click " + name);
                 control.PerformClick();
+                // Excel goes on running while windows the add-in opened modelessly are open.
+                while (System.Windows.Forms.Application.OpenForms.Count > 0)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
             }
             foreach (Excel.Worksheet sheet in app.ActiveWorkbook.Worksheets)
             {

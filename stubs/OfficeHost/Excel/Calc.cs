@@ -255,6 +255,19 @@ namespace Microsoft.Office.Interop.Excel
         /// string understands; bracketed parts such as colours or [DBNum1] are left out);
         /// "General", "@" or an unreadable format show the number plainly.
         /// </summary>
+        private static bool Meets(double d, string op, double n)
+        {
+            switch (op)
+            {
+                case "=": return d == n;
+                case "<>": return d != n;
+                case "<": return d < n;
+                case ">": return d > n;
+                case "<=": return d <= n;
+                default: return d >= n;
+            }
+        }
+
         public static string Display(object value, string format)
         {
             switch (value)
@@ -270,8 +283,16 @@ namespace Microsoft.Office.Interop.Excel
                     {
                         try
                         {
-                            string net = Regex.Replace(format, @"\[[^\]]*\]|_.|\*.", "");
-                            return d.ToString(net, CultureInfo.InvariantCulture);
+                            // Sections with a condition such as [=1] or [>0] apply to the values
+                            // that meet it; a value that meets none is shown as General.
+                            string[] sections = Regex.Split(format, @";(?=(?:[^""]*""[^""]*"")*[^""]*$)");
+                            Match cond = null;
+                            string section = sections.FirstOrDefault(sec => !(cond = Regex.Match(sec, @"^\[(<=|>=|<>|=|<|>)(-?[\d.]+)\]")).Success || Meets(d, cond.Groups[1].Value, double.Parse(cond.Groups[2].Value, CultureInfo.InvariantCulture)));
+                            if (section != null || !sections.Any(sec => sec.StartsWith("[") && Regex.IsMatch(sec, @"^\[(<=|>=|<>|=|<|>)")))
+                            {
+                                string net = Regex.Replace(section == null || !cond.Success ? format : section, @"\[[^\]]*\]|_.|\*.", "");
+                                return d.ToString(net, CultureInfo.InvariantCulture);
+                            }
                         }
                         catch (FormatException)
                         {
