@@ -63,8 +63,8 @@ namespace GarroZa
                     try
                     {
                         var currentIds = backupRecords.Select((i) => i.Id).ToList();
-                        // Records selected by the ids already loaded; each one's file is removed
-                        // before its record so no record is left without its file.
+                        // Records of this workbook other than the ids already loaded; each one's file
+                        // is removed before its record so no record is left without its file.
                         var otherRecords = _AppCtx.AppDataDBHelper.GetBackupHistories(dbPath, currentIds.ToArray());
                         foreach (BackupRecord r in otherRecords)
                         {

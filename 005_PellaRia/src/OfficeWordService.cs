@@ -386,9 +386,9 @@ namespace PellaRia
                 }
                 try
                 {
-                    // Every history record for this document is read again by id, then its file
-                    // and record are deleted. Errors are ignored, and the form gets the list read
-                    // before the deletion.
+                    // The document's history records other than those already read are looked up,
+                    // then their files and records are deleted. Errors are ignored, and the form
+                    // gets the list read first.
                     var ids = backupHistories.Select(i => i.Id).ToList();
                     var backupHistories2 = _AppCtx.AppDataDBHelper.GetBackupHistories(docFileName, ids.ToArray());
                     foreach (var backup in backupHistories2)
