@@ -1,4 +1,4 @@
-namespace GarroZa.WinFormUI
+namespace CyroTra.WinFormUI
 {
     partial class FrmBackupManager
     {
