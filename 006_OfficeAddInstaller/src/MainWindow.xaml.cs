@@ -30,6 +30,7 @@ namespace OfficeAddInstaller
         private async void DeepRepairButton_Click(object sender, RoutedEventArgs e)
         {
             await _vm.StartDeepRepairAsync();
+            if (_vm.ShowFollowUpDialog) ShowFollowUp();
         }
 
         private void ResultButton_Click(object sender, RoutedEventArgs e)

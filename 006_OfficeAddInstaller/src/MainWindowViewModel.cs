@@ -345,12 +345,14 @@ namespace OfficeAddInstaller
         }
 
         /// <summary>
-        /// Runs a forced upgrade only. It does not touch ScanItems, ProcessStatus or the flags, so
-        /// they keep the last repair's state until another scan runs.
+        /// Runs a forced upgrade (uninstall, then install again), then scans again so that the items
+        /// and flags show the new state. ShowFollowUpDialog is set by that scan.
         /// </summary>
         public async Task StartDeepRepairAsync()
         {
-            await _VstoInstallCore.UpgradePluginsAsync(forceInstall: true);
+            bool isSuccess = await _VstoInstallCore.UpgradePluginsAsync(forceInstall: true);
+            Log.Information("[FollowUp] Deep repair completed. isSuccess={isSuccess}", isSuccess);
+            await StartScanAsync();
         }
     }
 

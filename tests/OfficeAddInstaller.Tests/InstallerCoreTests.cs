@@ -87,14 +87,15 @@ namespace OfficeAddInstaller.Tests
         }
 
         [Fact]
-        public void DeepRepair_UninstallsAndInstallsAgain()
+        public void DeepRepair_UninstallsInstallsAgainAndScans()
         {
-            string output = Run(false, "scan", "repair", "deep");
+            string output = Run(false, "scan", "deep");
             string deep = output.Substring(output.IndexOf("step deep"));
             int uninstall = deep.IndexOf("VSTOInstaller /u Word OfficeAIWord");
             Assert.True(uninstall >= 0, output);
             Assert.True(deep.IndexOf("VSTOInstaller /i Word OfficeAIWord") > uninstall, output);
             Assert.Contains("Word registered=True", deep);
+            Assert.Contains("OfficeAddins=Success", deep);
         }
 
         [Fact]
