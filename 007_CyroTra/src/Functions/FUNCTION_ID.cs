@@ -102,8 +102,10 @@ namespace CyroTra
         FixQuestionsBugs = 1117,
         MakeQuestionsPythonProfessional = 1118,
         DocQuestionBasedOnContext = 1119,
-        WordEditExplain = 1120,
-        WordRefineSelection = 1121,
+        // 005's names for the two document-reading functions: its pre-init returns the whole
+        // document's or the selection's text for them, which the pane reads as the document text.
+        WordEditExplain = GetActiveDocumentAllContent,
+        WordRefineSelection = GetActiveDocumentSelectionContent,
 
         // Excel functions, numbered in the order of 004's handler switch. No aliases: 004 builds
         // resource keys from their names.
