@@ -1459,6 +1459,33 @@ namespace CyroTra.Pages
         }
 
         /// <summary>
+        /// The button of a select card (SysInfoSelectCardsDlg row) hands the card's tag to its callback.
+        /// </summary>
+        private void SelectCardBtn_Click(object sender, RoutedEventArgs e)
+        {
+            if ((sender as Button)?.DataContext is ChatUI.SysInfoSelectCardDefine cardDef)
+            {
+                cardDef.Callback?.Invoke(cardDef.CardTagInfo);
+            }
+        }
+
+        /// <summary>
+        /// The adjust button of an adjusted-text row runs the function in its tag again, as a confirmed dialog does.
+        /// </summary>
+        private void AdjustTextResultBtn_Click(object sender, RoutedEventArgs e)
+        {
+            if ((sender as Button)?.DataContext is SysInfoAdjustedTextResultDlgData dlgData)
+            {
+                ConfirmExecFuncsDlgPostCallback(dlgData.DlgTagInfo);
+            }
+        }
+
+        private void AdjustColorResultBtn_Click(object sender, RoutedEventArgs e)
+        {
+            ((sender as Button)?.DataContext as SysInfoAdjustedColorResultDlgData)?.OnClick();
+        }
+
+        /// <summary>
         /// 对话结束后对结果进行一个指令判断和处理
         /// 有指令函数则不显示转义字符
         /// </summary>
