@@ -140,6 +140,7 @@ namespace CyroTra.Pages
 
         private void ReturnToChatingPage_Click(object sender, RoutedEventArgs e)
         {
+            _ChatProvider.MainPage.UiNavService.GoBack();
         }
 
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
