@@ -55,6 +55,20 @@ namespace CyroTra.Tests
         }
 
         [Fact]
+        public void SavedFontsAndLanguageAreWhatTheNextStartReads()
+        {
+            var appCtx = new AppBaseCtx("Word", "16.0", true, "1.0.0", _ProgramData);
+            var fonts = new AppSettings { SelectedFontFamily = "SimSun", ControlFontSizeNormal = 13.5, ControlFontSizeLarge = 18, DescriptionFontSizeSmall = 11, ButtonFontSizeSmall = 9 };
+            new AppSettingsManager(appCtx, appCtx.AppLogger, appCtx.IniOp).WriteAppSettings(fonts, "zh-CN");
+
+            // The start: a new context reads the language, MainWindowUI's settings manager the fonts.
+            var restarted = new AppBaseCtx("Word", "16.0", true, "1.0.0", _ProgramData);
+            Assert.Equal("zh-CN", restarted.AppLanguage);
+            Assert.Equal(fonts, new AppSettingsManager(restarted, restarted.AppLogger, restarted.IniOp).ReadAppSettings());
+            Assert.Equal(13.5, FontStyleManager.GetFontStyle(FontStyleManager.ControlFontSizeNormal, 0.0));
+        }
+
+        [Fact]
         public void SensitiveWordsFromTheWordListBlockText()
         {
             Assert.Equal("", Common.GetPasswordFilter("no word list yet"));

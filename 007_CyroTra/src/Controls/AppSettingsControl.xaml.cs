@@ -316,14 +316,15 @@ namespace CyroTra.Controls
                     SettingTabControl.SelectedItem = LLMModelTabItem;
                     return;
                 }
-                FontStyleManager.SetAllFontsStyle(new AppSettings()
+                var fonts = new AppSettings()
                 {
                     SelectedFontFamily = FontSettingsVM.SelectedFontFamily,
                     ControlFontSizeNormal = FontSettingsVM.ControlFontSizeNormal,
                     ControlFontSizeLarge = FontSettingsVM.ControlFontSizeLarge,
                     DescriptionFontSizeSmall = FontSettingsVM.DescriptionFontSizeSmall,
                     ButtonFontSizeSmall = FontSettingsVM.ButtonFontSizeSmall
-                });
+                };
+                FontStyleManager.SetAllFontsStyle(fonts);
                 SaveCustomPrompts();
 
                 bool languageChanged = !string.IsNullOrEmpty(LanguageVM.SelectedValue) && LanguageVM.SelectedValue != _AppCtx.AppLanguage;
@@ -331,6 +332,8 @@ namespace CyroTra.Controls
                 {
                     _AppCtx.AppLanguage = LanguageVM.SelectedValue;
                 }
+                // Kept in the config file, so the next start reads the same fonts and language.
+                _SettingsMgr.WriteAppSettings(fonts, _AppCtx.AppLanguage);
                 SettingChanged?.Invoke(this, new SettingChangedEventArgs() { EventType = EnumSettingChangedType.LLMSettingChanged });
                 if (languageChanged)
                 {

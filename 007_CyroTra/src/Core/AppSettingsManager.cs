@@ -45,10 +45,28 @@ namespace CyroTra
             return settings;
         }
 
+        /// <summary>
+        /// 保存字体设置到ReadAppSettings读取的键，界面语言到AppBaseCtx启动时读取的 general/Language
+        /// </summary>
+        public void WriteAppSettings(AppSettings settings, string language)
+        {
+            _IniOp.WriteString(FontSection, "FontFamily", settings.SelectedFontFamily);
+            WriteDouble("ControlFontSizeNormal", settings.ControlFontSizeNormal);
+            WriteDouble("ControlFontSizeLarge", settings.ControlFontSizeLarge);
+            WriteDouble("DescriptionFontSizeSmall", settings.DescriptionFontSizeSmall);
+            WriteDouble("ButtonFontSizeSmall", settings.ButtonFontSizeSmall);
+            _IniOp.WriteString("general", "Language", language);
+        }
+
         private double ReadDouble(string key, double defaultValue)
         {
             string value = _IniOp.ReadString(FontSection, key, "");
             return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : defaultValue;
+        }
+
+        private void WriteDouble(string key, double value)
+        {
+            _IniOp.WriteString(FontSection, key, value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
