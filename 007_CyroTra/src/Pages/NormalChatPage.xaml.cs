@@ -35,6 +35,16 @@ namespace CyroTra.Pages
         private string _LastConversationChatText { get; set; }
         private string _LastMessageId { get; set; }
         private string _LLMPrivateServerHost { get; set; }
+        /// <summary>
+        /// The answer's last SSE message; its functions run when the answer ends.
+        /// </summary>
+        private RespConversationDataModel _LastRespConversationData;
+        /// <summary>
+        /// The function an add-in's message expects, and the message's function id: the next
+        /// send carries them.
+        /// </summary>
+        private FunctionDefine _MsgExpectFunction;
+        private FUNCTION_ID _MsgFuncId;
         private readonly FastLayoutPanelPageViewModel _PageVM = new FastLayoutPanelPageViewModel();
         private readonly ObservableCollection<OutputListItemViewModel> _OutputItems;
 
@@ -243,6 +253,16 @@ namespace CyroTra.Pages
                 {
                     req.Content = chatText;
                 }
+                if (_MsgExpectFunction != null)
+                {
+                    req.MetaData = req.MetaData ?? new ReqConversationMetaData();
+                    req.MetaData.ClientExpectFunction = _MsgExpectFunction;
+                    if (req.FunctionId == FUNCTION_ID.None)
+                    {
+                        req.FunctionId = _MsgFuncId;
+                    }
+                    _MsgExpectFunction = null;
+                }
                 SubmitConversationMessage(req, outData.ReplaceChatText ? req.Content : chatText);
             }
             catch (Exception ex)
@@ -293,6 +313,7 @@ namespace CyroTra.Pages
                 AddOutChatItemAsync(itemUserChatPrompt, true);
                 _LastConversationChatText = "";
                 _LastMessageId = "";
+                _LastRespConversationData = null;
                 SetChatStatusUIAsync(true);
 
                 _ = Task.Run(async () =>
@@ -360,7 +381,11 @@ namespace CyroTra.Pages
                         SetChatStatusUIAsync(false);
                         if (string.IsNullOrEmpty(errMsg))
                         {
-                            Dispatcher.Invoke(ChatInputSetFocus);
+                            Dispatcher.Invoke(() =>
+                            {
+                                ChatInputSetFocus();
+                                PostChatOutputExecFuncs(_LastRespConversationData);
+                            });
                         }
                     }
                     catch (Exception ex)
@@ -406,6 +431,7 @@ namespace CyroTra.Pages
                     ShowRespSysErrorAsync(error.Msg);
                     return;
                 }
+                _LastRespConversationData = respJson;
                 if (respJson.Text == null)
                 {
                     return;
@@ -522,9 +548,10 @@ namespace CyroTra.Pages
         }
 
         /// <summary>
-        /// Only one system item is kept, at the end of the list.
+        /// Only one system item is kept, at the end of the list. setDlg puts a card's data on the
+        /// item.
         /// </summary>
-        private void AddSystemItemAsync(RoleMsgType msgType, string text, FlowNavFunctionMenuViewModel menu = null)
+        private void AddSystemItemAsync(RoleMsgType msgType, string text, Action<OutputListItemViewModel> setDlg = null)
         {
             Dispatcher.Invoke(() =>
             {
@@ -536,7 +563,6 @@ namespace CyroTra.Pages
                         Idx = _OutputItems.Count,
                         Role = RoleType.System,
                         ItemRoleMsgType = msgType,
-                        FlowNavFunctionMenuDlg = menu,
                         RoleChatData = new OutputChatTextViewModel()
                         {
                             ChatText = text,
@@ -544,6 +570,7 @@ namespace CyroTra.Pages
                             AlertMsgType = msgType == RoleMsgType.Error ? MessageType.Error : MessageType.Info
                         }
                     };
+                    setDlg?.Invoke(item);
                     UpdateOutChatArea(item);
                 }
                 catch (Exception ex)
@@ -551,6 +578,82 @@ namespace CyroTra.Pages
                     _AppLogger.Error(ex.StackTrace);
                 }
             });
+        }
+
+        /// <summary>
+        /// Runs a finished answer's functions through the host as FastLayoutChatPage does: an
+        /// unknown function id (other than a formula) or an incompatible tip stops them; pre-init
+        /// must succeed with code 0, then the callback runs them. The answer's macro codes go as a
+        /// VBA macro function whose FuncTag the add-ins read.
+        /// </summary>
+        private void PostChatOutputExecFuncs(RespConversationDataModel resp)
+        {
+            try
+            {
+                var funcList = new List<FunctionDefine>(resp?.Functions?.Data ?? new List<FunctionDefine>());
+                if (resp?.MacroCodes?.Data != null)
+                {
+                    funcList.Add(new FunctionDefine() { FuncType = FunctionType.VbaMacroCode, FuncTag = resp.MacroCodes.Data });
+                }
+                if (funcList.Count == 0)
+                {
+                    return;
+                }
+                string incompatibleTip = resp.Functions?.IncompatibleTip;
+                if (!string.IsNullOrEmpty(incompatibleTip) || funcList.Any(f => f == null || (!Enum.IsDefined(typeof(FUNCTION_ID), f.FuncId) && f.FuncType != FunctionType.Formula)))
+                {
+                    ShowLocalSysErrorAsync(string.IsNullOrEmpty(incompatibleTip) ? Properties.Resources.ServerUnknownErrorTip : incompatibleTip);
+                    return;
+                }
+
+                var officeService = _ChatProvider.AppServicePv.OfficeService;
+                if (!officeService.PostChatOutputExecFuncsPreInit(funcList, out var preInits))
+                {
+                    string preInitMsg = preInits?.FirstOrDefault()?.Message;
+                    ShowLocalSysErrorAsync(string.IsNullOrEmpty(preInitMsg) ? Properties.Resources.FuncCallPreInitFailed : preInitMsg);
+                    return;
+                }
+                var failed = preInits.FirstOrDefault(r => r.Code != RespErrorCode.NoError);
+                if (failed != null)
+                {
+                    ShowLocalSysErrorAsync(RespErrorCodeHelper.GetErrorString(failed.Code, failed.Message));
+                    return;
+                }
+
+                bool invoked = officeService.PostChatOutputExecFuncsCallback(funcList, out var callRes);
+                string dlgId = $"{DateTime.Now:yyyyMMddHHmmssfff}";
+                switch (callRes?.InteractionWindow)
+                {
+                    case SysConfirmDlgDataViewModel confirmDlg:
+                        confirmDlg.ParentListViewModel = _OutputItems;
+                        confirmDlg.DlgId = $"{RoleMsgType.SysConfirmDlg}_{dlgId}";
+                        AddSystemItemAsync(RoleMsgType.SysConfirmDlg, "", item => item.SysConfirmDlg = confirmDlg);
+                        break;
+                    case SysConfirmDlgWithTabsViewModel tabsDlg:
+                        tabsDlg.ParentListViewModel = _OutputItems;
+                        tabsDlg.DlgId = $"{RoleMsgType.SysConfirmDlgWithTabs}_{dlgId}";
+                        AddSystemItemAsync(RoleMsgType.SysConfirmDlgWithTabs, "", item => item.SysConfirmDlgWithTabsDlg = tabsDlg);
+                        break;
+                    default:
+                        // Other result cards have no view on this page: their text shows.
+                        string text = callRes?.Message;
+                        if (string.IsNullOrEmpty(text))
+                        {
+                            text = (callRes?.InteractionWindow as SysInfoAdjustedTextResultDlgData)?.Content
+                                ?? (callRes?.InteractionWindow as SysInfoAdjustedColorResultDlgData)?.Content
+                                ?? (callRes?.InteractionWindow as SysInfoExDlgData)?.ChatText;
+                        }
+                        if (!string.IsNullOrEmpty(text))
+                        {
+                            AddSystemItemAsync(invoked ? RoleMsgType.Info : RoleMsgType.Error, text);
+                        }
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                _AppLogger.Error(ex, "post chat output exec funcs failed");
+            }
         }
 
         private void ShowLocalSysErrorAsync(string text)
@@ -661,6 +764,13 @@ namespace CyroTra.Pages
                 {
                     ShowAgentNavMenu(args.ChatFuncId);
                 }
+                var infoMsg = args.InvokeAIPanelFunctions?.LastOrDefault(f => f?.FuncId == AIPanel_FUNCTION_ID.AIPanel_ShowInfoMessage)?.GetArgValue("msg");
+                if (infoMsg != null)
+                {
+                    AddSystemItemAsync(RoleMsgType.Info, infoMsg.ToString());
+                }
+                _MsgExpectFunction = args.MetaData?.ClientExpectFunction;
+                _MsgFuncId = args.ChatFuncId;
                 ChatInputSetFocus();
                 if (args.AutoSendChat)
                 {
@@ -712,7 +822,7 @@ namespace CyroTra.Pages
             menu.AddNewClick += _CustomPromptMgr.AddNewPrompt_Click;
             menu.EditClick += _CustomPromptMgr.EditPrompt_Click;
             menu.DeleteClick += _CustomPromptMgr.DeletePrompt_Click;
-            AddSystemItemAsync(RoleMsgType.FlowNavFunctionMenu, titleTip, menu);
+            AddSystemItemAsync(RoleMsgType.FlowNavFunctionMenu, titleTip, item => item.FlowNavFunctionMenuDlg = menu);
         }
 
         public void RefreshPageUIAsync(object message)
