@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using CyroTra.ChatUI;
@@ -28,11 +29,33 @@ namespace CyroTra.Pages
         }
 
         /// <summary>
-        /// A message carrying input text goes to the layout chat page; any other message only
-        /// shows this page.
+        /// A message carrying input text goes to the layout chat page. The Word ribbon's fast
+        /// layout (a template "id" in ExtendArgs, no text) makes that template active, or the
+        /// first one when it is not found, and sends the one-key layout text there, as
+        /// FastLayoutPageV2's preview button does. Any other message only shows this page.
         /// </summary>
         public void AIPanelMessageDispatcher(FuncIdChatSendToAIPanelArgs args)
         {
+            if (args?.ExtendArgs != null && args.ExtendArgs.TryGetValue("id", out object templateId))
+            {
+                var wordService = _ChatProvider.AppServicePv.OfficeService.WordService;
+                var templatesMgr = wordService.GetLayoutTemplatesManager();
+                var template = templatesMgr.GetLayoutTemplate(templateId as string)
+                    ?? templatesMgr.GetLayoutTemplate(templatesMgr.GetDocLayoutTemplates().FirstOrDefault()?.TemplateId);
+                if (template != null)
+                {
+                    wordService.SetActiveDocLayoutTemplate(template);
+                }
+                args = new FuncIdChatSendToAIPanelArgs()
+                {
+                    NavPageIdx = EnumNavPageIdx.LayoutChatIdx,
+                    ChatFuncId = FUNCTION_ID.article_layout_v2,
+                    HasContent = true,
+                    Content = "Content",
+                    ChatInputText = "/ai_layout_v2: " + Properties.Resources.OnekeyLayoutChatText,
+                    AutoSendChat = true,
+                };
+            }
             if (!string.IsNullOrEmpty(args?.ChatInputText))
             {
                 OpenLayoutChatPage(args);
