@@ -4,18 +4,17 @@
 // - A login is confirmed by opening its auth_url (/login/confirm?rid=), as the person scanning the
 //   QR code or clicking the OAuth link would; /api/v1/login/token then hands out its token.
 // - The user info is kept per token.
-// - A conversation's reply is its own last user message (the request's content), streamed back
-//   as server-sent events ("work" chunks, then "finish") until done or stopped.
+// - The conversation endpoints are answered in Conversations.cs.
+// - The models config offers the cloud model and the local platforms the settings page lists.
 // - Every VIP or paid right answers as not granted.
 using System;
 using System.Collections.Concurrent;
-using System.IO;
+using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using static CloudService.Conversations;
 
 namespace CloudService
 {
@@ -26,17 +25,8 @@ namespace CloudService
             public volatile string Token = "";
         }
 
-        class Conversation
-        {
-            public string ConversationId;
-            public string MsgId;
-            public string Content;
-            public volatile bool Stopped;
-        }
-
         static readonly ConcurrentDictionary<string, Login> Logins = new ConcurrentDictionary<string, Login>();
         static readonly ConcurrentDictionary<string, long> Users = new ConcurrentDictionary<string, long>();
-        static readonly ConcurrentDictionary<string, Conversation> Conversations = new ConcurrentDictionary<string, Conversation>();
         static long _NextUid = 100000;
         static string _BaseUrl;
 
@@ -128,24 +118,11 @@ namespace CloudService
                 case "/api/v1/vip/rights/cloud_apikey_accelerate/models":
                     Ok(ctx, new JObject { ["models"] = new JArray() });
                     break;
-                case "/api/v1/conversation/submit":
-                    SubmitConversation(ctx);
-                    break;
-                case "/api/v1/conversation/sse":
-                    StreamConversation(ctx);
-                    break;
-                case "/api/v1/conversation/stop":
-                    {
-                        JObject req = ReadJson(ctx);
-                        if (Conversations.TryGetValue((string)req["message_id"] ?? "", out var conv))
-                        {
-                            conv.Stopped = true;
-                        }
-                        Ok(ctx, null);
-                    }
-                    break;
                 default:
-                    Reply(ctx, 404, new JObject { ["code"] = "ErrCodeUnknown", ["msg"] = "not found" });
+                    if (!Conversations.Handle(ctx, path))
+                    {
+                        Reply(ctx, 404, new JObject { ["code"] = "ErrCodeUnknown", ["msg"] = "not found" });
+                    }
                     break;
             }
         }
@@ -211,127 +188,40 @@ namespace CloudService
             Ok(ctx, new JObject { ["platform_id"] = 1, ["base_url"] = baseUrl, ["endpoint_list_models"] = "/v1/models", ["endpoint_chat_completion"] = "/v1/chat/completions" });
         }
 
-        static void SubmitConversation(HttpListenerContext ctx)
-        {
-            JObject req = ReadJson(ctx);
-            string msgId = (string)req["msg_id"] ?? "";
-            string content = (string)req["content"] ?? "";
-            if (msgId == "" || content == "")
-            {
-                Error(ctx, "MissArgs", "msg_id and content are required");
-                return;
-            }
-            string conversationId = (string)req["conversation_id"];
-            if (string.IsNullOrEmpty(conversationId))
-            {
-                conversationId = Guid.NewGuid().ToString("N");
-            }
-            Conversations[msgId] = new Conversation { ConversationId = conversationId, MsgId = msgId, Content = content };
-            Ok(ctx, new JObject { ["conversation_id"] = conversationId, ["msg_id"] = msgId });
-        }
-
         /// <summary>
-        /// Sends the message back in four "work" chunks, 300 ms apart, then a "finish" event with
-        /// the full text sent; a stop request ends it after the current chunk.
-        /// </summary>
-        static void StreamConversation(HttpListenerContext ctx)
-        {
-            JObject req = ReadJson(ctx);
-            ctx.Response.StatusCode = 200;
-            ctx.Response.ContentType = "text/event-stream; charset=utf-8";
-            ctx.Response.SendChunked = true;
-            using (var writer = new StreamWriter(ctx.Response.OutputStream, new UTF8Encoding(false)))
-            {
-                if (!Conversations.TryGetValue((string)req["msg_id"] ?? "", out var conv))
-                {
-                    var error = new JObject { ["msg_id"] = (string)req["msg_id"], ["error"] = new JObject { ["full"] = true, ["data"] = new JObject { ["code"] = "MissArgs", ["msg"] = "unknown message" } } };
-                    WriteEvent(writer, "finish", 0, error);
-                    return;
-                }
-                string text = conv.Content;
-                int size = Math.Max(1, (text.Length + 3) / 4);
-                int sent = 0;
-                int id = 0;
-                while (sent < text.Length && !conv.Stopped)
-                {
-                    string chunk = text.Substring(sent, Math.Min(size, text.Length - sent));
-                    sent += chunk.Length;
-                    WriteEvent(writer, "work", ++id, TextData(conv, false, chunk));
-                    Thread.Sleep(300);
-                }
-                JObject finish = TextData(conv, true, text.Substring(0, sent));
-                finish["meta_data"] = new JObject { ["stop_chatting"] = conv.Stopped, ["stop_chatting_reason"] = conv.Stopped ? "stopped by user" : "" };
-                WriteEvent(writer, "finish", ++id, finish);
-                Conversations.TryRemove(conv.MsgId, out _);
-            }
-            ctx.Response.Close();
-        }
-
-        static JObject TextData(Conversation conv, bool full, string text)
-        {
-            return new JObject
-            {
-                ["conversation_id"] = conv.ConversationId,
-                ["msg_id"] = conv.MsgId,
-                ["text"] = new JObject { ["full"] = full, ["data"] = text }
-            };
-        }
-
-        static void WriteEvent(StreamWriter writer, string eventName, int id, JObject data)
-        {
-            writer.Write("event: " + eventName + "\nid: " + id + "\ndata: " + data.ToString(Formatting.None) + "\n\n");
-            writer.Flush();
-        }
-
-        /// <summary>
-        /// The platforms and models offered by the cloud (CyroTra's LLMPlatformsModelsDefines):
-        /// one cloud platform with one model, the default of channel 1.
+        /// The platforms and models offered (CyroTra's LLMPlatformsModelsDefines): one cloud
+        /// platform with one model, the default of channel 1, and the local platforms of the
+        /// local service, whose chats run there: local-llm, and an API-key platform whose models
+        /// need an api_key.
         /// </summary>
         static JObject ModelsConfig()
         {
-            var model = new JObject { ["id"] = "echo-chat", ["title"] = "Echo chat", ["model_type"] = "chat", ["request_token_limit"] = 8192 };
-            var cloud = new JObject { ["platform_id"] = 1, ["title"] = "Cloud echo", ["access_method"] = "cloud", ["default_model_id"] = "echo-chat", ["models"] = new JArray(model) };
-            var platform = new JObject { ["id"] = 1, ["name"] = "cloud-echo", ["access_methods"] = new JObject { ["cloud"] = cloud } };
-            return new JObject { ["platforms"] = new JObject { ["1"] = platform }, ["defaults"] = new JObject { ["1"] = "cloud-echo/echo-chat" } };
-        }
-
-        static JObject ReadJson(HttpListenerContext ctx)
-        {
-            using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+            var platforms = new JObject
             {
-                string body = reader.ReadToEnd();
-                return body.Trim().Length == 0 ? new JObject() : JObject.Parse(body);
-            }
+                ["1"] = Platform(1, "cloud-echo", "Cloud echo", "cloud", false, "echo-chat"),
+                ["2"] = Platform(2, "local-llm", "Local LLM", "local-llm", false, "local-7b"),
+                ["3"] = Platform(3, "openai-compatible", "OpenAI compatible", "local-apikey", true, "chat-small", "chat-large"),
+            };
+            return new JObject { ["platforms"] = platforms, ["defaults"] = new JObject { ["1"] = "cloud-echo/echo-chat" } };
         }
 
-        static void Ok(HttpListenerContext ctx, JToken data)
+        static JObject Platform(int id, string name, string title, string accessMethod, bool apiKeyRequired, params string[] models)
         {
-            Reply(ctx, 200, new JObject { ["code"] = 0, ["msg"] = "success", ["data"] = data });
-        }
-
-        static void Error(HttpListenerContext ctx, string code, string msg)
-        {
-            Reply(ctx, 200, new JObject { ["code"] = code, ["msg"] = msg });
-        }
-
-        static void Reply(HttpListenerContext ctx, int status, JObject body)
-        {
-            Send(ctx, status, "application/json; charset=utf-8", body.ToString(Formatting.None));
+            var access = new JObject
+            {
+                ["platform_id"] = id,
+                ["title"] = title,
+                ["access_method"] = accessMethod,
+                ["default_model_id"] = models[0],
+                ["required_fields"] = apiKeyRequired ? new JArray("api_key") : new JArray(),
+                ["models"] = new JArray(models.Select(m => new JObject { ["id"] = m, ["title"] = m, ["model_type"] = "chat", ["request_token_limit"] = 8192 }))
+            };
+            return new JObject { ["id"] = id, ["name"] = name, ["access_methods"] = new JObject { [accessMethod] = access } };
         }
 
         static void ReplyText(HttpListenerContext ctx, int status, string text)
         {
             Send(ctx, status, "text/plain; charset=utf-8", text);
-        }
-
-        static void Send(HttpListenerContext ctx, int status, string contentType, string body)
-        {
-            byte[] data = Encoding.UTF8.GetBytes(body);
-            ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = contentType;
-            ctx.Response.ContentLength64 = data.Length;
-            ctx.Response.OutputStream.Write(data, 0, data.Length);
-            ctx.Response.Close();
         }
     }
 }

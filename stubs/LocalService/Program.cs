@@ -1,14 +1,17 @@
 // Stand-in for the add-ins' local model service (the loopback service on port 11535 that
 // 003_HyPrivateServerRemover stops). It listens on 127.0.0.1 only; the port comes from the
 // command line (default 11535). Besides /stop_service it answers the model endpoints that
-// CyroTra's PrivateDeployAPI and AddPlatformModels call, from the small model list it holds.
+// CyroTra's PrivateDeployAPI and AddPlatformModels call, from the small model list it holds, and
+// the conversation endpoints UserManager calls for a local or API-key model, as the cloud
+// stand-in does (the linked ../CloudService/Conversations.cs). Each request runs on its own task,
+// so a stop is answered while a reply streams.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using static CloudService.Conversations;
 
 namespace LocalService
 {
@@ -30,46 +33,58 @@ namespace LocalService
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Console.WriteLine("Local service listening on 127.0.0.1:" + port);
-            bool running = true;
-            while (running)
+            while (true)
             {
                 HttpListenerContext ctx = listener.GetContext();
                 string path = ctx.Request.Url.AbsolutePath;
                 Console.WriteLine(ctx.Request.HttpMethod + " " + path);
-                int status = 200;
-                string body;
+                if (path == "/stop_service")
+                {
+                    Reply(ctx, 200, new JObject { ["code"] = 0, ["message"] = "service stopped" });
+                    break;
+                }
+                Task.Run(() => Handle(ctx, path));
+            }
+            listener.Stop();
+            Console.WriteLine("Local service stopped");
+        }
+
+        static void Handle(HttpListenerContext ctx, string path)
+        {
+            try
+            {
                 switch (path)
                 {
-                    case "/stop_service":
-                        body = "{\"code\":0,\"message\":\"service stopped\"}";
-                        running = false;
-                        break;
                     case "/get_model_name_list":
                         int.TryParse(ctx.Request.QueryString["platform_id"], out int platformId);
-                        body = Ok(new JObject { ["models"] = ModelNames(platformId) });
+                        Ok(ctx, new JObject { ["models"] = ModelNames(platformId) });
                         break;
                     case "/get_llm_models_config":
-                        body = Ok(ModelsConfig());
+                        Ok(ctx, ModelsConfig());
                         break;
                     case "/get_model_name_list_with_auth":
                         JObject req;
                         try { req = ReadJson(ctx); } catch (JsonException) { req = new JObject(); }
                         if (string.IsNullOrEmpty((string)req["api_key"]))
                         {
-                            body = "{\"code\":\"ErrCodeInvalidAuth\",\"msg\":\"api_key is required\"}";
+                            Error(ctx, "ErrCodeInvalidAuth", "api_key is required");
                             break;
                         }
-                        body = Ok(new JObject { ["models"] = ModelNames((int?)req["base_platform_id"] ?? 0) });
+                        Ok(ctx, new JObject { ["models"] = ModelNames((int?)req["base_platform_id"] ?? 0) });
                         break;
                     default:
-                        status = 404;
-                        body = "{\"code\":404,\"message\":\"not found\"}";
+                        if (!CloudService.Conversations.Handle(ctx, path))
+                        {
+                            Reply(ctx, 404, new JObject { ["code"] = 404, ["message"] = "not found" });
+                        }
                         break;
                 }
-                Reply(ctx, status, body);
             }
-            listener.Stop();
-            Console.WriteLine("Local service stopped");
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+                try { Reply(ctx, 500, new JObject { ["code"] = "ErrCodeUnknown", ["msg"] = ex.Message }); } catch (Exception) { }
+            }
         }
 
         static JArray ModelNames(int platformId)
@@ -100,30 +115,6 @@ namespace LocalService
                 defaults[(i + 1).ToString()] = Platforms[i].Name + "/" + Platforms[i].Models[0];
             }
             return new JObject { ["platforms"] = platforms, ["models"] = models, ["defaults"] = defaults };
-        }
-
-        static JObject ReadJson(HttpListenerContext ctx)
-        {
-            using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-            {
-                string text = reader.ReadToEnd();
-                return text.Trim().Length == 0 ? new JObject() : JObject.Parse(text);
-            }
-        }
-
-        static string Ok(JToken data)
-        {
-            return new JObject { ["code"] = 0, ["msg"] = "success", ["data"] = data }.ToString(Formatting.None);
-        }
-
-        static void Reply(HttpListenerContext ctx, int status, string body)
-        {
-            byte[] data = Encoding.UTF8.GetBytes(body);
-            ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
-            ctx.Response.ContentLength64 = data.Length;
-            ctx.Response.OutputStream.Write(data, 0, data.Length);
-            ctx.Response.Close();
         }
     }
 }
