@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Excel = Microsoft.Office.Interop.Excel;
-using win = System.Windows;
+using win = System.Windows.Forms;
 using GarroZa.WinFormUI;
 
 namespace GarroZa

@@ -23,7 +23,7 @@ namespace GarroZa {
                 }
 
                 if (dataRange == null || dataRange.Cells.Count <= 0) {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return success;
                 }
 

@@ -85,7 +85,7 @@ namespace GarroZa
                 }
                 if (null == srcRange || srcRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
 
@@ -172,7 +172,7 @@ namespace GarroZa
                 }
                 if (null == srcRange || srcRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }   
 
@@ -331,7 +331,7 @@ namespace GarroZa
                 }
                 if (null == dstRange || dstRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
 

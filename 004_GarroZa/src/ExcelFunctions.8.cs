@@ -31,7 +31,7 @@ namespace GarroZa
                 }
                 if (dstRange == null || dstRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
                 var numberFmt = "";
@@ -100,7 +100,7 @@ namespace GarroZa
                 }
                 if (dstRange == null || dstRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
                 //=== 设置数字格式
@@ -170,7 +170,7 @@ namespace GarroZa
                 }
                 if (dstRange == null || dstRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
                 //=== 设置数字格式
@@ -250,7 +250,7 @@ namespace GarroZa
                 }
                 if (dstRange == null || dstRange.Cells.Count <= 0)
                 {
-                    System.Windows.MessageBox.Show(Properties.Resources.NoCellsSelected);
+                    System.Windows.Forms.MessageBox.Show(Properties.Resources.NoCellsSelected);
                     return false;
                 }
                 //=== 选择万还是亿

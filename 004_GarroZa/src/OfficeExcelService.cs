@@ -55,7 +55,7 @@ namespace GarroZa
                 // window opens.
                 if (backupRecords == null || backupRecords.Count < 1)
                 {
-                    System.Windows.MessageBox.Show("NoBackupHistories");
+                    System.Windows.Forms.MessageBox.Show("NoBackupHistories");
                     return;
                 }
                 else
