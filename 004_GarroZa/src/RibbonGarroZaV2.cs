@@ -456,7 +456,7 @@ namespace GarroZa
 
         private void MaskUserNameBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.MyThisAddin.MyExcelFuncs.UserNameMasking(EnumMaskUserNameType.None);
+            this.MyThisAddin.MyExcelFuncs.UserNameMasking(EnumMaskUserNameType.AskUserSelect);
         }
 
         private void UserNameAlignBtn_Click(object sender, RibbonControlEventArgs e)
