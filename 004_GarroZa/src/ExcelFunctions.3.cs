@@ -495,14 +495,14 @@ namespace GarroZa
                 switch (focusLightArgs.ShowStyle)
                 {
                     case EnumHighlightCellShowStyle.RowOnly:
-                        Target.EntireRow.Interior.Color = focusLightArgs.Color;
+                        Target.EntireRow.Interior.Color = System.Drawing.ColorTranslator.ToOle(focusLightArgs.Color);
                         break;
                     case EnumHighlightCellShowStyle.ColumnOnly:
-                        Target.EntireColumn.Interior.Color = focusLightArgs.Color;
+                        Target.EntireColumn.Interior.Color = System.Drawing.ColorTranslator.ToOle(focusLightArgs.Color);
                         break;
                     default:
-                        Target.EntireRow.Interior.Color = focusLightArgs.Color;
-                        Target.EntireColumn.Interior.Color = focusLightArgs.Color;
+                        Target.EntireRow.Interior.Color = System.Drawing.ColorTranslator.ToOle(focusLightArgs.Color);
+                        Target.EntireColumn.Interior.Color = System.Drawing.ColorTranslator.ToOle(focusLightArgs.Color);
                         break;
                 }
 
