@@ -1,6 +1,6 @@
 // Part of the in-memory Excel stand-in (Microsoft.Office.Interop.Excel): the fill of cells
-// (Interior) and conditional formats. Colours are the host's numbers, red + green*256 +
-// blue*65536.
+// (Interior), conditional formats and data validation lists. Colours are the host's numbers,
+// red + green*256 + blue*65536.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -129,5 +129,34 @@ namespace Microsoft.Office.Interop.Excel
         internal string Formula2 { get; }
         public Interior Interior { get; } = new Interior(null);
         public bool StopIfTrue { get; set; }
+    }
+
+    /// <summary>A range's data validation; the stand-in keeps list validation (xlValidateList) only.</summary>
+    public class Validation
+    {
+        private const int xlValidateList = 3;
+        private readonly Range _range;
+
+        internal Validation(Range range)
+        {
+            _range = range;
+        }
+
+        /// <summary>The first cell's list, its items separated by commas; null when it has none.</summary>
+        public string Formula1 => _range.FormatsOf("Validation").First() as string;
+
+        public void Add(object Type, object AlertStyle = null, object Operator = null, object Formula1 = null, object Formula2 = null)
+        {
+            if (Convert.ToInt32(Type) != xlValidateList)
+            {
+                throw new NotSupportedException("The stand-in keeps list validation only.");
+            }
+            _range.SetFormat("Validation", Convert.ToString(Formula1));
+        }
+
+        public void Delete()
+        {
+            _range.SetFormat("Validation", null);
+        }
     }
 }

@@ -271,6 +271,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Interior Interior => new Interior(this);
         public FormatConditions FormatConditions => new FormatConditions(this);
+        public Validation Validation => new Validation(this);
 
         /// <summary>Nothing the add-ins call merges cells, so no cell of the stand-in is merged.</summary>
         public dynamic MergeCells => false;
