@@ -36,7 +36,10 @@ namespace Microsoft.Office.Interop.Excel
             return workbook;
         }
 
-        /// <summary>Opens a workbook saved in the stand-in's text form; it becomes the active workbook.</summary>
+        /// <summary>
+        /// Opens a workbook saved in the stand-in's text form; it becomes the active workbook,
+        /// except an add-in workbook (.xlam, .xla), which opens hidden as in the host.
+        /// </summary>
         public Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null)
         {
             string path = Path.GetFullPath(Filename);
@@ -66,7 +69,10 @@ namespace Microsoft.Office.Interop.Excel
             workbook.ActiveSheetObject = workbook.SheetList[0];
             workbook.Saved = true;
             _items.Add(workbook);
-            workbook.Activate();
+            if (!new[] { ".xlam", ".xla" }.Contains(Path.GetExtension(path).ToLowerInvariant()))
+            {
+                workbook.Activate();
+            }
             return workbook;
         }
 
