@@ -1,8 +1,9 @@
 // Host example for the Excel add-in (004_GarroZa): it does the part of Excel and the VSTO runtime
 // and no more. It opens a workbook in the stand-in Excel (stubs/OfficeHost), creates the add-in's
 // ThisAddIn with it, runs its startup (which builds the ribbon), selects a range, clicks ribbon
-// controls by name, and prints the cells afterwards. Excel's input boxes read their answers from
-// standard input.
+// controls by name (an exception in a handler is printed and the host goes on), and prints the
+// cells afterwards: text, number format, fill colour and validation list. Excel's input boxes
+// read their answers from standard input.
 //
 // Usage: ExcelHost <workbook file> <range to select> <ribbon control name>...
 // The workbook file is the stand-in's text form: "#sheet Name" lines, then rows of tab-separated cells.
@@ -39,7 +40,15 @@ namespace ExcelHost
                     return 1;
                 }
                 Console.WriteLine("click " + name);
-                control.PerformClick();
+                try
+                {
+                    control.PerformClick();
+                }
+                catch (Exception ex)
+                {
+                    // Excel reports an exception in an add-in's handler and goes on.
+                    Console.WriteLine("error in " + name + ": " + ex);
+                }
                 // Excel goes on running while windows the add-in opened modelessly are open.
                 while (System.Windows.Forms.Application.OpenForms.Count > 0)
                 {
@@ -52,9 +61,12 @@ namespace ExcelHost
                 Console.WriteLine("#sheet " + sheet.Name);
                 foreach (Excel.Range cell in sheet.UsedRange.Cells)
                 {
-                    string text = cell.Text, format = cell.NumberFormat;
-                    if (text.Length > 0 || format != "General")
-                        Console.WriteLine(cell.Address[false, false] + "\t" + text + (format != "General" ? "\t[" + format + "]" : ""));
+                    string text = cell.Text, format = cell.NumberFormat, list = cell.Validation.Formula1;
+                    bool filled = cell.Interior.ColorIndex != (int)Excel.Constants.xlNone;
+                    if (text.Length > 0 || format != "General" || filled || list != null)
+                        Console.WriteLine(cell.Address[false, false] + "\t" + text + (format != "General" ? "\t[" + format + "]" : "")
+                            + (filled ? "\tfill " + System.Drawing.ColorTranslator.ToHtml(System.Drawing.ColorTranslator.FromOle((int)cell.Interior.Color)) : "")
+                            + (list != null ? "\tlist " + list : ""));
                 }
             }
             addIn.RunShutdown();
