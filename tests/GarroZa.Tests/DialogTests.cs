@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CyroTra;
 using GarroZa.WinFormUI;
@@ -111,26 +112,26 @@ namespace GarroZa.Tests
         }
 
         [Fact]
-        public void BackupManagerDeletesTheFileAndTheRecord()
+        public void AJobsBackupIsRestoredThroughTheBackupManager()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "GarroZaTests_" + Guid.NewGuid().ToString("N"));
+            // The add-in backs up only a workbook saved on a drive (a path with ':') or a share.
+            string dir = Path.Combine(Path.GetTempPath(), "GarroZaTests_" + Guid.NewGuid().ToString("N"), "C:");
             Directory.CreateDirectory(dir);
-            string workbookPath = Path.Combine(dir, "book.xlsx");
-            string backupPath = Path.Combine(dir, "excel_book_1.xlsx");
-            File.WriteAllText(backupPath, "copy");
-            _Ctx.AppDataDBHelper.SetBackupRecord(new BackupRecord
+            string workbookPath = Path.Combine(dir, "book.tsv");
+            File.WriteAllText(workbookPath, "13812345678\n");
+            Excel.Workbook workbook = _App.Workbooks.Open(workbookPath);
+            ((Excel.Worksheet)_App.ActiveSheet).Range["A1"].Select();
+            RibbonControl(_AddIn, "MaskPhoneBtn").PerformClick();
+
+            _AddIn.Chatpanel_BackupManagerBtnClicked(null, EventArgs.Empty);
+            using (var frm = Application.OpenForms.OfType<FrmBackupManager>().Single())
             {
-                Command = "test", ExecuteTime = DateTime.Now, FromPath = workbookPath, ToPath = backupPath
-            });
-            var records = _Ctx.AppDataDBHelper.GetBackupHistories(workbookPath, (int[])null);
-            using (var frm = new FrmBackupManager(_App, _Ctx, _RangeHelper, null, records))
-            {
-                frm.Show();
                 Find<ListView>(frm, "BackupLvw").Items[0].Selected = true;
-                Click(frm, "DeleteBtn");
+                Click(frm, "RestoreBtn");
             }
-            Assert.False(File.Exists(backupPath));
-            Assert.Empty(_Ctx.AppDataDBHelper.GetBackupHistories(workbookPath, (int[])null));
+            Assert.Equal("138****5678", (string)((Excel.Worksheet)workbook.Worksheets[1]).Range["A1"].Text);
+            Assert.NotSame(workbook, _App.ActiveWorkbook);
+            Assert.Equal("13812345678", (string)((Excel.Worksheet)_App.ActiveSheet).Range["A1"].Text);
         }
     }
 }
