@@ -89,8 +89,7 @@ namespace GarroZa.Tests
             Click("A1", "WanNumberFmtBtn", "1");
             Click("A2", "YuanNumberFmtBtn", "0");
             Click("A3", "M2NumberFmtBtn", "1");
-            Assert.Equal(" 0!.0,万", Format("A1"));
-            Assert.Equal(new[] { "12346元", "12345.7m²" }, new[] { Text("A2"), Text("A3") });
+            Assert.Equal(new[] { " 1.2万", "12346元", "12345.7m²" }, new[] { Text("A1"), Text("A2"), Text("A3") });
         }
 
         [Fact]

@@ -252,8 +252,9 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>
         /// The text a cell shows. Numbers go through the number format (codes the .NET format
-        /// string understands; bracketed parts such as colours or [DBNum1] are left out);
-        /// "General", "@" or an unreadable format show the number plainly.
+        /// string understands, Excel's escapes and fractions of a fixed denominator; bracketed
+        /// parts such as colours or [DBNum1] are left out); "General", "@" or an unreadable format
+        /// show the number plainly. Text goes through the format's text section.
         /// </summary>
         private static bool Meets(double d, string op, double n)
         {
@@ -285,13 +286,25 @@ namespace Microsoft.Office.Interop.Excel
                         {
                             // Sections with a condition such as [=1] or [>0] apply to the values
                             // that meet it; a value that meets none is shown as General.
-                            string[] sections = Regex.Split(format, @";(?=(?:[^""]*""[^""]*"")*[^""]*$)");
+                            string[] sections = Sections(format);
                             Match cond = null;
                             string section = sections.FirstOrDefault(sec => !(cond = Regex.Match(sec, @"^\[(<=|>=|<>|=|<|>)(-?[\d.]+)\]")).Success || Meets(d, cond.Groups[1].Value, double.Parse(cond.Groups[2].Value, CultureInfo.InvariantCulture)));
                             if (section != null || !sections.Any(sec => sec.StartsWith("[") && Regex.IsMatch(sec, @"^\[(<=|>=|<>|=|<|>)")))
                             {
                                 string net = Regex.Replace(section == null || !cond.Success ? format : section, @"\[[^\]]*\]|_.|\*.", "");
-                                return d.ToString(net, CultureInfo.InvariantCulture);
+                                // Excel's ! escapes a character as \ does; ' is a plain character.
+                                net = Regex.Replace(net, @"!(.)|'", m => "\\" + (m.Groups[1].Success ? m.Groups[1].Value : "'"));
+                                Match fraction = Regex.Match(net, @"^#*\?+/(\d+)$");
+                                if (fraction.Success)
+                                {
+                                    return Fraction(d, int.Parse(fraction.Groups[1].Value));
+                                }
+                                // G/通用格式 is General in Chinese; a format of one text section
+                                // shows numbers as General.
+                                if (net != "G/通用格式" && !(sections.Length == 1 && net.Contains("@")))
+                                {
+                                    return d.ToString(net, CultureInfo.InvariantCulture);
+                                }
                             }
                         }
                         catch (FormatException)
@@ -299,9 +312,25 @@ namespace Microsoft.Office.Interop.Excel
                         }
                     }
                     return Math.Abs(d) < 1e11 ? d.ToString("0.#########", CultureInfo.InvariantCulture) : d.ToString("0.#####E+00", CultureInfo.InvariantCulture);
+                case string text:
+                    // Text goes through the format's text section: the fourth, or the only one holding @.
+                    string[] parts = Sections(format);
+                    string textSection = parts.Length == 4 ? parts[3] : parts.Length == 1 && parts[0].Contains("@") ? parts[0] : null;
+                    return textSection == null ? text : Regex.Replace(textSection, @"""([^""]*)""|[!\\](.)|@|\[[^\]]*\]|_.|\*.",
+                        m => m.Value == "@" ? text : m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
                 default:
                     return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
+        }
+
+        private static string[] Sections(string format) => Regex.Split(format ?? "", @";(?=(?:[^""]*""[^""]*"")*[^""]*$)");
+
+        /// <summary>A number in whole units and sixteenths or another fixed denominator, as "12345 11/16".</summary>
+        private static string Fraction(double d, int denominator)
+        {
+            long parts = (long)Math.Round(Math.Abs(d) * denominator), whole = parts / denominator, numerator = parts % denominator;
+            string text = (whole > 0 || numerator == 0 ? whole.ToString() : "") + (numerator > 0 ? (whole > 0 ? " " : "") + numerator + "/" + denominator : "");
+            return (d < 0 ? "-" : "") + text;
         }
     }
 }
