@@ -132,6 +132,8 @@ namespace Microsoft.Office.Interop.Word
             var doc = new Document(_app, Path.GetFileName(path), path) { ReadOnly = !Range.IsMissing(ReadOnly) && Convert.ToBoolean(ReadOnly) };
             string text = System.Text.Encoding.UTF8.GetString(bytes).Replace("\r\n", "\n").TrimEnd('\n').Replace('\n', '\r');
             doc.Main.Insert(0, text);
+            // As in Word, an opened document has the cursor at its start.
+            doc.SelectionRange.SetRange(0, 0);
             doc.ResetHistory();
             return Register(doc, Range.IsMissing(Visible) || Convert.ToBoolean(Visible));
         }

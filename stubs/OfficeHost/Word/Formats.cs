@@ -179,7 +179,7 @@ namespace Microsoft.Office.Interop.Word
         }
 
         private protected override IEnumerable<int> Positions() =>
-            TargetRange.S.ParagraphSpans(TargetRange.Start, TargetRange.End).Select(p => p.end - 1);
+            TargetRange.S.ParagraphSpans(TargetRange.Start, TargetRange.End).Select(p => TargetRange.S.MarkAt(p.start));
 
         public WdParagraphAlignment Alignment { get => Get<WdParagraphAlignment>("P.Alignment"); set => Set("P.Alignment", value); }
         public float LineSpacing { get => Get<float>("P.LineSpacing"); set => Set("P.LineSpacing", value); }

@@ -267,7 +267,7 @@ namespace Microsoft.Office.Interop.Word
 
         internal Rows(int rows, int columns, Table table)
         {
-            _items = Enumerable.Range(0, rows).Select(r => new Row(columns, table)).ToList();
+            _items = Enumerable.Range(0, rows).Select(r => new Row(r, columns, table)).ToList();
         }
 
         public int Count => _items.Count;
@@ -276,9 +276,9 @@ namespace Microsoft.Office.Interop.Word
 
     public class Row
     {
-        internal Row(int columns, Table table)
+        internal Row(int row, int columns, Table table)
         {
-            Cells = new Cells(Enumerable.Range(0, columns).Select(c => new Cell(table.Range.Duplicate)).ToList());
+            Cells = new Cells(Enumerable.Range(0, columns).Select(c => new Cell(table, row * (columns + 1) + c)).ToList());
         }
 
         public Cells Cells { get; }
@@ -307,14 +307,32 @@ namespace Microsoft.Office.Interop.Word
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
+    /// <summary>The index-th cell of its table, counting each row's end as one (as the table's text does).</summary>
     public class Cell
     {
-        internal Cell(Range range)
+        private readonly Table _table;
+        private readonly int _index;
+
+        internal Cell(Table table, int index)
         {
-            Range = range;
+            _table = table;
+            _index = index;
         }
 
-        public Range Range { get; }
+        /// <summary>The cell's text with its end marks ("\r\a"), found in the table's text as it is now.</summary>
+        public Range Range
+        {
+            get
+            {
+                Range table = _table.Range;
+                int start = table.Start;
+                for (int i = 0; i < _index; i++)
+                {
+                    start = table.S.Text.ToString().IndexOf('\a', start) + 1;
+                }
+                return new Range(table.S, start, table.S.Text.ToString().IndexOf('\a', start) + 1);
+            }
+        }
     }
 
     public class Comments : IEnumerable

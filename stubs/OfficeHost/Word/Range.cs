@@ -128,7 +128,10 @@ namespace Microsoft.Office.Interop.Word
             S.Doc.SelectionRange.SetRange(StartPos, EndPos);
         }
 
-        /// <summary>Puts a copy of the text and its formats on the application's clipboard.</summary>
+        /// <summary>
+        /// Puts the text on the system clipboard, as Word does, and keeps a copy of it with its
+        /// formats, which Paste gives back while the clipboard still holds that text.
+        /// </summary>
         public void Copy()
         {
             var copy = new Story(S.Doc)
@@ -137,12 +140,22 @@ namespace Microsoft.Office.Interop.Word
                 Props = S.Props.GetRange(StartPos, EndPos - StartPos).Select(p => new Dictionary<string, object>(p)).Append(new Dictionary<string, object>()).ToList()
             };
             Application.Clipboard = new Range(copy, 0, EndPos - StartPos);
+            System.Windows.Forms.Clipboard.SetDataObject(Text.Replace("\r", "\r\n"), true);
         }
 
+        /// <summary>Pastes what the system clipboard holds (with its formats when Copy put it there).</summary>
         public void Paste()
         {
-            Range clip = Application.Clipboard ?? throw new System.Runtime.InteropServices.COMException("The clipboard is empty");
-            FormattedText = clip;
+            string text = System.Windows.Forms.Clipboard.GetText().Replace("\r\n", "\r").Replace('\n', '\r');
+            Range own = Application.Clipboard;
+            if (own != null && own.Text == text)
+            {
+                FormattedText = own;
+            }
+            else
+            {
+                Text = text.Length > 0 ? text : throw new System.Runtime.InteropServices.COMException("The clipboard is empty");
+            }
         }
 
         public void PasteAndFormat(WdRecoveryType Type) => Paste();
@@ -191,9 +204,9 @@ namespace Microsoft.Office.Interop.Word
                 }
                 return;
             }
-            foreach (var (_, end) in S.ParagraphSpans(StartPos, EndPos))
+            foreach (var (start, _) in S.ParagraphSpans(StartPos, EndPos))
             {
-                Dictionary<string, object> mark = S.Props[end - 1];
+                Dictionary<string, object> mark = S.Props[S.MarkAt(start)];
                 foreach (string key in mark.Keys.Where(k => k.StartsWith("P.")).ToList())
                 {
                     mark.Remove(key);
@@ -342,11 +355,11 @@ namespace Microsoft.Office.Interop.Word
 
         public void RemoveNumbers(object NumberType = null)
         {
-            foreach (var (_, end) in _range.S.ParagraphSpans(_range.Start, _range.End))
+            foreach (var (start, _) in _range.S.ParagraphSpans(_range.Start, _range.End))
             {
                 foreach (string key in new[] { "P.ListType", "P.ListString", "P.ListValue" })
                 {
-                    _range.S.Props[end - 1].Remove(key);
+                    _range.S.Props[_range.S.MarkAt(start)].Remove(key);
                 }
             }
         }

@@ -123,7 +123,10 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        /// <summary>The start and end (after the mark) of each paragraph touching [start, end).</summary>
+        /// <summary>
+        /// The start and end (after the mark) of each paragraph touching [start, end). A table
+        /// cell's or row's end mark (\a) ends the paragraph whose mark it follows.
+        /// </summary>
         internal IEnumerable<(int start, int end)> ParagraphSpans(int start, int end)
         {
             int from = 0;
@@ -133,11 +136,12 @@ namespace Microsoft.Office.Interop.Word
                 {
                     continue;
                 }
-                if (i + 1 > start && (from < end || (start == end && from <= start)))
+                int next = i + 1 < Text.Length && Text[i + 1] == '\a' ? i + 2 : i + 1;
+                if (next > start && (from < end || (start == end && from <= start)))
                 {
-                    yield return (from, i + 1);
+                    yield return (from, next);
                 }
-                from = i + 1;
+                from = next;
                 if (from >= end && from > start)
                 {
                     yield break;
