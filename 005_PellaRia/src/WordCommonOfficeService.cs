@@ -192,6 +192,12 @@ namespace PellaRia
                         CyroTra.DocLayouts.LayoutTemplateDef myLayoutTemplateDef = _MyWordFuncs.GetActiveDocLayoutTemplate();
                         if (myLayoutTemplateDef == null)
                         {
+                            // As on the layout page, an empty template store (a fresh install)
+                            // is first filled with the default templates.
+                            if (_MyWordFuncs.CountDocLayoutTemplates() < 1)
+                            {
+                                _MyWordFuncs.ResetDefaultLayoutTemplates();
+                            }
                             var templateId = _MyWordFuncs.GetLastLayoutTemplateId();
                             myLayoutTemplateDef = _MyWordFuncs.GetLayoutTemplate(templateId);
                         }

@@ -100,7 +100,7 @@ namespace CyroTra.DocLayouts
 
         public string GetLastLayoutTemplateId()
         {
-            return _AppCtx.IniOp.ReadString("AppSetting", "DocLayoutLastTemplateId", "");
+            return _AppCtx.IniOp.ReadString("AppSetting", "DocLayoutLastTemplateId", DefaultTemplateId);
         }
 
         public void SetLastLayoutTemplateId(string templateId)
@@ -138,7 +138,7 @@ namespace CyroTra.DocLayouts
                     NewDefaultRule("subtitle", "副标题", 16, false, "center", 0, ""),
                     NewDefaultRule("heading_default", "小标题", 16, true, "left", 0, ""),
                     NewDefaultRule("body_text", "正文", 12, false, "justify", 2, ""),
-                    NewDefaultRule("date_field", "日期", 12, false, "right", 0, @"^\d{4}年\d{1,2}月\d{1,2}日$"),
+                    NewDefaultRule("date_field", "日期", 12, false, "right", 0, @"^\d{4}年\d{1,2}月\d{1,2}日\r?$"),
                     NewDefaultRule("inline_image_field", "图片", 12, false, "center", 0, ""),
                 }
             };
