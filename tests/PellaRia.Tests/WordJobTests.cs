@@ -114,6 +114,26 @@ namespace PellaRia.Tests
         }
 
         [Fact]
+        public void QuoteToolReplacesEachCharacterOfThePairInTheWholeDocument()
+        {
+            Word.Document doc = Open("他说“你好”，又说“再见”。");
+            // The ribbon's double-to-single quotes button expects this function with these arguments.
+            Run(FUNCTION_ID.FUNC_Inside_Replace, ("find", "string", "“”"), ("replace", "string", "‘’"));
+            Assert.Equal("他说‘你好’，又说‘再见’。\r", doc.Content.Text);
+        }
+
+        [Fact]
+        public void DocumentReadingFunctionsPreInitHandsThePaneTheDocumentOrSelectionText()
+        {
+            Word.Document doc = Open("First", "Second");
+            doc.Paragraphs[2].Range.Select();
+            var funcs = new List<FunctionDefine> { new FunctionDefine { FuncId = FUNCTION_ID.GetActiveDocumentAllContent }, new FunctionDefine { FuncId = FUNCTION_ID.GetActiveDocumentSelectionContent } };
+
+            Assert.True(_AddIn.AppServiceProvider.OfficeService.PostChatOutputExecFuncsPreInit(funcs, out var results));
+            Assert.Equal(new[] { "First\rSecond", "Second" }, results.Select(r => ((string)r.Data).Trim()));
+        }
+
+        [Fact]
         public void BackgroundPictureIsThePictureTheAnswerNames()
         {
             Word.Document doc = Open("Text");

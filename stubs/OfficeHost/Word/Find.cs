@@ -38,8 +38,9 @@ namespace Microsoft.Office.Interop.Word
 
         /// <summary>
         /// Looks for the text in the range (to the story's end when the range is collapsed or Wrap
-        /// continues). Without Replace the range becomes the first match; with wdReplaceOne or
-        /// wdReplaceAll the matches are replaced and the range covers the last replacement.
+        /// continues). Without Replace the range becomes the first match; with wdReplaceOne the
+        /// match is replaced and the range covers the replacement; with wdReplaceAll every match
+        /// is replaced and the range keeps its extent, so the same Find can run again over it.
         /// </summary>
         public bool Execute(object FindText = null, object MatchCase = null, object MatchWholeWord = null, object MatchWildcards = null,
             object MatchSoundsLike = null, object MatchAllWordForms = null, object Forward = null, object Wrap = null, object Format = null,
@@ -59,6 +60,7 @@ namespace Microsoft.Office.Interop.Word
             Range range = _range();
             Story story = range.S;
             int from = range.Start, to = range.End > range.Start && this.Wrap == WdFindWrap.wdFindStop ? range.End : story.Length;
+            int start = range.Start, end = range.End;
             string pattern = Regex.Escape(Codes(Text));
             if (this.MatchWholeWord)
             {
@@ -98,11 +100,16 @@ namespace Microsoft.Office.Interop.Word
                     }
                 }
                 to += with.Length - m.Length;
+                end += m.Index < end ? with.Length - m.Length : 0;
                 at = range.End;
                 if (replace == WdReplace.wdReplaceOne)
                 {
                     break;
                 }
+            }
+            if (Found && replace == WdReplace.wdReplaceAll)
+            {
+                range.SetRange(start, end);
             }
             return Found;
         }
