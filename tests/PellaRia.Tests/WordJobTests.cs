@@ -218,7 +218,10 @@ namespace PellaRia.Tests
             Assert.Equal("Answer\rTwoText\r", doc.Content.Text);
         }
 
-        /// <summary>Fills in the file name of the next file dialog and opens it, as a user does.</summary>
+        /// <summary>
+        /// Opens the file in the next file dialog, as a user does: first its folder (Mono's dialog
+        /// starts in the folder it last used, which may be gone), then the file.
+        /// </summary>
         private static void AnswerFileDialog(string path)
         {
             var timer = new Timer { Interval = 200 };
@@ -231,8 +234,13 @@ namespace PellaRia.Tests
                 }
                 timer.Stop();
                 var all = Controls(dialog).ToList();
-                all.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                all.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                ComboBox name = all.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                Button open = all.OfType<Button>().First(b => b.Text == "Open");
+                foreach (string text in new[] { Path.GetDirectoryName(path), path })
+                {
+                    name.Text = text;
+                    open.PerformClick();
+                }
             };
             timer.Start();
         }

@@ -325,12 +325,13 @@ namespace Microsoft.Office.Interop.Word
             get
             {
                 Range table = _table.Range;
+                string text = table.S.Text.ToString();
                 int start = table.Start;
                 for (int i = 0; i < _index; i++)
                 {
-                    start = table.S.Text.ToString().IndexOf('\a', start) + 1;
+                    start = text.IndexOf('\a', start) + 1;
                 }
-                return new Range(table.S, start, table.S.Text.ToString().IndexOf('\a', start) + 1);
+                return new Range(table.S, start, text.IndexOf('\a', start) + 1);
             }
         }
     }
