@@ -5,6 +5,7 @@
 //   QR code or clicking the OAuth link would; /api/v1/login/token then hands out its token.
 // - The user info is kept per token.
 // - The conversation endpoints are answered in Conversations.cs.
+// - The worker config lists the Word ribbon's polish, proofread, translate and continue menu items.
 // - The models config offers the cloud model and the local platforms the settings page lists.
 // - Every VIP or paid right answers as not granted.
 using System;
@@ -110,7 +111,7 @@ namespace CloudService
                     Ok(ctx, new JObject { ["uid_show"] = uidShow });
                     break;
                 case "/api/v1/worker/config":
-                    Ok(ctx, new JObject { ["instruction_set"] = new JArray(), ["word_navfunc_items"] = new JObject(), ["deep_connect_reserved_token_size"] = 3072 });
+                    Ok(ctx, new JObject { ["instruction_set"] = new JArray(), ["word_navfunc_items"] = WordNavItems(), ["deep_connect_reserved_token_size"] = 3072 });
                     break;
                 case "/api/v1/vip/rights/cloud_apikey_accelerate":
                     Ok(ctx, new JObject { ["right_id"] = "CloudAPIKEYAccelerate", ["right_name"] = "Cloud API key accelerate", ["status"] = "UnActive", ["expiration_time"] = 0 });
@@ -203,6 +204,20 @@ namespace CloudService
                 ["3"] = Platform(3, "openai-compatible", "OpenAI compatible", "local-apikey", true, "chat-small", "chat-large"),
             };
             return new JObject { ["platforms"] = platforms, ["defaults"] = new JObject { ["1"] = "cloud-echo/echo-chat" } };
+        }
+
+        /// <summary>The Word nav menus' built-in items, under the keys OfficeWordService reads.</summary>
+        static JObject WordNavItems()
+        {
+            JArray Items(params string[] namesAndPrompts) => new JArray(Enumerable.Range(0, namesAndPrompts.Length / 2).Select(i =>
+                new JObject { ["name"] = namesAndPrompts[2 * i], ["custom_prompt"] = namesAndPrompts[2 * i + 1], ["func_type"] = "System" }));
+            return new JObject
+            {
+                ["word_nav_polish"] = Items("Formal", "Polish the text in a formal tone.", "Concise", "Polish the text and make it shorter.", "Fluent", "Polish the text so that it reads smoothly."),
+                ["word_nav_proofread"] = Items("Typos", "Proofread the text for typos.", "Grammar", "Proofread the text for grammar and punctuation."),
+                ["word_nav_translate"] = Items("To English", "Translate the text into English.", "To Chinese", "Translate the text into Chinese."),
+                ["word_nav_continue_writting"] = Items("One paragraph", "Continue the text with one paragraph.", "Two paragraphs", "Continue the text with two paragraphs."),
+            };
         }
 
         static JObject Platform(int id, string name, string title, string accessMethod, bool apiKeyRequired, params string[] models)

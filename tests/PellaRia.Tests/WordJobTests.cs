@@ -209,6 +209,20 @@ namespace PellaRia.Tests
         }
 
         [Fact]
+        public void ContinueMenuItemRequestCarriesItsFunctionAndTheSelection()
+        {
+            Word.Document doc = Open("First paragraph.", "Second paragraph.");
+            doc.Paragraphs[2].Range.Select();
+            // The pane sends a picked nav-menu item's prompt with the item's function id.
+            var inArgs = new ChatInputDataValidateInArgs { ChatInputText = "Continue the text with one paragraph.", RequestTokenSizeLimit = 4096, UserRequestFunctionId = FUNCTION_ID.FUNCTION_ID_1005_CONTINUE_WRITE };
+
+            Assert.True(_AddIn.AppServiceProvider.OfficeService.ChatInputDataValidate(inArgs, out ReqConversationModel req, out var outData), outData.ErrorMsg);
+            Assert.Equal(FUNCTION_ID.WriteParagraphContinue, req.FunctionId);
+            Assert.Equal("Second paragraph.", req.Content.Trim());
+            Assert.Equal("Continue the text with one paragraph.", req.Args["requirements"]);
+        }
+
+        [Fact]
         public void InsertIntoDocumentPastesTheAnswerFromTheClipboard()
         {
             Word.Document doc = Open("Text");
@@ -216,6 +230,24 @@ namespace PellaRia.Tests
             Clipboard.SetText("Answer\r\nTwo");
             _AddIn.AppServiceProvider.OfficeService.ExportContentToHost("Answer\r\nTwo");
             Assert.Equal("Answer\rTwoText\r", doc.Content.Text);
+        }
+
+        /// <summary>
+        /// The continuation answer's function builds the pane's WPF confirm card, which Mono cannot
+        /// load, so the insertion runs through the member it calls, with the answer's text as it
+        /// hands it on here (its "\n" is Environment.NewLine), and the card's cancel is the one
+        /// Undo its handler makes.
+        /// </summary>
+        [Fact]
+        public void ContinuationAddsItsLinesAsParagraphsAndCancelRemovesThem()
+        {
+            Word.Document doc = Open("第一段。");
+            var funcs = _AddIn.MyWordFuncs;
+            funcs.GetType().GetMethod("FuncArticleContinuation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(funcs, new object[] { "续写第一句。\n续写第二句。" });
+            Assert.Equal("第一段。\r续写第一句。\r续写第二句。\r", doc.Content.Text);
+
+            doc.Undo();
+            Assert.Equal("第一段。\r", doc.Content.Text);
         }
 
         /// <summary>

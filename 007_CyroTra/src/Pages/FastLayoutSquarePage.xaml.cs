@@ -40,6 +40,11 @@ namespace CyroTra.Pages
             {
                 var wordService = _ChatProvider.AppServicePv.OfficeService.WordService;
                 var templatesMgr = wordService.GetLayoutTemplatesManager();
+                // As on FastLayoutPageV2, an empty store (a fresh install) gets the defaults first.
+                if (templatesMgr.CountDocLayoutTemplates() == 0)
+                {
+                    templatesMgr.ResetDefaultLayoutTemplates();
+                }
                 var template = templatesMgr.GetLayoutTemplate(templateId as string)
                     ?? templatesMgr.GetLayoutTemplate(templatesMgr.GetDocLayoutTemplates().FirstOrDefault()?.TemplateId);
                 if (template != null)

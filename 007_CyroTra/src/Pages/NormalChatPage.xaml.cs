@@ -45,6 +45,10 @@ namespace CyroTra.Pages
         /// </summary>
         private FunctionDefine _MsgExpectFunction;
         private FUNCTION_ID _MsgFuncId;
+        /// <summary>
+        /// The function of the nav-menu item last picked: the next send asks the host for it.
+        /// </summary>
+        private FUNCTION_ID _MenuFuncId;
         private readonly FastLayoutPanelPageViewModel _PageVM = new FastLayoutPanelPageViewModel();
         private readonly ObservableCollection<OutputListItemViewModel> _OutputItems;
 
@@ -240,8 +244,10 @@ namespace CyroTra.Pages
                 var inArgs = new ChatInputDataValidateInArgs()
                 {
                     ChatInputText = chatText,
-                    RequestTokenSizeLimit = chatTextMaxLen
+                    RequestTokenSizeLimit = chatTextMaxLen,
+                    UserRequestFunctionId = _MenuFuncId
                 };
+                _MenuFuncId = FUNCTION_ID.None;
                 if (!_ChatProvider.AppServicePv.OfficeService.ChatInputDataValidate(inArgs, out var req, out var outData))
                 {
                     errMsg = string.IsNullOrEmpty(outData?.ErrorMsg) ? Properties.Resources.SubmitChatTextFailed : outData.ErrorMsg;
@@ -606,6 +612,13 @@ namespace CyroTra.Pages
                     return;
                 }
 
+                // A document-reading function asks the user, as on FastLayoutChatPage, before the
+                // document text goes out.
+                var docFunc = funcList.FirstOrDefault(f => f.FuncId == FUNCTION_ID.GetActiveDocumentAllContent || f.FuncId == FUNCTION_ID.GetActiveDocumentSelectionContent);
+                if (docFunc != null)
+                {
+                    funcList = new List<FunctionDefine> { docFunc };
+                }
                 var officeService = _ChatProvider.AppServicePv.OfficeService;
                 if (!officeService.PostChatOutputExecFuncsPreInit(funcList, out var preInits))
                 {
@@ -617,6 +630,11 @@ namespace CyroTra.Pages
                 if (failed != null)
                 {
                     ShowLocalSysErrorAsync(RespErrorCodeHelper.GetErrorString(failed.Code, failed.Message));
+                    return;
+                }
+                if (docFunc != null)
+                {
+                    AskReadDocument(docFunc.FuncId, preInits[0].Data?.ToString().Trim());
                     return;
                 }
 
@@ -654,6 +672,32 @@ namespace CyroTra.Pages
             {
                 _AppLogger.Error(ex, "post chat output exec funcs failed");
             }
+        }
+
+        /// <summary>
+        /// The allow-reading card: Allow sends the document text with the function id in this
+        /// conversation, Dismiss does nothing. Empty text ends with an error that quotes the
+        /// user's last question.
+        /// </summary>
+        private void AskReadDocument(FUNCTION_ID funcId, string docText)
+        {
+            string question = _OutputItems.LastOrDefault(x => x.Role == RoleType.User)?.RoleChatData?.ChatText ?? "";
+            if (string.IsNullOrEmpty(docText))
+            {
+                ShowLocalSysErrorAsync(string.Format(Properties.Resources.GetWordContentFailed, question));
+                return;
+            }
+            var card = new SysConfirmDlgDataViewModel()
+            {
+                ParentListViewModel = _OutputItems,
+                DlgId = $"{RoleMsgType.SysConfirmDlg}_{DateTime.Now:yyyyMMddHHmmssfff}",
+                Title = "",
+                Content = string.Format(Properties.Resources.ResourceManager.GetString($"FuncDesc_{(int)funcId}"), Common.GetRangeExcerptText(question, 15)),
+                LeftBtnVM = new SysInfoDlgButtonViewModel() { Content = Properties.Resources.DismisReading },
+                RightBtnVM = new SysInfoDlgButtonViewModel() { Content = Properties.Resources.AllowReading }
+            };
+            card.RightBtnVM.Click += (s, e) => SubmitConversationMessage(new ReqConversationModel() { FunctionId = funcId, Content = docText }, "");
+            AddSystemItemAsync(RoleMsgType.SysConfirmDlg, "", item => item.SysConfirmDlg = card);
         }
 
         private void ShowLocalSysErrorAsync(string text)
@@ -813,6 +857,7 @@ namespace CyroTra.Pages
             menu.MenuClick += (s, e) =>
             {
                 InputChatText.Text = e.NavFuncItemData.CustomPrompt;
+                _MenuFuncId = e.NavFuncItemData.FunctionId;
                 ChatInputSetFocus();
                 if (e.NavFuncItemData.AutoSendChat)
                 {

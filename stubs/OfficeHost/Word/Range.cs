@@ -43,6 +43,9 @@ namespace Microsoft.Office.Interop.Word
             EndPos = Math.Max(StartPos, Math.Min(End, S.Length));
         }
 
+        /// <summary>As in Word, "\r\n", "\n" and "\r" in text given to a range are paragraph marks.</summary>
+        private static string Marks(string text) => (text ?? "").Replace("\r\n", "\r").Replace('\n', '\r');
+
         /// <summary>Setting the text replaces the span, which then covers the new text.</summary>
         public string Text
         {
@@ -50,9 +53,10 @@ namespace Microsoft.Office.Interop.Word
             set
             {
                 int start = StartPos;
+                string text = Marks(value);
                 S.Remove(start, EndPos - start);
-                S.Insert(start, value ?? "");
-                SetRange(start, start + (value ?? "").Length);
+                S.Insert(start, text);
+                SetRange(start, start + text.Length);
             }
         }
 
@@ -72,10 +76,10 @@ namespace Microsoft.Office.Interop.Word
         }
 
         /// <summary>The range grows to hold the new text.</summary>
-        public void InsertAfter(string Text) => S.Insert(EndPos, Text);
+        public void InsertAfter(string Text) => S.Insert(EndPos, Marks(Text));
 
         /// <summary>The range grows to hold the new text.</summary>
-        public void InsertBefore(string Text) => S.Insert(StartPos, Text);
+        public void InsertBefore(string Text) => S.Insert(StartPos, Marks(Text));
 
         public void InsertParagraphAfter() => InsertAfter("\r");
 
@@ -146,7 +150,7 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>Pastes what the system clipboard holds (with its formats when Copy put it there).</summary>
         public void Paste()
         {
-            string text = System.Windows.Forms.Clipboard.GetText().Replace("\r\n", "\r").Replace('\n', '\r');
+            string text = Marks(System.Windows.Forms.Clipboard.GetText());
             Range own = Application.Clipboard;
             if (own != null && own.Text == text)
             {
