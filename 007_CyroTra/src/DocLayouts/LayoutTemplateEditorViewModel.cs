@@ -21,54 +21,12 @@ namespace CyroTra.DocLayouts
         public SignatureInfoViewModel Signature { get; set; }
         public ObservableCollection<TemplatedStyleRuleViewModel> StyleRules { get; set; }
 
-        private string _Id { get; set; }
-        public string Id
-        {
-            get
-            {
-                return this._Id;
-            }
-            set
-            {
-                if (this._Id != value)
-                {
-                    this._Id = value;
-                    this.OnPropertyChanged("Id");
-                }
-            }
-        }
-        private string _Name { get; set; }
-        public string Name
-        {
-            get
-            {
-                return this._Name;
-            }
-            set
-            {
-                if (this._Name != value)
-                {
-                    this._Name = value;
-                    this.OnPropertyChanged("Name");
-                }
-            }
-        }
-        private string _Description { get; set; }
-        public string Description
-        {
-            get
-            {
-                return this._Description;
-            }
-            set
-            {
-                if (this._Description != value)
-                {
-                    this._Description = value;
-                    this.OnPropertyChanged("Description");
-                }
-            }
-        }
+        private string _Id;
+        public string Id { get => _Id; set => SetField(ref _Id, value); }
+        private string _Name;
+        public string Name { get => _Name; set => SetField(ref _Name, value); }
+        private string _Description;
+        public string Description { get => _Description; set => SetField(ref _Description, value); }
     }
 
     /// <summary>
@@ -76,102 +34,18 @@ namespace CyroTra.DocLayouts
     /// </summary>
     public class TemplatedPageMarginViewModel : MyNotifyPropertyChanged
     {
-        private bool _AllowConfig { get; set; }
-        public bool AllowConfig
-        {
-            get
-            {
-                return this._AllowConfig;
-            }
-            set
-            {
-                if (this._AllowConfig != value)
-                {
-                    this._AllowConfig = value;
-                    this.OnPropertyChanged("AllowConfig");
-                }
-            }
-        }
-        private bool _Enabled { get; set; }
-        public bool Enabled
-        {
-            get
-            {
-                return this._Enabled;
-            }
-            set
-            {
-                if (this._Enabled != value)
-                {
-                    this._Enabled = value;
-                    this.OnPropertyChanged("Enabled");
-                }
-            }
-        }
-        private float _Left { get; set; }
-        public float Left
-        {
-            get
-            {
-                return this._Left;
-            }
-            set
-            {
-                if (this._Left != value)
-                {
-                    this._Left = value;
-                    this.OnPropertyChanged("Left");
-                }
-            }
-        }
-        private float _Top { get; set; }
-        public float Top
-        {
-            get
-            {
-                return this._Top;
-            }
-            set
-            {
-                if (this._Top != value)
-                {
-                    this._Top = value;
-                    this.OnPropertyChanged("Top");
-                }
-            }
-        }
-        private float _Right { get; set; }
-        public float Right
-        {
-            get
-            {
-                return this._Right;
-            }
-            set
-            {
-                if (this._Right != value)
-                {
-                    this._Right = value;
-                    this.OnPropertyChanged("Right");
-                }
-            }
-        }
-        private float _Bottom { get; set; }
-        public float Bottom
-        {
-            get
-            {
-                return this._Bottom;
-            }
-            set
-            {
-                if (this._Bottom != value)
-                {
-                    this._Bottom = value;
-                    this.OnPropertyChanged("Bottom");
-                }
-            }
-        }
+        private bool _AllowConfig;
+        public bool AllowConfig { get => _AllowConfig; set => SetField(ref _AllowConfig, value); }
+        private bool _Enabled;
+        public bool Enabled { get => _Enabled; set => SetField(ref _Enabled, value); }
+        private float _Left;
+        public float Left { get => _Left; set => SetField(ref _Left, value); }
+        private float _Top;
+        public float Top { get => _Top; set => SetField(ref _Top, value); }
+        private float _Right;
+        public float Right { get => _Right; set => SetField(ref _Right, value); }
+        private float _Bottom;
+        public float Bottom { get => _Bottom; set => SetField(ref _Bottom, value); }
     }
 
     /// <summary>
@@ -179,38 +53,10 @@ namespace CyroTra.DocLayouts
     /// </summary>
     public class PageRowCol2228LimitViewModel : MyNotifyPropertyChanged
     {
-        private bool _AllowConfig { get; set; }
-        public bool AllowConfig
-        {
-            get
-            {
-                return this._AllowConfig;
-            }
-            set
-            {
-                if (this._AllowConfig != value)
-                {
-                    this._AllowConfig = value;
-                    this.OnPropertyChanged("AllowConfig");
-                }
-            }
-        }
-        private bool _Enabled { get; set; }
-        public bool Enabled
-        {
-            get
-            {
-                return this._Enabled;
-            }
-            set
-            {
-                if (this._Enabled != value)
-                {
-                    this._Enabled = value;
-                    this.OnPropertyChanged("Enabled");
-                }
-            }
-        }
+        private bool _AllowConfig;
+        public bool AllowConfig { get => _AllowConfig; set => SetField(ref _AllowConfig, value); }
+        private bool _Enabled;
+        public bool Enabled { get => _Enabled; set => SetField(ref _Enabled, value); }
     }
 
     /// <summary>
@@ -218,85 +64,15 @@ namespace CyroTra.DocLayouts
     /// </summary>
     public class SignatureInfoViewModel : MyNotifyPropertyChanged
     {
-        private bool _AllowConfig { get; set; }
-        public bool AllowConfig
-        {
-            get
-            {
-                return this._AllowConfig;
-            }
-            set
-            {
-                if (this._AllowConfig != value)
-                {
-                    this._AllowConfig = value;
-                    this.OnPropertyChanged("AllowConfig");
-                }
-            }
-        }
-        private bool _Enabled { get; set; }
-        public bool Enabled
-        {
-            get
-            {
-                return this._Enabled;
-            }
-            set
-            {
-                if (this._Enabled != value)
-                {
-                    this._Enabled = value;
-                    this.OnPropertyChanged("Enabled");
-                }
-            }
-        }
-        private string _ImagePath { get; set; }
-        public string ImagePath
-        {
-            get
-            {
-                return this._ImagePath;
-            }
-            set
-            {
-                if (this._ImagePath != value)
-                {
-                    this._ImagePath = value;
-                    this.OnPropertyChanged("ImagePath");
-                }
-            }
-        }
-        private float _Width { get; set; }
-        public float Width
-        {
-            get
-            {
-                return this._Width;
-            }
-            set
-            {
-                if (this._Width != value)
-                {
-                    this._Width = value;
-                    this.OnPropertyChanged("Width");
-                }
-            }
-        }
-        private float _Height { get; set; }
-        public float Height
-        {
-            get
-            {
-                return this._Height;
-            }
-            set
-            {
-                if (this._Height != value)
-                {
-                    this._Height = value;
-                    this.OnPropertyChanged("Height");
-                }
-            }
-        }
+        private bool _AllowConfig;
+        public bool AllowConfig { get => _AllowConfig; set => SetField(ref _AllowConfig, value); }
+        private bool _Enabled;
+        public bool Enabled { get => _Enabled; set => SetField(ref _Enabled, value); }
+        private string _ImagePath;
+        public string ImagePath { get => _ImagePath; set => SetField(ref _ImagePath, value); }
+        private float _Width;
+        public float Width { get => _Width; set => SetField(ref _Width, value); }
+        private float _Height;
+        public float Height { get => _Height; set => SetField(ref _Height, value); }
     }
 }
