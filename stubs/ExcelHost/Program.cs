@@ -31,30 +31,9 @@ namespace ExcelHost
             var ribbon = (RibbonBase)addIn.Ribbons.Single();
 
             ((Excel.Worksheet)app.ActiveSheet).Range[args[1]].Select();
-            foreach (string name in args.Skip(2))
+            if (!RibbonClicks.Run(ribbon, args.Skip(2)))
             {
-                RibbonControl control = ribbon.FindControl(name);
-                if (control == null)
-                {
-                    Console.Error.WriteLine("no ribbon control named " + name);
-                    return 1;
-                }
-                Console.WriteLine("click " + name);
-                try
-                {
-                    control.PerformClick();
-                }
-                catch (Exception ex)
-                {
-                    // Excel reports an exception in an add-in's handler and goes on.
-                    Console.WriteLine("error in " + name + ": " + ex);
-                }
-                // Excel goes on running while windows the add-in opened modelessly are open.
-                while (System.Windows.Forms.Application.OpenForms.Count > 0)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(20);
-                }
+                return 1;
             }
             foreach (Excel.Worksheet sheet in app.ActiveWorkbook.Worksheets)
             {

@@ -32,29 +32,9 @@ namespace WordHost
 
             int[] span = args[1].Split('-').Select(int.Parse).ToArray();
             doc.Range(span[0], span[1]).Select();
-            foreach (string name in args.Skip(2))
+            if (!RibbonClicks.Run(ribbon, args.Skip(2)))
             {
-                RibbonControl control = ribbon.FindControl(name);
-                if (control == null)
-                {
-                    Console.Error.WriteLine("no ribbon control named " + name);
-                    return 1;
-                }
-                Console.WriteLine("click " + name);
-                try
-                {
-                    control.PerformClick();
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex);
-                }
-                // Word goes on running while windows the add-in opened modelessly are open.
-                while (System.Windows.Forms.Application.OpenForms.Count > 0)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(20);
-                }
+                return 1;
             }
             doc = app.ActiveDocument;
             Console.WriteLine("#document " + doc.FullName + ", selection " + app.Selection.Start + "-" + app.Selection.End);
