@@ -84,7 +84,9 @@ namespace InitOfficeAIApp
                         continue;
                     }
 
-                    Common.SetFileFullControl(fileFullPath);//设置文件完整控制权限
+                    var fileSecurity = file.GetAccessControl();
+                    fileSecurity.AddAccessRule(new FileSystemAccessRule(sid, rights, accessControlType));
+                    file.SetAccessControl(fileSecurity);//设置文件访问权限
                 }
 
             }
