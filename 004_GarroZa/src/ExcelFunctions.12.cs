@@ -173,7 +173,7 @@ namespace GarroZa
                 // The previous-range record is reset before any cell is written.
                 SaveLastRangeData("");
                 //遍历选区单元格
-                for (int i = 1; i <= srcRangeObject.Cells.Count; i++)
+                for (int i = 1; i <= srcRangeObject.Rows.Count; i++)
                 {
                     for (int j = 1; j <= srcRangeObject.Columns.Count; j++)
                     {
@@ -186,7 +186,7 @@ namespace GarroZa
                             try
                             {
                                 decimal money = Convert.ToDecimal(cellValue);
-                                targetRangeObject.Cells[i, j].Value2 = NumberToChineseMoney.Convert(money);
+                                targetRangeObject.Cells[(i - 1) * srcRangeObject.Columns.Count + j, 1].Value2 = NumberToChineseMoney.Convert(money);
                             }
                             catch
                             {

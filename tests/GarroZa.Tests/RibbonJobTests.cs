@@ -93,6 +93,14 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void ChineseMoneyOfTwoColumnsFillsOneResultColumn()
+        {
+            _Sheet.Range["A1:B1"].Value = new object[,] { { 1, 2 } };
+            Click("A1:B1", "ConvertToChineseMoneyBtn", "C1");
+            Assert.Equal(new[] { "壹元整", "贰元整", "" }, new[] { Text("C1"), Text("C2"), Text("D1") });
+        }
+
+        [Fact]
         public void PhoneNumbersAreSplitOrMaskedAndOtherTextIsKept()
         {
             _Sheet.Range["A1:A3"].Value = new object[,] { { "13812345678" }, { "13912345678" }, { "abc" } };
