@@ -134,6 +134,11 @@ namespace GarroZa
                         }
                     }
                 }
+                else
+                {
+                    _AppLogger.Information("insert vba code failed, can not execute function call.");
+                    return funcResult;
+                }
 
 
                 SysInfoExDlgData sysInfoData = new SysInfoExDlgData()
