@@ -219,11 +219,11 @@ namespace GarroZa
                                 // Keeps only the fractional part as text, e.g. 12.75 becomes
                                 // "0.75". A value with no '.' in its string form is left as it is.
                                 case EnumRoundingMode.RoundStripInt:
-                                    string strVal = number.ToString();
+                                    string strVal = number.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                     int dec = strVal.IndexOf('.');
                                     if (dec > 0)
                                     {
-                                        strVal = "0." + strVal.Substring(dec + 1);
+                                        strVal = (number < 0 ? "-0." : "0.") + strVal.Substring(dec + 1);
                                         selection.Cells[i, j].Value = strVal;
                                     }
                                     break;

@@ -110,6 +110,14 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void StripIntegerKeepsTheSignOfTheFraction()
+        {
+            _Sheet.Range["A1"].Value = -12.75;
+            Click("A1", "RoundStripIntBtn");
+            Assert.Equal("-0.75", Text("A1"));
+        }
+
+        [Fact]
         public void MaskNamesAsksWhichPartToHideAndAnOtherAnswerChangesNothing()
         {
             _Sheet.Range["A1:A2"].Value = new object[,] { { "张三" }, { "欧阳娜娜" } };
