@@ -118,11 +118,10 @@ namespace GarroZa
         {
             try
             {
-                //clear cache
-                _SheetHeaders.Clear();
-
                 Worksheet worksheet = excelApp.ActiveSheet;
                 string sheetName = worksheet.Name;
+                //clear cache of this sheet
+                _SheetHeaders.Remove(sheetName);
                 Range sheetRange = worksheet.UsedRange;
                 int rows = worksheet.UsedRange.Rows.Count;
                 if (rows < 2)
@@ -1024,12 +1023,10 @@ namespace GarroZa
             try
             {
                 Worksheet curSheet = inputRange.Worksheet;
-                int sheetTotalRowCount = curSheet.UsedRange.Rows.Count;
+                int sheetTotalRowCount = curSheet.UsedRange.Row + curSheet.UsedRange.Rows.Count - 1;
                 foreach (string colItem in columnList)
                 {
-                    // The scan stops at row UsedRange.Rows.Count. That count is measured from the
-                    // top of the used range, not from row 1, so when the used range starts lower,
-                    // the bottom rows can fall outside the scan.
+                    // The scan stops at the last row of the used range, counted from row 1.
                     Range rangeCheck = curSheet.Range[colItem + "1", colItem + sheetTotalRowCount.ToString()];
                     //跳过合并的起始单元格
                     int tmpStartRowIndex = 1;

@@ -58,6 +58,14 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void AWholeColumnSelectionReachesDataBelowTheTop()
+        {
+            _Sheet.Range["A3:A4"].Value = new object[,] { { 1 }, { 2 } };
+            Click("A:A", "NumberMulBtn", "3");
+            Assert.Equal(new[] { "3", "6" }, new[] { Text("A3"), Text("A4") });
+        }
+
+        [Fact]
         public void RoundingWritesChangedNumbersWithTheTypedDecimalsAndKeepsOthers()
         {
             _Sheet.Range["A1:A3"].Value = new object[,] { { 2.341 }, { 1.5 }, { "x" } };
