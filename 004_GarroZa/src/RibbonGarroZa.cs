@@ -69,7 +69,7 @@ namespace GarroZa
             {
                 _AppLogger?.Error(e, "InitRibbon error");
             }
-            _AppLogger.Debug("Ribbon1 is loaded");
+            _AppLogger?.Debug("Ribbon1 is loaded");
         }
 
         /// <summary>
@@ -526,7 +526,8 @@ namespace GarroZa
                 // Random.Next has an exclusive upper bound, so `number` is 1 to 4 and the keys
                 // looked up are FuncWhatCanIDoTip1 to FuncWhatCanIDoTip4.
                 var number = rd.Next(1, 5);
-                _AddinLangMgr.GetStr($"FuncWhatCanIDoTip{number}");
+                var tip = _AddinLangMgr.GetStr($"FuncWhatCanIDoTip{number}");
+                MessageBox.Show(tip, _AddinLangMgr.GetStr("AppTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
             }
             catch (Exception ex)
