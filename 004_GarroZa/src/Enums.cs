@@ -206,6 +206,10 @@ namespace GarroZa
         /// <summary>
         /// 截取整数舍入方式
         /// </summary>
-        RoundStripInt
+        RoundStripInt,
+        /// <summary>
+        /// 四舍五入舍入方式
+        /// </summary>
+        RoundHalfUp
     }
 }

@@ -127,6 +127,9 @@ namespace GarroZa
                     case EnumRoundingMode.RoundBankers:
                         title = Properties.Resources.RoundBankers;
                         break;
+                    case EnumRoundingMode.RoundHalfUp:
+                        title = Properties.Resources.RoundHalfUp;
+                        break;
                 }
                 if (decimals == 0)
                 {
@@ -209,6 +212,9 @@ namespace GarroZa
                                     break;
                                 case EnumRoundingMode.RoundBankers:
                                     val = RoundingMethods.RoundBankers(number, decimals);
+                                    break;
+                                case EnumRoundingMode.RoundHalfUp:
+                                    val = RoundingMethods.RoundHalfUp(number, decimals);
                                     break;
                                 // Writes the whole number at once, so the shared write below is
                                 // skipped for this mode.

@@ -366,12 +366,12 @@ namespace GarroZa
         }
 
         /// <summary>
-        /// The split button's main face rounds half-even to 0 decimal places. This is the same
-        /// EnumRoundingMode value family as the Bankers entry, but a separate member.
+        /// The split button's main face rounds half-up to 0 decimal places, as its label says.
+        /// Half-even rounding is offered separately by the Bankers entry.
         /// </summary>
         private void RoundSplitBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.MyThisAddin.MyExcelFuncs.Rounding(EnumRoundingMode.RoundHalfEven, 0);
+            this.MyThisAddin.MyExcelFuncs.Rounding(EnumRoundingMode.RoundHalfUp, 0);
         }
 
         private void RoundUpBtn_Click(object sender, RibbonControlEventArgs e)

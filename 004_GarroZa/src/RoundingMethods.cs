@@ -13,6 +13,11 @@ namespace GarroZa
             return Math.Round(value, decimals, MidpointRounding.ToEven);
         }
 
+        public static double RoundHalfUp(double value, int decimals)
+        {
+            return Math.Round(value, decimals, MidpointRounding.AwayFromZero);
+        }
+
         public static double RoundUp(double value, int decimals)
         {
             double multiplier = Math.Pow(10, decimals);

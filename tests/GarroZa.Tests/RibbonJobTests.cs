@@ -79,6 +79,14 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void RoundSplitButtonRoundsHalfUp()
+        {
+            _Sheet.Range["A1:A2"].Value = new object[,] { { 2.5 }, { -0.5 } };
+            Click("A1:A2", "RoundSplitBtn", "0");
+            Assert.Equal(new object[] { 3.0, -1.0 }, new[] { _Sheet.Range["A1"].Value2, _Sheet.Range["A2"].Value2 });
+        }
+
+        [Fact]
         public void NumberFormatsTakeTheTypedPartOrTheFixedFormat()
         {
             Click("A1", "PrefixNumberFmtBtn", "No.");
