@@ -40,13 +40,13 @@ public class SpotlightForm : Form
 
             int spotlightLeft = (int)excelWindow.PointsToScreenPixelsX(spotlightRange.Left);
             int spotlightTop = (int)excelWindow.PointsToScreenPixelsY(spotlightRange.Top);
-            int spotlightWidth = (int)spotlightRange.Width;
-            int spotlightHeight = (int)spotlightRange.Height;
+            int spotlightWidth = (int)excelWindow.PointsToScreenPixelsX((int)((double)spotlightRange.Left + (double)spotlightRange.Width)) - spotlightLeft;
+            int spotlightHeight = (int)excelWindow.PointsToScreenPixelsY((int)((double)spotlightRange.Top + (double)spotlightRange.Height)) - spotlightTop;
 
             int worksheetLeft = (int)excelWindow.PointsToScreenPixelsX(worksheetUsedRange.Left);
             int worksheetTop = (int)excelWindow.PointsToScreenPixelsY(worksheetUsedRange.Top);
-            int worksheetWidth = (int)worksheetUsedRange.Width;
-            int worksheetHeight = (int)worksheetUsedRange.Height;
+            int worksheetWidth = (int)excelWindow.PointsToScreenPixelsX((int)((double)worksheetUsedRange.Left + (double)worksheetUsedRange.Width)) - worksheetLeft;
+            int worksheetHeight = (int)excelWindow.PointsToScreenPixelsY((int)((double)worksheetUsedRange.Top + (double)worksheetUsedRange.Height)) - worksheetTop;
 
             // Alpha 128 halves the yellow again, on top of the form's 0.5 opacity.
             using (SolidBrush spotlightBrush = new SolidBrush(Color.FromArgb(128, Color.Yellow)))
