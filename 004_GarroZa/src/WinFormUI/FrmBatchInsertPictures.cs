@@ -211,7 +211,10 @@ namespace GarroZa.WinFormUI
                 Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
                 // 批量插入图片
-                ProcessBatchInsertPictures(_DlgCtx);
+                if (!ProcessBatchInsertPictures(_DlgCtx))
+                {
+                    return;
+                }
 
                 // 调用后处理事件, 用于后续处理
                 _DlgCtx.OnPostProcessEvent(this, null);
@@ -306,7 +309,7 @@ namespace GarroZa.WinFormUI
                 destRange = destRange.Resize[picturePathList.Count, 1];
                 // 计算图片标注所在的区域
                 Microsoft.Office.Interop.Excel.Range annotationRange = null;
-                if (dlgCtx.InsertPosition == EnumInsertPicturePosition.LeftCell)
+                if (dlgCtx.ShowAnnotation && dlgCtx.InsertPosition == EnumInsertPicturePosition.LeftCell)
                 {
                     // This covers the same rows, shifted one column, so annotation row i + 1 lines
                     // up with picture row i + 1.
