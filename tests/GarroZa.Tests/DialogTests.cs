@@ -112,6 +112,21 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void RemovingEveryCharacterInPlaceEmptiesTheCell()
+        {
+            _Sheet.Range["A1"].Value = "abc";
+            _Sheet.Range["A1"].Select();
+            using (var frm = new FrmExtractRemover(_App, _Ctx, _RangeHelper, _AddIn.MyExcelFuncs, new ExtractRemoverDlgContext()))
+            {
+                frm.Show();
+                Find<ComboBox>(frm, "OperationCbx").SelectedIndex = 1;
+                SetRange(frm, "DstSelectRangeCtl", "A1");
+                Click(frm, "button1");
+            }
+            Assert.Equal("", (string)_Sheet.Range["A1"].Text);
+        }
+
+        [Fact]
         public void AJobsBackupIsRestoredThroughTheBackupManager()
         {
             // The add-in backs up only a workbook saved on a drive (a path with ':') or a share.

@@ -178,6 +178,7 @@ namespace GarroZa.WinFormUI
                     // Sets the flag so the next confirm takes the source from the control instead
                     // of the rejected context value.
                     SrcSelectRangePanel.Visible = true;
+                    SrcSelectRangePanel.Enabled = true;
                     _NeedFillSrcRange = true;
                     SrcSelectRangeCtl.FocusInputRange();
                     MessageBox.Show(Resources.IvalidSourceRange);
@@ -227,7 +228,7 @@ namespace GarroZa.WinFormUI
                         {
                             string convertedValue = ExcelCommon.ExtractRemoveText(cellValue, _DlgCtx.Operation,
                                 _DlgCtx.Options);
-                            if (!string.IsNullOrEmpty(convertedValue))
+                            convertedValue = convertedValue ?? string.Empty;
                             {
                                 try
                                 {
@@ -247,7 +248,8 @@ namespace GarroZa.WinFormUI
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                _AppLogger.Error(ex, "extract/remove failed");
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -268,7 +270,7 @@ namespace GarroZa.WinFormUI
                 }
 
                 // 初始化范围选择控件
-                SrcSelectRangePanel.Enabled = false;
+                SrcSelectRangePanel.Enabled = string.IsNullOrEmpty(_DlgCtx.SourceRange);
                 // Starts from the context's source. Only a rejected source on confirm turns this
                 // flag on.
                 _NeedFillSrcRange = false;
