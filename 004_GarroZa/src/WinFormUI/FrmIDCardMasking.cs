@@ -89,6 +89,8 @@ namespace GarroZa.WinFormUI
             catch(Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                _AppLogger?.Error(ex, "ID card masking failed");
+                MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
