@@ -16,12 +16,14 @@ namespace CyroTra.DocLayouts
         // 获取当前系统的 DPI
         public static double GetDpi()
         {
-            // Scales the work-area width by the virtual-screen width, so this is 96 only when
-            // those two widths are equal. On multi-monitor setups the result drops, for example
-            // 1920 of 3840 gives 48. dpiY is computed but not returned.
-            double dpiX = (System.Windows.SystemParameters.WorkArea.Width * 96d) / System.Windows.SystemParameters.VirtualScreenWidth;
-            double dpiY = (System.Windows.SystemParameters.WorkArea.Height * 96d) / System.Windows.SystemParameters.VirtualScreenHeight;
-            return dpiX;  // 大多数情况下宽度 DPI 相关
+            // Reads the screen DPI from a Graphics object for the null window handle.
+            // dpiY is computed but not returned.
+            using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+            {
+                double dpiX = g.DpiX;
+                double dpiY = g.DpiY;
+                return dpiX;  // 大多数情况下宽度 DPI 相关
+            }
         }
 
         /// <summary>
