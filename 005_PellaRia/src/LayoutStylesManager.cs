@@ -219,12 +219,12 @@ namespace PellaRia
                 if (doc == null || layoutTemplate == null)
                     return false;
 
-                // A rule matches a style only when the prefix plus the rule name equals the
+                // A rule matches a style only when the name from GetStyleNameAndType equals the
                 // style's local name exactly. Styles with no matching rule are skipped, and the
                 // method still returns true.
                 foreach (Style style in doc.Styles)
                 {
-                    LayoutStyleRule? rule = layoutTemplate.StyleRules.Find(i => (StyleNamePrefix + i.Name) == style.NameLocal);
+                    LayoutStyleRule? rule = layoutTemplate.StyleRules.Find(i => GetStyleNameAndType(i).Item1 == style.NameLocal);
                     if (rule != null)
                     {
                         RefreshTemplateStyle(ref rule, style);
@@ -354,6 +354,7 @@ namespace PellaRia
                     RefreshDocumentStyle(style, rule);
 
                 }
+                result = true;
 
             }
             catch (Exception ex)
