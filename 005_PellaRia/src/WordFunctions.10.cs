@@ -359,6 +359,7 @@ namespace PellaRia
                 };
                 dialogInfo.ConfirmBtnVM.Click += ArticleOptimizationDlgV0_ConfirmBtnClick;
                 callResult.InteractionWindow = dialogInfo;
+                result = true;
             }
             catch (Exception ex)
             {
@@ -554,6 +555,7 @@ namespace PellaRia
                 result = FuncTranslate(newSegmentValue, out EnumApplyRangeMode rangeMode);
                 if (result)
                 {
+                    callResult.Code = RespErrorCode.ReplaceCurrentAnswer;
                     // 构建处理请求
                     var dialogInfo = new SysConfirmDlgDataViewModel
                     {
