@@ -51,11 +51,11 @@ namespace PellaRia
                 if (flag2)
                 {
                     // Each picture becomes a floating shape in order to rotate it, so the
-                    // InlineShapes collection shrinks while this loop walks it. Editing the
-                    // collection during enumeration is part of how this behaves.
-                    foreach (object obj in activeDocument.InlineShapes)
+                    // InlineShapes collection shrinks while this loop walks it. Walking it from
+                    // the end keeps the indices of the pictures still to visit valid.
+                    for (int i = activeDocument.InlineShapes.Count; i >= 1; i--)
                     {
-                        InlineShape inlineShape = (InlineShape)obj;
+                        InlineShape inlineShape = activeDocument.InlineShapes[i];
                         bool flag3 = inlineShape.Type == WdInlineShapeType.wdInlineShapePicture;
                         if (flag3)
                         {

@@ -387,6 +387,7 @@ namespace Microsoft.Office.Interop.Word
             .Where(s => s.Range.S == _range.S && s.Range.Start >= _range.Start && s.Range.Start < Math.Max(_range.End, _range.Start + 1)).ToList();
 
         public int Count => Items.Count;
+        public InlineShape this[int Index] => Items[Index - 1];
 
         /// <summary>Puts the picture in the text (as the character 1, as the host's text shows it) at its natural size.</summary>
         public InlineShape AddPicture(string FileName, object LinkToFile = null, object SaveWithDocument = null, object Range = null)
