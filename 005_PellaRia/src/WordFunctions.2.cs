@@ -139,8 +139,8 @@ namespace PellaRia
                 activeDocument = Globals.ThisAddIn.Application?.ActiveDocument;
                 if (activeDocument != null)
                 {
-                    activeDocument.GrammarChecked = enable;
-                    activeDocument.SpellingChecked = enable;
+                    activeDocument.GrammarChecked = !enable;
+                    activeDocument.SpellingChecked = !enable;
                     activeDocument.ShowGrammaticalErrors = enable;
                     activeDocument.ShowSpellingErrors = enable;
 
@@ -191,8 +191,8 @@ namespace PellaRia
         }
 
         /// <summary>
-        /// Writing each link's own text back over its range replaces the field with plain text, so
-        /// the link is removed and the visible words stay.
+        /// Deleting each hyperlink replaces the field with plain text, so the link is removed and
+        /// the visible words stay.
         /// </summary>
         public bool RemoveAutoFormatHyperLinks()
         {
@@ -202,15 +202,13 @@ namespace PellaRia
             try
             {
                 // Returns true when no document is open. Only the document is released; the link
-                // and range objects made in the loop are not.
+                // objects made in the loop are not.
                 document = Globals.ThisAddIn.Application?.ActiveDocument;
                 if (document != null)
                 {
-                    foreach (Hyperlink? link in document.Hyperlinks)
+                    for (int i = document.Hyperlinks.Count; i >= 1; i--)
                     {
-                        Range? range = link.Range;
-                        var text = range.Text;
-                        range.Text = text;
+                        document.Hyperlinks[i].Delete();
                     }
                 }
 
@@ -255,7 +253,7 @@ namespace PellaRia
 
         /// <summary>
         /// Deletes every paragraph whose text is empty or only whitespace, which includes a bare
-        /// paragraph mark. The deletes happen while the same Paragraphs collection is being walked.
+        /// paragraph mark.
         /// </summary>
         public bool RemoveExtraBlankLines()
         {
@@ -270,10 +268,11 @@ namespace PellaRia
                 // 遍历文档的每个段落
                 if (document != null)
                 {
-                    // Each deletion changes the collection during the walk, so the result depends
-                    // on how Word enumerates it after the change.
-                    foreach (Paragraph? paragraph in document.Paragraphs)
+                    // The walk goes from the last paragraph back, so a deletion does not shift the
+                    // paragraphs still to be checked.
+                    for (int i = document.Paragraphs.Count; i >= 1; i--)
                     {
+                        Paragraph paragraph = document.Paragraphs[i];
                         // 检查段落是否为空白
                         if (string.IsNullOrWhiteSpace(paragraph.Range.Text))
                         {
@@ -333,18 +332,18 @@ namespace PellaRia
                 // inserts nothing and still returns true.
                 if (position == 0)
                 {
-                    // InsertBreak on the table's range is the same call for every position.
-                    // Whether it lands before the table comes from Word's handling of that range.
-                    currentSelection.Tables[tabindex].Range.InsertBreak(Microsoft.Office.Interop.Word.WdBreakType.wdColumnBreak);
+                    // The table's range is collapsed to its start before each break, for every
+                    // position, so the table itself is kept.
+                    InsertColumnBreakAtStart(currentSelection.Tables[tabindex].Range);
                 }
                 else if (position == 1)
                 {
-                    currentSelection.Tables[tabindex].Range.InsertBreak(Microsoft.Office.Interop.Word.WdBreakType.wdColumnBreak);
+                    InsertColumnBreakAtStart(currentSelection.Tables[tabindex].Range);
                 }
                 else if (position == 2)
                 {
-                    currentSelection.Tables[tabindex].Range.InsertBreak(Microsoft.Office.Interop.Word.WdBreakType.wdColumnBreak);
-                    currentSelection.Tables[tabindex].Range.InsertBreak(Microsoft.Office.Interop.Word.WdBreakType.wdColumnBreak);
+                    InsertColumnBreakAtStart(currentSelection.Tables[tabindex].Range);
+                    InsertColumnBreakAtStart(currentSelection.Tables[tabindex].Range);
                 }
 
                 ret = true;
@@ -359,6 +358,12 @@ namespace PellaRia
             }
 
             return ret;
+        }
+
+        private static void InsertColumnBreakAtStart(Range range)
+        {
+            range.Collapse(WdCollapseDirection.wdCollapseStart);
+            range.InsertBreak(Microsoft.Office.Interop.Word.WdBreakType.wdColumnBreak);
         }
 
         /// <summary>
@@ -824,9 +829,8 @@ namespace PellaRia
         }
 
         /// <summary>
-        /// Fits the tables to the window width. Selection.Tables is normally not null even when
-        /// empty, so the whole-document fallback may never be used and no table changes when the
-        /// selection has none.
+        /// Fits the tables to the window width. When the selection touches no table, every table
+        /// in the document is fitted instead.
         /// </summary>
         public bool TablesAutoDocument()
         {
@@ -842,7 +846,8 @@ namespace PellaRia
                 var activeDocument = Globals.ThisAddIn.Application.ActiveDocument;
                 if (activeDocument != null)
                 {
-                    var tables = (activeDocument.Application?.Selection?.Tables ?? activeDocument.Tables);
+                    var selectionTables = activeDocument.Application?.Selection?.Tables;
+                    var tables = (selectionTables != null && selectionTables.Count > 0) ? selectionTables : activeDocument.Tables;
                     foreach (Microsoft.Office.Interop.Word.Table table in tables)
                     {
                         table.AutoFitBehavior(WdAutoFitBehavior.wdAutoFitWindow);
@@ -940,8 +945,8 @@ namespace PellaRia
         }
 
         /// <summary>
-        /// The headingLevel argument is not used, and ret is never set, so the method always
-        /// returns false.
+        /// Applies the style for headingLevel as SetPragraphHeadingStyle maps it, and returns
+        /// whether that succeeded.
         /// </summary>
         public bool SetHeadingStyle(int headingLevel)
         {
@@ -952,7 +957,7 @@ namespace PellaRia
                 {
                     // Only the first paragraph of the selection is restyled.
                     Microsoft.Office.Interop.Word.Paragraph currentParagraph = _thisWordApp.Selection.Paragraphs[1];
-                    currentParagraph.set_Style(WdBuiltinStyle.wdStyleHeading1);
+                    ret = SetPragraphHeadingStyle(currentParagraph.Range, headingLevel);
                 }
             }
             catch (Exception ex)
@@ -1060,8 +1065,8 @@ namespace PellaRia
 
         /// <summary>
         /// Defaults to 5 rows and 3 columns. A value of zero or less is ignored. A value that
-        /// cannot be converted throws, and the method returns false. callResult is never changed
-        /// from the unsupported-args code.
+        /// cannot be converted throws, and the method returns false. callResult is set to OK only
+        /// when the insert succeeds.
         /// </summary>
         private bool InvokeInsertTable(Dictionary<string, FuncArgFields>? args, out FuncCallResultModel callResult)
         {
@@ -1097,6 +1102,10 @@ namespace PellaRia
                 }
 
                 ret = InsertTable(rows, cols);
+                if (ret)
+                {
+                    callResult.Code = RespErrorCode.OK;
+                }
             }
             catch (Exception ex)
             {
@@ -1107,8 +1116,7 @@ namespace PellaRia
         }
 
         /// <summary>
-        /// Arguments are ignored. callResult keeps the unsupported-args code even when the undo
-        /// succeeds.
+        /// Arguments are ignored. callResult is set to OK only when the undo succeeds.
         /// </summary>
         private bool InvokeDocumentUndo(Dictionary<string, FuncArgFields>? args, out FuncCallResultModel callResult)
         {
@@ -1121,6 +1129,10 @@ namespace PellaRia
             try
             {
                 ret = DocumentUndo();
+                if (ret)
+                {
+                    callResult.Code = RespErrorCode.OK;
+                }
             }
             catch (Exception ex)
             {

@@ -114,6 +114,19 @@ namespace PellaRia.Tests
         }
 
         [Fact]
+        public void ColumnBreakGoesBeforeTheTableAndKeepsIt()
+        {
+            Word.Document doc = Open("Before", "", "After");
+            Word.Table table = doc.Tables.Add(doc.Paragraphs[2].Range, 1, 1);
+            table.Cell(1, 1).Range.InsertBefore("Cell");
+            table.Cell(1, 1).Range.Select();
+
+            Run(FUNCTION_ID.IDS_TIP_FUNC_INSERTCOLUMNBREAK);
+
+            Assert.Equal("Before\r\u000ECell\r\a\r\aAfter\r", doc.Content.Text);
+        }
+
+        [Fact]
         public void QuoteToolReplacesEachCharacterOfThePairInTheWholeDocument()
         {
             Word.Document doc = Open("他说“你好”，又说“再见”。");

@@ -362,7 +362,12 @@ namespace Microsoft.Office.Interop.Word
 
     public class Hyperlinks : IEnumerable
     {
-        public IEnumerator GetEnumerator() => Enumerable.Empty<Hyperlink>().GetEnumerator();
+        private readonly List<Hyperlink> _items = new List<Hyperlink>();
+
+        public int Count => _items.Count;
+        public Hyperlink this[int Index] => _items[Index - 1];
+
+        public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
     public class Hyperlink
@@ -371,7 +376,10 @@ namespace Microsoft.Office.Interop.Word
         {
         }
 
-        public Range Range { get; }
+        /// <summary>Removes the link; its text stays.</summary>
+        public void Delete()
+        {
+        }
     }
 
     public class InlineShapes : IEnumerable
