@@ -74,7 +74,7 @@ namespace PellaRia
                             // in ApplyArticleLayoutResult.
                             layoutDataRowIndex++;
 
-                            if (result.ContainsKey(i))
+                            if (result.ContainsKey(layoutDataRowIndex))
                             {
                                 continue;
                             }
@@ -207,12 +207,11 @@ namespace PellaRia
                     tempData[item.ParagraphIndex] = stylematched;
                 }
                                 
-                // When at least one item is new, result becomes layoutData itself, so the caller's
-                // dictionary is changed in place. When none is new, the fresh empty dictionary is
-                // returned instead.
+                // result becomes layoutData itself, so the caller's dictionary is changed in place
+                // when at least one item is new.
+                result = layoutData;
                 if (tempData?.Count > 0)
                 {
-                    result = layoutData;
                     foreach (KeyValuePair<int, DocumentLayoutDataInfo> item in tempData)
                     {
                         result[item.Key] = item.Value;
@@ -269,11 +268,11 @@ namespace PellaRia
                     tempData[item.ParagraphIndex] = stylematched;
                 }
                
+                // result aliases layoutData here, so the added headings also appear in the
+                // dictionary the caller passed in.
+                result = layoutData;
                 if (tempData?.Count > 0)
                 {
-                    // result aliases layoutData here, so the added headings also appear in the
-                    // dictionary the caller passed in.
-                    result = layoutData;
                     foreach (KeyValuePair<int, DocumentLayoutDataInfo> item in tempData)
                     {
                         result[item.Key] = item.Value;
@@ -653,6 +652,7 @@ namespace PellaRia
             try
             {
                 List<LayoutStyleRule> characterStylesRuleList = template.GetStyleRuleList("character");
+                int textStartIndex = paragraph.Range.FormattedText.Text.Length - formattedRangeText.Length;
                 foreach (LayoutStyleRule rule in characterStylesRuleList)
                 {
                     // Rules not scoped to matchRuleId are skipped entirely. A null id matches only
@@ -670,11 +670,12 @@ namespace PellaRia
                                     int index = formattedRangeText.IndexOf(value);
                                     if (index != -1)
                                     {
-                                        // The offset in the trimmed text is added to the paragraph
-                                        // start. For example, with Start = 100, value "ABC" at
-                                        // index 4 gives the range 104 to 107, clamped to the
+                                        // The offset in the trimmed text plus the trimmed leading
+                                        // whitespace is added to the paragraph start. For example,
+                                        // with Start = 100 and no leading whitespace, value "ABC"
+                                        // at index 4 gives the range 104 to 107, clamped to the
                                         // paragraph end.
-                                        int startIndex = paragraph.Range.Start + index;
+                                        int startIndex = paragraph.Range.Start + textStartIndex + index;
                                         int endIndex = startIndex + value.Length;
                                         // 确保不超出段落范围
                                         endIndex = Math.Min(endIndex, paragraph.Range.End);
@@ -695,7 +696,7 @@ namespace PellaRia
                                         int index = formattedRangeText.IndexOf(value);
                                         if (index != -1)
                                         {
-                                            int startIndex = paragraph.Range.Start + index;
+                                            int startIndex = paragraph.Range.Start + textStartIndex + index;
                                             int endIndex = startIndex + value.Length;
                                             // 确保不超出段落范围
                                             endIndex = Math.Min(endIndex, paragraph.Range.End);
@@ -717,7 +718,7 @@ namespace PellaRia
                             MatchCollection matches = regex.Matches(formattedRangeText);
                             foreach (Match m in matches)
                             {
-                                int startIndex = paragraph.Range.Start + m.Index;
+                                int startIndex = paragraph.Range.Start + textStartIndex + m.Index;
                                 int endIndex = startIndex + m.Length;
                                 // 确保不超出段落范围
                                 endIndex = Math.Min(endIndex, paragraph.Range.End);
