@@ -48,6 +48,7 @@ namespace PellaRia
                             if (docShape.TextFrame.HasText != 0)
                             {
                                 string body = docShape.TextFrame.TextRange.Text.Trim();
+                                bool shapeDeleted = false;
                                 if (!string.IsNullOrEmpty(body))
                                 {
                                     foreach (LayoutStyleRule domainRule in domainRules)
@@ -68,7 +69,11 @@ namespace PellaRia
                                                     // The rule loop goes on after the delete and tests
                                                     // the remaining rules against the body string it has
                                                     // already read, so one shape can fill several rules.
-                                                    docShape.Delete();
+                                                    if (!shapeDeleted)
+                                                    {
+                                                        docShape.Delete();
+                                                        shapeDeleted = true;
+                                                    }
                                                 }
                                             }
                                         }
