@@ -77,7 +77,7 @@ namespace PellaRia
                 }
             }
 
-            Random rnd = new Random();
+            Random rnd = new Random(Guid.NewGuid().GetHashCode());
             // The id is the time to the millisecond plus a random number from 10000 to 99998,
             // because the upper bound of Next is exclusive.
             string temporaryDate = DateTime.Now.ToString("yyyyMMddHHmmssfff");
@@ -155,7 +155,7 @@ namespace PellaRia
 
             // The file is opened read-only (third argument) and not visible (twelfth argument), so
             // the template is never changed.
-            doc = _thisWordApp.Documents.Open(dotFile,
+            doc = wordApp.Documents.Open(dotFile,
                         Type.Missing, true, Type.Missing, Type.Missing,
                         Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                         Type.Missing, Type.Missing, false, Type.Missing,
@@ -279,7 +279,9 @@ namespace PellaRia
                 {
                     // Every leading bullet character, space and tab is removed together, so "• -
                     // item" becomes "item".
-                    paragraph.Range.Text = paragraphText.TrimStart(new char[] { '•', '-', '*', ' ', '\t' });
+                    Microsoft.Office.Interop.Word.Range textRange = paragraph.Range.Duplicate;
+                    textRange.End = textRange.End - 1;
+                    textRange.Text = paragraphText.TrimStart(new char[] { '•', '-', '*', ' ', '\t' });
                 }
             }
         }
@@ -754,7 +756,10 @@ namespace PellaRia
                         case "+":
                             // Characters starts at 1, so inserting after Characters[p] puts the
                             // new text at zero-based offset p.
-                            paragraphRange.Characters[adjustedPosition].InsertAfter(diff.DiffText);
+                            if (adjustedPosition == 0)
+                                paragraphRange.InsertBefore(diff.DiffText);
+                            else
+                                paragraphRange.Characters[adjustedPosition].InsertAfter(diff.DiffText);
 
                             // A duplicate is moved so that paragraphRange itself keeps its bounds
                             // for the later diffs.
