@@ -112,7 +112,10 @@ namespace PellaRia
                         case "+":
                             // Characters is 1-based, so the text goes after the character at
                             // insertPos; with insertPos 3 it follows the third character.
-                            paragraphRange.Characters[insertPos].InsertAfter(table.DiffText);
+                            if (insertPos == 0)
+                                paragraphRange.Characters[1].InsertBefore(table.DiffText);
+                            else
+                                paragraphRange.Characters[insertPos].InsertAfter(table.DiffText);
                             break;
                         case "-":
                             editRange = paragraphRange.Duplicate;
@@ -278,12 +281,18 @@ namespace PellaRia
                                 // try to overwrite the original paragraph range ...
                                 try
                                 {
-                                    // If Find fails, the whole paragraph range is overwritten,
-                                    // which also replaces its paragraph mark; any error here is
-                                    // ignored.
+                                    // If Find fails, the paragraph range is overwritten up to,
+                                    // but not including, its paragraph mark; any error here is
+                                    // logged.
+                                    var rangeText = range.Text;
+                                    if (rangeText != null && rangeText.EndsWith("\r"))
+                                        range.End -= 1;
                                     range.Text = optText;
                                 }
-                                catch { }
+                                catch (Exception ex2)
+                                {
+                                    _AppLogger.Error(ex2, "overwrite paragraph text failed.");
+                                }
                             }
                             // 恢复段落格式
                             try
@@ -329,8 +338,8 @@ namespace PellaRia
                                 lastRange = lastPara.Range;
                                 if (lastRange != null)
                                 {
-                                    // 将插入范围定位到最后一个原段落之后
-                                    lastRange.Collapse(WdCollapseDirection.wdCollapseEnd);
+                                    // 将插入范围定位到最后一个原段落的段落标记之前
+                                    lastRange.SetRange(lastRange.End - 1, lastRange.End - 1);
 
                                     // Each pass adds a paragraph mark, moves past it and sets the
                                     // next chunk's text, so extra chunks land in their original
@@ -502,9 +511,9 @@ namespace PellaRia
                         {
                             try
                             {
-                                // The new text takes the formatted text of the character just
+                                // The new text takes the font of the character just
                                 // before it; a failure leaves the plain inserted text.
-                                newRange.FormattedText = refRange.FormattedText;
+                                newRange.Font = refRange.Font;
                             }
                             catch { }
                         }

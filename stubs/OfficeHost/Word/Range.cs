@@ -181,7 +181,8 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        public Font Font => new Font(this);
+        /// <summary>Setting it copies another font's settings to the range's characters.</summary>
+        public Font Font { get => new Font(this); set => new Font(this).CopyFrom(value); }
         public ParagraphFormat ParagraphFormat => new ParagraphFormat(this);
         public Paragraphs Paragraphs => new Paragraphs(S, S.ParagraphSpans(StartPos, EndPos).ToList());
         public Characters Characters => new Characters(this);
