@@ -277,12 +277,13 @@ namespace PellaRia
                                             // the bound that the check above tested.
                                             doc.Range(spanBegin + shapsInselection, spanBegin + shapsInselection + deleteLength).Text = "";
                                         }
-                                        // The shift counts for both "+" and "-" items and for any
-                                        // other DiffType. Example: adding 5 characters and
-                                        // deleting 2 moves every later paragraph by 3. The diff
+                                        // The shift counts added characters only, because tracked
+                                        // deletions keep their characters in the document.
+                                        // Example: adding 5 characters and deleting 2 moves every
+                                        // later paragraph by 5. The diff
                                         // positions inside one paragraph are used as given and are
                                         // not moved by this shift.
-                                        paraShift += addLength - deleteLength;
+                                        paraShift += addLength;
                                     }
                                 }
                                 // 更新段落累计增减
