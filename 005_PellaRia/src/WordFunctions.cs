@@ -247,14 +247,14 @@ namespace PellaRia
                 if (position >= 0 && position <= paragraphRange.Text.Length)
                 {
                     Range insertRange = paragraphRange.Duplicate;
-                    // Range.Characters is 1-based, so position is used here as a 1-based index.
-                    // Position 0 passes the outer check but fails the indexer and ends in the
-                    // catch.
+                    // Position is a 0-based offset from the paragraph start, as in
+                    // DeleteTextAtPosition.
                     if (insertRange.Characters.Count >= position)
                     {
-                        // Setting the text of a single character replaces that character rather
-                        // than inserting before it.
-                        insertRange.Characters[position].Text = textToInsert;
+                        // A collapsed range at the offset receives the text, so it is inserted
+                        // before the character there.
+                        insertRange.SetRange(paragraphRange.Start + position, paragraphRange.Start + position);
+                        insertRange.Text = textToInsert;
                         isSuccessful = true;
                     }
                 }
@@ -291,11 +291,12 @@ namespace PellaRia
                 {
                     int length = oldText.Length;
                     Range replaceRange = paragraphRange.Duplicate;
-                    // Only the first character at position is replaced by all of newText; the
-                    // length check just makes sure oldText would fit from that point.
+                    // The span of oldText's length from position is replaced by newText; the
+                    // length check makes sure oldText fits from that point.
                     if (replaceRange.Characters.Count >= position + length)
                     {
-                        replaceRange.Characters[position].Text = newText;
+                        replaceRange.SetRange(paragraphRange.Start + position, paragraphRange.Start + position + length);
+                        replaceRange.Text = newText;
                         newRange = paragraphRange;
                         isSuccessful = true;
                     }
@@ -568,7 +569,7 @@ namespace PellaRia
                 if (startIndex == -1)
                 {
                     //get last not empty paragraph index
-                    for (int i = doc.Paragraphs.Count - 1; i >= 0; i--)
+                    for (int i = doc.Paragraphs.Count; i >= 1; i--)
                     {
                         if (!string.IsNullOrEmpty(doc.Paragraphs[i].Range.Text.Trim()))
                         {
