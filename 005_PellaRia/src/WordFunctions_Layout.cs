@@ -636,7 +636,7 @@ namespace PellaRia
                 // the application-wide Selection.
                 dotDoc.Activate();
 
-                foreach (Microsoft.Office.Interop.Word.Field field in dotDoc.Fields)
+                foreach (Microsoft.Office.Interop.Word.Field field in dotDoc.Fields.Cast<Microsoft.Office.Interop.Word.Field>().ToList())
                 {
                     // 检查域是否包含REF域
                     //REF 主题词1 \* MERGEFORMAT
