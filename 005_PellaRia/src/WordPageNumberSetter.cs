@@ -168,7 +168,8 @@ namespace PellaRia
                 // 设置偶数页对齐方式
                 WdParagraphAlignment evenAlignment = alignment == WdPageNumberAlignment.wdAlignPageNumberRight ?
                                                     WdParagraphAlignment.wdAlignParagraphLeft : 
-                                                    WdParagraphAlignment.wdAlignParagraphRight;
+                                                    (alignment == WdPageNumberAlignment.wdAlignPageNumberLeft ?
+                                                    WdParagraphAlignment.wdAlignParagraphRight : wordAlignment);
                 
                 // Word collections are 1-based, so the index runs from 1 through Count inclusive.
                 for (int sectionIndex = 1; sectionIndex <= sections.Count; sectionIndex++)
@@ -278,8 +279,10 @@ namespace PellaRia
                 foreach (HeaderFooter header in section.Headers)
                 {
                     // 删除PAGE和NUMPAGES域
-                    foreach (Field field in header.Range.Fields)
+                    Fields headerFields = header.Range.Fields;
+                    for (int i = headerFields.Count; i >= 1; i--)
                     {
+                        Field field = headerFields[i];
                         if (field.Type == WdFieldType.wdFieldPage || 
                             field.Type == WdFieldType.wdFieldNumPages)
                         {
@@ -316,8 +319,10 @@ namespace PellaRia
                 foreach (HeaderFooter footer in section.Footers)
                 {
                     // 删除PAGE和NUMPAGES域
-                    foreach (Field field in footer.Range.Fields)
+                    Fields footerFields = footer.Range.Fields;
+                    for (int i = footerFields.Count; i >= 1; i--)
                     {
+                        Field field = footerFields[i];
                         if (field.Type == WdFieldType.wdFieldPage || 
                             field.Type == WdFieldType.wdFieldNumPages)
                         {

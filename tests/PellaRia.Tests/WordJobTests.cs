@@ -190,6 +190,22 @@ namespace PellaRia.Tests
         }
 
         [Fact]
+        public void PageNumbersReplaceTheHeadersOldNumbersAndStayCenteredOnEvenPages()
+        {
+            Word.Document doc = Open("Text");
+            Word.Section section = doc.Sections[1];
+            Word.Range header = section.Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range;
+            header.Text = "1/1";
+            header.Fields.Add(header.Characters[1], Word.WdFieldType.wdFieldPage);
+            header.Fields.Add(header.Characters[3], Word.WdFieldType.wdFieldNumPages);
+
+            ApplyLayout(t => t.PageNumber.Show = t.PageNumber.OddEven = true);
+
+            Assert.Equal(0, section.Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Fields.Count);
+            Assert.Equal(Word.WdParagraphAlignment.wdAlignParagraphCenter, section.Footers[Word.WdHeaderFooterIndex.wdHeaderFooterEvenPages].Range.ParagraphFormat.Alignment);
+        }
+
+        [Fact]
         public void LayoutWithATemplateFileBacksUpTheDocumentAndTheManagerRestoresIt()
         {
             Word.Document doc = Open("Title", "Body");

@@ -105,9 +105,10 @@ namespace Microsoft.Office.Interop.Word
         }
 
         private List<Field> Items => _range.S.Doc.FieldList
-            .Where(f => f.Result.S == _range.S && f.Result.Start >= _range.Start && f.Result.End <= _range.End).ToList();
+            .Where(f => f.Result.S == _range.S && f.Result.Start >= _range.Start && f.Result.End <= _range.End).OrderBy(f => f.Result.Start).ToList();
 
         public int Count => Items.Count;
+        public Field this[int Index] => Items[Index - 1];
 
         /// <summary>
         /// Puts a field where the range is; its result (a page number or the page count: the
@@ -123,7 +124,17 @@ namespace Microsoft.Office.Interop.Word
             return field;
         }
 
-        public IEnumerator GetEnumerator() => Items.GetEnumerator();
+        /// <summary>
+        /// Walks the fields by index, as the host does: deleting the current field moves the next
+        /// one to its index, so the walk skips that one.
+        /// </summary>
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 1; i <= Count; i++)
+            {
+                yield return this[i];
+            }
+        }
     }
 
     public class Field
