@@ -159,13 +159,13 @@ namespace OfficeAddInstaller
                     }
 
                     // The value name is followed by its type and then the data, so the path is
-                    // whatever comes after "REG_SZ", trimmed.
+                    // the rest of the line after "REG_SZ", trimmed.
                     int index = str_reg.IndexOf(subStr) + subStr.Length;
                     string path = str_reg.Substring(index).Trim();
 
                     subStr = "REG_SZ";
                     index = path.IndexOf(subStr) + subStr.Length;
-                    string subPath = path.Substring(index).Trim();
+                    string subPath = path.Substring(index).Trim().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)[0].Trim();
                     // A parsed path that does not point to an existing file yields null, as does
                     // any exception.
                     if (File.Exists(subPath))
