@@ -78,10 +78,9 @@ namespace CyroTra
                 return true;
             // Only a cache file whose write time is earlier than the recorded one counts as
             // expired by time; a newer file on disk stays valid if size and CRC32 match. If info
-            // could not be read, fileInfo is null and the size check throws
-            // NullReferenceException, which this method does not catch.
+            // could not be read, the cache is reported as expired.
             var (getInfoRet, fileInfo) = GetCacheFileInfo(fileName);
-            if ((getInfoRet && fileInfo.LastModifiedTime < existingCacheInfo.LastModifiedTime)
+            if (!getInfoRet || fileInfo.LastModifiedTime < existingCacheInfo.LastModifiedTime
                 || fileInfo.FileSize != existingCacheInfo.FileSize
                 || fileInfo.FileCRC32 != existingCacheInfo.FileCRC32
                 )
