@@ -95,8 +95,8 @@ namespace CyroTra.ChatUI
     {
         private readonly FontStyleAwareControl _FontStyleAwareControl;
         /// <summary>
-        /// -1 means the count has not been taken yet. Once computed it is never reset, so later
-        /// changes to MenuList or to DataContext do not update it.
+        /// -1 means the count has not been taken yet. It is reset and recomputed on each call, so
+        /// later changes to MenuList or to DataContext are reflected.
         /// </summary>
         int _UserPromptCount = -1;
         public FlowNavFunctionMenu()
@@ -111,6 +111,7 @@ namespace CyroTra.ChatUI
         /// <returns>The count of user prompt navigation items.</returns>
         int GetUserPromptNavItemsCount()
         {
+            _UserPromptCount = -1;
             if (_UserPromptCount == -1)
             {
                 int cnt = 0;
@@ -127,8 +128,7 @@ namespace CyroTra.ChatUI
                         }
                     }
                 }
-                // When there is no view model, 0 is cached, and that 0 stays even if a DataContext
-                // is set later.
+                // When there is no view model, the count is 0 until a DataContext is set.
                 _UserPromptCount = cnt;
             }
             return _UserPromptCount;
