@@ -214,9 +214,9 @@ namespace CyroTra.Controls
                     try
                     {
                         Uri parsedUri = new Uri(_MainVM.ChatCompletionFullUrl);
-                        // Authority holds only host and port, so this endpoint has no scheme,
-                        // unlike the base URL that comes from a check.
-                        endpoint = parsedUri.Authority;
+                        // The scheme, host and port form the endpoint, like the base URL that
+                        // comes from a check.
+                        endpoint = parsedUri.GetLeftPart(UriPartial.Authority);
                         apiPath = parsedUri.PathAndQuery;
                     }
                     catch (Exception exp)
