@@ -199,9 +199,9 @@ namespace CyroTra.Controls
 
         private static string GenerateSeparator(int colCount)
         {
-            // Each column adds three dashes. For 5 columns that is 16 dashes between the outer
-            // pipes: "|----------------|".
-            string seg = new string('-', colCount * 3 + 1);
+            // Each column gets its own three-dash segment. For 5 columns that is
+            // "|---|---|---|---|---|".
+            string seg = string.Join("|", Enumerable.Repeat("---", colCount));
             return $"|{seg}|";
         }
 
