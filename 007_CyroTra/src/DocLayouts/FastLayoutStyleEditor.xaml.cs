@@ -232,14 +232,14 @@ namespace CyroTra.DocLayouts
                     myObservableCollection.Add(item);
                 }
                 ComboBoxItem selectItem = new ComboBoxItem();
-                // A font that is not installed gets a placeholder item. Its Name carries the
+                // A font that is not installed gets a placeholder item. Its Tag carries the
                 // rule's font name, so ApplyPreviewParagraphTextStyle can write that name back
                 // unchanged.
                 if (!_FontList.Exists(i => i.Name == font.FontFamilyCN))
                 {
                     System.Windows.Controls.TextBlock tbk = new System.Windows.Controls.TextBlock();
                     tbk.Text = font.FontFamilyCN;
-                    selectItem.Name = font.FontFamilyCN;
+                    selectItem.Tag = font.FontFamilyCN;
                     selectItem.Content = tbk;
                     myObservableCollection.Add(selectItem);
                 }
@@ -435,6 +435,8 @@ namespace CyroTra.DocLayouts
                 this.textBeforeSpacing.Value = (double)para.TextIndentBefore;
                 this.textAfterSpacing.Value = (double)para.TextIndentAfter;
                 this.firstLineSpacing.Value = (double)para.FirstLineIndent;
+                this.paraBeforeSpacing.Value = (double)para.ParagraphSpaceBefore;
+                this.paraAfterSpacing.Value = (double)para.ParagraphSpaceAfter;
             }
             catch (Exception ex)
             {
@@ -597,9 +599,9 @@ namespace CyroTra.DocLayouts
                 else
                 {
                     // This is the placeholder path from LoadSystemFonts, where the item is a
-                    // ComboBoxItem whose Name holds the font name.
+                    // ComboBoxItem whose Tag holds the font name.
                     ComboBoxItem selectedFont = this.fontFamilyComboBox.SelectedItem as ComboBoxItem;
-                    layoutStyleRule.Format.Font.FontFamilyCN = selectedFont.Name;
+                    layoutStyleRule.Format.Font.FontFamilyCN = selectedFont.Tag as string;
                 }
 
                 float fontSize = GetFontSize();
