@@ -135,6 +135,7 @@ namespace CyroTra.DocLayouts
                     {
                         RuleId = rule.RuleId,
                         Name = rule.Name,
+                        Type = rule.Type,
                         OutlineLevel = rule.OutlineLevel,
                         MatchRule = rule.GetMatchRule(),
                         Prompt = rule.Prompt,
