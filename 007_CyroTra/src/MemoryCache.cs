@@ -26,11 +26,14 @@ namespace CyroTra
             public DateTime CreateTime { get; } = DateTime.UtcNow;
 
 
-            public CacheItem(T content, DateTime expireTime, TimeSpan? slidingExpiration)
+            public DateTime? AbsoluteExpiration { get; }
+
+            public CacheItem(T content, DateTime expireTime, TimeSpan? slidingExpiration, DateTime? absoluteExpiration)
             {
                 Content = content;
                 ExpireTime = expireTime;
                 SlidingExpiration = slidingExpiration;
+                AbsoluteExpiration = absoluteExpiration;
             }
         }
 
@@ -65,7 +68,7 @@ namespace CyroTra
             ValidateExpirationParams(ref absoluteExpiration, ref slidingExpiration);
 
             var expireTime = CalculateExpiration(absoluteExpiration, slidingExpiration);
-            var item = new CacheItem(value, expireTime, slidingExpiration);
+            var item = new CacheItem(value, expireTime, slidingExpiration, absoluteExpiration);
 
             // An existing key is replaced outright, including its expiry settings.
             _cache.AddOrUpdate(key, item, (k, old) => item);
@@ -90,11 +93,12 @@ namespace CyroTra
                 if (item.SlidingExpiration.HasValue)
                 {
                     // Items are immutable, so renewal swaps in a new item; with a 5 minute sliding
-                    // window a read at 10:00 moves expiry to 10:05.
+                    // window a read at 10:00 moves expiry to 10:05, or to the absolute limit if earlier.
                     var newItem = new CacheItem(
                         item.Content,
-                        DateTime.UtcNow.Add(item.SlidingExpiration.Value),
-                        item.SlidingExpiration);
+                        CalculateExpiration(item.AbsoluteExpiration, item.SlidingExpiration),
+                        item.SlidingExpiration,
+                        item.AbsoluteExpiration);
                     // Compare-and-swap against the item read, so a value added meanwhile by Add is
                     // not overwritten by this renewal.
                     _cache.TryUpdate(key, newItem, item);
