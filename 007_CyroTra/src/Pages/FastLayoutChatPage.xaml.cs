@@ -175,9 +175,9 @@ namespace CyroTra.Pages
                 }
 
                 this.LayoutInputChatText.Text = lastUserQuestion.RoleChatData.ChatText;
-                int startIndex = lastUserQuestion.Idx;
-                // The removal runs from the last user message to the end of the list. This relies
-                // on Idx matching the item's position. For example, Idx 4 in a list of 7 removes 3
+                int startIndex = _FastLayoutPanelPageVM.OutputListItemsVM.IndexOf(lastUserQuestion);
+                // The removal runs from the last user message to the end of the list. The start is
+                // the item's current position. For example, position 4 in a list of 7 removes 3
                 // items, the question and both replies.
                 int count = (_FastLayoutPanelPageVM.OutputListItemsVM.Count - startIndex);
                 ChatUI.OutputListItemViewModel.RemoveRange(_FastLayoutPanelPageVM.OutputListItemsVM, startIndex, count);
@@ -215,7 +215,7 @@ namespace CyroTra.Pages
             {
                 this.LayoutStopChatBtn.IsEnabled = false;
                 // Stopping runs off the UI thread with a 5 second timeout. The button is
-                // re-enabled only when the stop call returns without throwing.
+                // re-enabled when the stop call ends, whether or not it succeeded.
                 Task.Run(async () =>
                 {
                     await LayoutStopChattingAsync(_LastFastLayoutConversationId, _LastLayoutMessageId, LayoutStopChatBtn);
@@ -428,11 +428,14 @@ namespace CyroTra.Pages
                     ClientHost = _AppCtx.HostInfo.HostName,
                 };
                 await _UserMgr.StopChatting(reqData, _LLMPrivateServerHost, TimeSpan.FromSeconds(5));
-                this.Dispatcher.Invoke(() => btn.IsEnabled = true);
             }
             catch (Exception ex)
             {
                 _AppLogger.Error(ex, "stop chatting async error");
+            }
+            finally
+            {
+                this.Dispatcher.Invoke(() => btn.IsEnabled = true);
             }
         }
 
@@ -950,7 +953,13 @@ namespace CyroTra.Pages
                         // it.
                         Task.Delay(3000).ContinueWith(t =>
                         {
-                            AsyncUI.UpdateControlUI(LayoutChattingInteractionAreaGrid, "Visibility", Visibility.Visible);
+                            this.Dispatcher.Invoke(() =>
+                            {
+                                if (this.LayoutInputChatText.IsReadOnly)
+                                {
+                                    this.LayoutChattingInteractionAreaGrid.Visibility = Visibility.Visible;
+                                }
+                            });
                         });
                     }
                     else
