@@ -1214,6 +1214,7 @@ namespace CyroTra.Pages
                 var curValStr = JsonConvert.SerializeObject(this._LayoutTemplateOri);
                 this._LayoutTemplate = JsonConvert.DeserializeObject<LayoutTemplateDef>(curValStr);
                 ResetTemplateBaseAttributes(this._LayoutTemplate);
+                RefreshLayoutStyleList(this._LayoutTemplate);
             }
             catch (Exception ex)
             {
@@ -1457,8 +1458,12 @@ namespace CyroTra.Pages
         {
             try
             {
-                // The save goes ahead whatever the form copy returns.
-                this.ApplyTemplateBaseAttributes(ref this._LayoutTemplate);
+                // The save only goes ahead when the form values were copied in without error.
+                if (!this.ApplyTemplateBaseAttributes(ref this._LayoutTemplate))
+                {
+                    MessageBox.Show("模板属性输入有误，请检查后再保存。", "OfficeAI 编辑错误", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
                 this._LayoutTemplatesManger.SaveLayoutTemplate(_LayoutTemplate);
                 _ChatProvider.AppServicePv.OfficeService.WordService.SetActiveDocLayoutTemplate(_LayoutTemplate);
                 // After saving, the page navigates back.
