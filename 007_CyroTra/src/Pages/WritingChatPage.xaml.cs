@@ -806,17 +806,21 @@ namespace CyroTra.Pages
                     WritingProgressBar.IsIndeterminate = chating;
                     if (chating)
                     {
+                        WritingStopChatBtn.IsEnabled = true;
                         // The Stop area appears 3 s after the start so short replies never flash
                         // it. The continuation runs off the UI thread, hence AsyncUI.
                         Task.Delay(3000).ContinueWith(t => //代码延时3s，在聊天尚未完成时才显示
                         {
-                            AsyncUI.UpdateControlUI(WritingChattingInteractionAreaGrid, "Visibility", Visibility.Visible);
+                            if (Dispatcher.Invoke(() => WritingProgressBar.IsIndeterminate))
+                            {
+                                AsyncUI.UpdateControlUI(WritingChattingInteractionAreaGrid, "Visibility", Visibility.Visible);
+                            }
                         });
                     }
                     else
                     {
-                        // Hides the area immediately. A delayed show from a reply that finished
-                        // within 3 s can still make it visible afterwards.
+                        // Hides the area immediately. A delayed show only applies while a reply
+                        // is still streaming.
                         WritingChattingInteractionAreaGrid.Visibility = Visibility.Collapsed;
                     }
                 }
