@@ -29,7 +29,10 @@ namespace CyroTra
         /// One client per instance, reused for all requests so the default headers set in the
         /// constructor apply to each call.
         /// </summary>
-        private readonly HttpClient _RestHttpClient = new HttpClient();
+        private readonly HttpClient _RestHttpClient = new HttpClient(new HttpClientHandler
+        {
+            AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
+        });
 
         public PrivateDeployAPI(AppBaseCtx ctx, string privateWorkerHost = DefaultHost)
         {
@@ -43,8 +46,8 @@ namespace CyroTra
             _RestHttpClient.DefaultRequestHeaders.Add("x-officeai-version", _AppCtx.AddinVersion);
             _RestHttpClient.DefaultRequestHeaders.Add("User-Agent", "OfficeAIAddin/" + _AppCtx.AddinVersion);
             _RestHttpClient.DefaultRequestHeaders.Add("Accept", "application/json");
-            // Asking for gzip without enabling automatic decompression on the handler means a
-            // compressed reply is read as raw bytes and fails to parse.
+            // The handler decompresses gzip and deflate replies automatically before they are
+            // read and parsed.
             _RestHttpClient.DefaultRequestHeaders.Add("Accept-Encoding", "gzip, deflate");
         }
 
