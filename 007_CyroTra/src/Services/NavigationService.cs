@@ -44,7 +44,7 @@ public class NavigationService
             if (_mainFrame is null) return;
             // Navigating to the page already on screen is skipped, so repeated calls for the
             // current step add no extra journal entries.
-            if (_mainFrame.Content?.Equals(cachedPage) != false) return;
+            if (_mainFrame.Content?.Equals(cachedPage) == true) return;
 
             _mainFrame.Navigate(cachedPage);
             return;
