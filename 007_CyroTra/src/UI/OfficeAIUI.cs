@@ -112,7 +112,7 @@ namespace CyroTra.UI
                 }
 
                 // 如果没有获取到模板数据，则显示没有数据的提示
-                if (!(respInfoList?.Categories?.Count > 1))
+                if (!(respInfoList?.Categories?.Count > 0))
                 {
                     SetLoadTemplatesErrorVisible(true, LangMgrGetStr("NoWritingTemplates"));
                     return;
