@@ -191,18 +191,25 @@ namespace CyroTra.Views
         {
             try
             {
-                // Disabled to block overlapping refreshes; it is re-enabled only on the success
-                // path inside the dispatcher call.
+                // Disabled to block overlapping refreshes; it is re-enabled inside the dispatcher
+                // call after the updates finish or fail.
                 RefreshApiKeyStatusBtn.IsEnabled = false;
 
                 // The task is not awaited, so this catch sees only synchronous errors; exceptions
-                // inside the task are not logged here and leave the button disabled.
+                // from the updates are logged inside the task.
                 System.Threading.Tasks.Task.Run(async () =>
                 {
                     // Accelerate info is updated before the valid models; the UI reload reads only
                     // the accelerate info.
-                    await _UserMgr.UpdateCloudAPIKEYAccelerateInfo();
-                    await _UserMgr.UpdateCloudAPIKEYValidModels();
+                    try
+                    {
+                        await _UserMgr.UpdateCloudAPIKEYAccelerateInfo();
+                        await _UserMgr.UpdateCloudAPIKEYValidModels();
+                    }
+                    catch (Exception taskEx)
+                    {
+                        _AppLogger.Error(taskEx, "refresh api key accelerate status failed.");
+                    }
                     // Marshals back to the UI thread because the view model and button belong to
                     // the dispatcher.
                     this.Dispatcher.Invoke(() =>
