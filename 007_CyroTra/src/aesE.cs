@@ -103,7 +103,12 @@ namespace CyroTra
                 using var ms = new MemoryStream(encryptedTokenBytes);
                 using var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
                 byte[] tokenBytes = new byte[encryptedTokenBytes.Length];
-                int decryptedByteCount = cs.Read(tokenBytes, 0, tokenBytes.Length);
+                int decryptedByteCount = 0;
+                int readCount;
+                while ((readCount = cs.Read(tokenBytes, decryptedByteCount, tokenBytes.Length - decryptedByteCount)) > 0)
+                {
+                    decryptedByteCount += readCount;
+                }
                 string decryptedToken = Encoding.UTF8.GetString(tokenBytes, 0, decryptedByteCount);
 
                 return decryptedToken;
