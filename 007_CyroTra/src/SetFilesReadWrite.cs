@@ -57,7 +57,9 @@ namespace CyroTra
                     if (ext == ".log" || ext == ".txt" || ext == ".csv" || ext == ".xml" || ext == ".exe" || ext == ".dll")
                         continue;
                     // 设置文件权限
-                    Common.SetFileFullControl(filename);
+                    var fileSecurity = file.GetAccessControl();
+                    fileSecurity.AddAccessRule(new FileSystemAccessRule(sid, rights, accessControlType));
+                    file.SetAccessControl(fileSecurity);
                 }
             }
             catch (Exception ex)
