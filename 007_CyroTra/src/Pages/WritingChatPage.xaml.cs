@@ -147,9 +147,9 @@ namespace CyroTra.Pages
         {
             try
             {
-                // Regenerate starts from the last user prompt. Everything from that prompt's Idx
-                // to the end is removed, and the same text is sent again. For example, with 5
-                // items and the last user prompt at Idx 3, Count - Idx = 2 items (the prompt and
+                // Regenerate starts from the last user prompt. Everything from that prompt's
+                // position to the end is removed, and the same text is sent again. For example,
+                // with 5 items and the last user prompt at position 3, 2 items (the prompt and
                 // the reply after it) are removed.
                 OutputListItemViewModel item = _WritingPanelPageVM.WritingOutputListItemsVM.LastOrDefault(x => x.Role == RoleType.User);
                 if (item == null)
@@ -157,7 +157,7 @@ namespace CyroTra.Pages
                     return;
                 }
                 WritingInputChatText.Text = item.RoleChatData.ChatText;
-                int fromSetPos = item.Idx;
+                int fromSetPos = _WritingPanelPageVM.WritingOutputListItemsVM.IndexOf(item);
                 int removeAt = _WritingPanelPageVM.WritingOutputListItemsVM.Count - fromSetPos;
                 // Nothing is kept locally. The server links the resend to the earlier turns
                 // through the conversation id.
