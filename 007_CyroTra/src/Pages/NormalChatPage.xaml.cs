@@ -740,7 +740,10 @@ namespace CyroTra.Pages
                     // The Stop area shows only for answers that take longer than 3 s.
                     Task.Delay(3000).ContinueWith(t =>
                     {
-                        AsyncUI.UpdateControlUI(ChattingInteractionAreaGrid, "Visibility", Visibility.Visible);
+                        if (Dispatcher.Invoke(() => ChatProgressBar.IsIndeterminate))
+                        {
+                            AsyncUI.UpdateControlUI(ChattingInteractionAreaGrid, "Visibility", Visibility.Visible);
+                        }
                     });
                 }
                 else
