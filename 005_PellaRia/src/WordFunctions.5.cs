@@ -84,6 +84,7 @@ namespace PellaRia
                         else if (docShape.Type == Microsoft.Office.Core.MsoShapeType.msoTextBox)
                         {
                             string body = docShape.TextFrame.TextRange.Text.Trim();
+                            bool shapeDeleted = false;
                             if (!string.IsNullOrEmpty(body))
                             {
                                 foreach (LayoutStyleRule domainRule in domainRules)
@@ -97,7 +98,11 @@ namespace PellaRia
                                             if (targetMatch.Success)
                                             {
                                                 domainList.Add(domainRule.DomainName, targetMatch.Value);
-                                                docShape.Delete();
+                                                if (!shapeDeleted)
+                                                {
+                                                    docShape.Delete();
+                                                    shapeDeleted = true;
+                                                }
                                             }
                                         }
                                     }
