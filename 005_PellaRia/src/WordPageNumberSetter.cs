@@ -2,6 +2,7 @@ using Microsoft.Office.Interop.Word;
 using CyroTra.DocLayouts;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PellaRia
 {
@@ -299,7 +300,7 @@ namespace PellaRia
                         // so the remaining shapes still get cleaned.
                         try
                         {
-                            foreach (Field field in shape.TextFrame.TextRange.Fields)
+                            foreach (Field field in shape.TextFrame.TextRange.Fields.Cast<Field>().ToList())
                             {
                                 if (field.Type == WdFieldType.wdFieldPage || 
                                     field.Type == WdFieldType.wdFieldNumPages)
@@ -335,7 +336,7 @@ namespace PellaRia
                     {
                         try
                         {
-                            foreach (Field field in shape.TextFrame.TextRange.Fields)
+                            foreach (Field field in shape.TextFrame.TextRange.Fields.Cast<Field>().ToList())
                             {
                                 if (field.Type == WdFieldType.wdFieldPage || 
                                     field.Type == WdFieldType.wdFieldNumPages)
