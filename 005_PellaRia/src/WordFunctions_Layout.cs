@@ -804,7 +804,7 @@ namespace PellaRia
                     // skipped.
                     if (shape.TextFrame.HasText != 0)
                     {
-                        foreach (Microsoft.Office.Interop.Word.Field field in shape.TextFrame.TextRange.Fields)
+                        foreach (Microsoft.Office.Interop.Word.Field field in shape.TextFrame.TextRange.Fields.Cast<Microsoft.Office.Interop.Word.Field>().ToList())
                         {
                             if (field.Code.Text != null)
                             {
