@@ -363,12 +363,12 @@ namespace GarroZa
         }
 
         /// <summary>
-        /// Clicking the split button itself uses RoundHalfEven. The "四舍六入五成双" item is a separate
-        /// mode, RoundBankers.
+        /// Clicking the split button itself rounds half up, as its label "四舍五入" says. The
+        /// "四舍六入五成双" item is a separate mode, RoundBankers.
         /// </summary>
         private void RoundSplitBtn_Click(object sender, RibbonControlEventArgs e)
         {
-            this.MyThisAddin.MyExcelFuncs.Rounding(EnumRoundingMode.RoundHalfEven, 0);
+            this.MyThisAddin.MyExcelFuncs.Rounding(EnumRoundingMode.RoundHalfUp, 0);
         }
 
         private void RoundUpBtn_Click(object sender, RibbonControlEventArgs e)
