@@ -85,10 +85,7 @@ namespace GarroZa
                 _AppLogger?.Error(ex, "InitRibbon error");
             }
 
-            // This line sits outside the try block. If the failure happened before _AppLogger was
-            // assigned, the catch block's null-conditional call skips logging, and this line then
-            // throws a NullReferenceException to the caller.
-            _AppLogger.Debug("Ribbon1 is loaded");
+            _AppLogger?.Debug("Ribbon1 is loaded");
         }
 
         /// <summary>
@@ -561,6 +558,7 @@ namespace GarroZa
                 // name is FuncWhatCanIDoTip1 to FuncWhatCanIDoTip4.
                 int rndNum = new Random().Next(1, 5);
                 string tipCnt = Resources.ResourceManager.GetString($"FuncWhatCanIDoTip{rndNum}");
+                System.Windows.Forms.MessageBox.Show(tipCnt);
             }
 
             catch (Exception ex)
