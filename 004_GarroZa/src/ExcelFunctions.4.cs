@@ -219,7 +219,7 @@ namespace GarroZa
                                 // Writes the whole number at once, so the shared write below is
                                 // skipped for this mode.
                                 case EnumRoundingMode.RoundInt:
-                                    val = RoundingMethods.RoundHalfEven(number, 0);
+                                    val = RoundingMethods.RoundHalfUp(number, 0);
                                     selection.Cells[i, j].Value = (int)val;
                                     break;
                                 // Keeps only the fractional part as text, e.g. 12.75 becomes
