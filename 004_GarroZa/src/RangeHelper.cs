@@ -966,7 +966,7 @@ namespace GarroZa
             try
             {
                 Worksheet curSheet = inputRange.Worksheet;
-                int sheetTotalColumnCount = curSheet.UsedRange.Columns.Count;
+                int sheetTotalColumnCount = curSheet.UsedRange.Column + curSheet.UsedRange.Columns.Count - 1;
                 foreach (int rowItem in rowList)
                 {
                     Range tmpCell = curSheet.Cells[rowItem, 1];
