@@ -123,7 +123,7 @@ namespace GarroZa
                 //clear cache of this sheet
                 _SheetHeaders.Remove(sheetName);
                 Range sheetRange = worksheet.UsedRange;
-                int rows = worksheet.UsedRange.Rows.Count;
+                int rows = worksheet.UsedRange.Row + worksheet.UsedRange.Rows.Count - 1;
                 if (rows < 2)
                 {
                     _AppLogger.Information("sheet {0} has less than 2 rows.", sheetName);
