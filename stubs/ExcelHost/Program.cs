@@ -1,4 +1,4 @@
-// Host example for the Excel add-in (004_GarroZa): it does the part of Excel and the VSTO runtime
+// Host example for the Excel add-in (GarroZa): it does the part of Excel and the VSTO runtime
 // and no more. It opens a workbook in the stand-in Excel (stubs/OfficeHost), creates the add-in's
 // ThisAddIn with it, runs its startup (which builds the ribbon), selects a range, clicks ribbon
 // controls by name (an exception in a handler is printed and the host goes on), and prints the

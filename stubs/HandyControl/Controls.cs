@@ -1,5 +1,5 @@
 // Stand-in for the HandyControl WPF control library (not served here). It holds only the
-// controls, attached properties and event types that 007_CyroTra's XAML and code use; each
+// controls, attached properties and event types that CyroTra's XAML and code use; each
 // one behaves as the plain WPF control it derives from.
 using System.Windows;
 using System.Windows.Markup;

@@ -1,5 +1,5 @@
 // Stand-in for the add-ins' local model service (the loopback service on port 11535 that
-// 003_HyPrivateServerRemover stops). It listens on 127.0.0.1 only; the port comes from the
+// HyPrivateServerRemover stops). It listens on 127.0.0.1 only; the port comes from the
 // command line (default 11535). Besides /stop_service it answers the model endpoints that
 // CyroTra's PrivateDeployAPI and AddPlatformModels call, from the small model list it holds, and
 // the conversation endpoints UserManager calls for a local or API-key model, as the cloud

@@ -1,4 +1,4 @@
-// Host example for the Word add-in (005_PellaRia): it does the part of Word and the VSTO runtime
+// Host example for the Word add-in (PellaRia): it does the part of Word and the VSTO runtime
 // and no more. It opens a document in the stand-in Word (stubs/OfficeHost), creates the add-in's
 // ThisAddIn with it, runs its startup (which builds the ribbon), selects a range, clicks ribbon
 // controls by name (an exception in a handler is printed and the host goes on, as Word does), and

@@ -318,7 +318,7 @@ namespace OfficeAddInstaller
         private const string OfficeBaseServiceName = "ClickToRunSvc";
 
         /// <summary>
-        /// The folder 002_InitOfficeAIApp prepares: %ProgramData%\SymeZo\OfficeAI.
+        /// The folder InitOfficeAIApp prepares: %ProgramData%\SymeZo\OfficeAI.
         /// </summary>
         private static string ConfigDir => Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), @"SymeZo\OfficeAI");
 
@@ -464,7 +464,7 @@ namespace OfficeAddInstaller
         }
 
         /// <summary>
-        /// Creates the config folder and gives Users full control of it, as 002_InitOfficeAIApp does for its files.
+        /// Creates the config folder and gives Users full control of it, as InitOfficeAIApp does for its files.
         /// </summary>
         private void RepairConfigDirectory()
         {
