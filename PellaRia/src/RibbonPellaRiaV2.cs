@@ -483,9 +483,9 @@ namespace PellaRia
                     AutoSendChat = true,
                 });
             }
-            catch (Exception asur)
+            catch (Exception ex)
             {
-                _AppLogger.Error(asur.StackTrace);
+                _AppLogger.Error(ex.StackTrace);
             }
         }
 
@@ -534,9 +534,9 @@ namespace PellaRia
                     AutoSendChat = true
                 });
             }
-            catch (Exception asur)
+            catch (Exception ex)
             {
-                _AppLogger.Error(asur.StackTrace);
+                _AppLogger.Error(ex.StackTrace);
             }
         }
 
@@ -1278,7 +1278,7 @@ namespace PellaRia
         {
             // The settings page index travels as the "page_index" argument of the navigation call,
             // which selects the basic settings page when the panel opens.
-            var AwbPaneSetting = new List<AiPanelFunctionDefine>
+            var settingsPageFunctions = new List<AiPanelFunctionDefine>
             {
                 new AiPanelFunctionDefine
                 {
@@ -1300,7 +1300,7 @@ namespace PellaRia
                 HasContent = false,
                 Content = "",
                 ChatInputText = "",
-                InvokeAIPanelFunctions = AwbPaneSetting
+                InvokeAIPanelFunctions = settingsPageFunctions
             });
         }
 

@@ -198,8 +198,8 @@ namespace PellaRia
             Document _thisDocument = null;
 
             _thisWordApp.ScreenUpdating = false;
-            UndoRecord _angel_true = _thisWordApp.UndoRecord;
-            _angel_true.StartCustomRecord("undo article layout");
+            UndoRecord undoRecord = _thisWordApp.UndoRecord;
+            undoRecord.StartCustomRecord("undo article layout");
             _FrmLoading.SetLoadingText(Resources.Layout_Article_Applying);
             _FrmLoading.Show();
 
@@ -279,7 +279,7 @@ namespace PellaRia
             {
                 _FrmLoading.Hide();
 
-                _angel_true.EndCustomRecord();
+                undoRecord.EndCustomRecord();
                 _thisWordApp.ScreenUpdating = true;
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 M.OfficeCommon.ReleaseCOMObject(_thisDocument);
@@ -303,8 +303,8 @@ namespace PellaRia
             // block always restores them. An early return inside the try therefore still closes
             // the undo record and turns screen updating back on.
             _thisWordApp.ScreenUpdating = false;
-            UndoRecord _angel_true = _thisWordApp.UndoRecord;
-            _angel_true.StartCustomRecord("undo article layout");
+            UndoRecord undoRecord = _thisWordApp.UndoRecord;
+            undoRecord.StartCustomRecord("undo article layout");
             _FrmLoading.SetLoadingText(Resources.Layout_Article_Applying);
             _FrmLoading.Show();
 
@@ -415,7 +415,7 @@ namespace PellaRia
             {
                 _FrmLoading.Hide();
 
-                _angel_true.EndCustomRecord();
+                undoRecord.EndCustomRecord();
                 _thisWordApp.ScreenUpdating = true;
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 M.OfficeCommon.ReleaseCOMObject(_thisDocument);
