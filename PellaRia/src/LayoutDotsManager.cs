@@ -33,44 +33,38 @@ namespace PellaRia
             {
                 // Acts only when the document closing is the active one. Closing a background
                 // document leaves the templates open.
-                bool flag = this._thisWordApp.ActiveDocument.Equals(doc);
-                if (flag)
+                if (this._thisWordApp.ActiveDocument.Equals(doc))
                 {
                     bool flag2 = false;
                     // All three cases mean that at most one non-template document remains. That
                     // case is either no templates with one open document, every open document
                     // being a template, or exactly one extra document. The count includes the
                     // document now closing.
-                    bool flag3 = this._Dots.Count == 0 && this._thisWordApp.Documents.Count == 1;
-                    if (flag3)
+                    if (this._Dots.Count == 0 && this._thisWordApp.Documents.Count == 1)
                     {
                         flag2 = true;
                     }
                     else
                     {
-                        bool flag4 = this._Dots.Count == this._thisWordApp.Documents.Count;
-                        if (flag4)
+                        if (this._Dots.Count == this._thisWordApp.Documents.Count)
                         {
                             flag2 = true;
                         }
                         else
                         {
-                            bool flag5 = this._thisWordApp.Documents.Count - this._Dots.Count == 1;
-                            if (flag5)
+                            if (this._thisWordApp.Documents.Count - this._Dots.Count == 1)
                             {
                                 flag2 = true;
                             }
                         }
                     }
-                    bool flag6 = flag2;
-                    if (flag6)
+                    if (flag2)
                     {
                         foreach (Document document in this._Dots.Values)
                         {
                             try
                             {
-                                bool flag7 = document != null;
-                                if (flag7)
+                                if (document != null)
                                 {
                                     // Templates are closed with wdDoNotSaveChanges, so edits made
                                     // to a template are discarded. A failure on one template is
@@ -87,8 +81,7 @@ namespace PellaRia
                             }
                         }
                         this._Dots.Clear();
-                        bool flag8 = this._thisWordApp != null;
-                        if (flag8)
+                        if (this._thisWordApp != null)
                         {
                             bool saved = this._thisWordApp.ActiveDocument.Saved;
                             // The Word Application reference is released and nulled here. After
@@ -115,8 +108,7 @@ namespace PellaRia
             {
                 try
                 {
-                    bool flag = document != null;
-                    if (flag)
+                    if (document != null)
                     {
                         object obj = WdSaveOptions.wdDoNotSaveChanges;
                         object obj2 = Type.Missing;
@@ -143,16 +135,14 @@ namespace PellaRia
             try
             {
                 string filePath = string.Empty;
-                bool flag = System.IO.File.Exists(path);
-                if (flag)
+                if (System.IO.File.Exists(path))
                 {
                     filePath = path;
                 }
                 else
                 {
                     filePath = System.IO.Path.Combine(this._AppCtx.UserProgramDataDir, "doc_layout_dots", path);
-                    bool flag2 = System.IO.File.Exists(filePath);
-                    if (!flag2)
+                    if (!System.IO.File.Exists(filePath))
                     {
                         return null;
                     }

@@ -47,8 +47,7 @@ namespace PellaRia
             try
             {
                 activeDocument = Globals.ThisAddIn.Application.ActiveDocument;
-                bool flag2 = activeDocument != null;
-                if (flag2)
+                if (activeDocument != null)
                 {
                     // Each picture becomes a floating shape in order to rotate it, so the
                     // InlineShapes collection shrinks while this loop walks it. Walking it from
@@ -56,8 +55,7 @@ namespace PellaRia
                     for (int i = activeDocument.InlineShapes.Count; i >= 1; i--)
                     {
                         InlineShape inlineShape = activeDocument.InlineShapes[i];
-                        bool flag3 = inlineShape.Type == WdInlineShapeType.wdInlineShapePicture;
-                        if (flag3)
+                        if (inlineShape.Type == WdInlineShapeType.wdInlineShapePicture)
                         {
                             // -1 is the Word COM value for true, so the picture's paragraph stays
                             // together with its neighbours.
@@ -105,8 +103,7 @@ namespace PellaRia
             bool flag = false;
             try
             {
-                bool flag2 = funcList == null || funcList.Count == 0;
-                if (flag2)
+                if (funcList == null || funcList.Count == 0)
                 {
                     callResult.Code = RespErrorCode.RespFunctionListInvalid;
                     callResult.Message = "function list is empty.";
@@ -116,8 +113,7 @@ namespace PellaRia
                 {
                     foreach (FunctionDefine func in funcList)
                     {
-                        bool flag3 = func == null;
-                        if (flag3)
+                        if (func == null)
                         {
                             callResult.Code = RespErrorCode.RespFunctionIdInvalid;
                             callResult.Message = Resources.EmptyFunctionInfo;
@@ -128,20 +124,17 @@ namespace PellaRia
                         // and reports that entry's id or title, falling back to the enum name when
                         // no title exists.
                         RespErrorCode respErrorCode = this.MyFunctionCalling.IsValidFunction(func);
-                        bool flag4 = respErrorCode != RespErrorCode.RespSuccess;
-                        if (flag4)
+                        if (respErrorCode != RespErrorCode.RespSuccess)
                         {
                             callResult.Code = respErrorCode;
-                            bool flag5 = respErrorCode == RespErrorCode.RespFunctionIdInvalid;
-                            if (flag5)
+                            if (respErrorCode == RespErrorCode.RespFunctionIdInvalid)
                             {
                                 callResult.Message = string.Format(Resources.InvalidFunctionId, func.FuncId);
                             }
                             else
                             {
                                 string text = FunctionsHelper.GetFuncTitleFromFuncId(func.FuncId);
-                                bool flag6 = string.IsNullOrEmpty(text);
-                                if (flag6)
+                                if (string.IsNullOrEmpty(text))
                                 {
                                     text = func.FuncId.ToString();
                                 }
@@ -246,12 +239,10 @@ namespace PellaRia
                             // function.
                             default:
                                 {
-                                    bool flag9 = functionDefine.FuncType == FunctionType.VBAMacroCode;
-                                    if (flag9)
+                                    if (functionDefine.FuncType == FunctionType.VBAMacroCode)
                                     {
                                         RespMacroCodesModel respMacroCodesModel = functionDefine.FuncTag as RespMacroCodesModel;
-                                        bool flag10 = respMacroCodesModel != null;
-                                        if (flag10)
+                                        if (respMacroCodesModel != null)
                                         {
                                             flag = this.InvokeVbaMacroCode(respMacroCodesModel, out callResult);
                                         }
@@ -261,18 +252,14 @@ namespace PellaRia
                         }
                         // When a handler opened an interaction window, or already set its own
                         // message, no default message is added.
-                        bool flag11 = ((callResult != null) ? callResult.InteractionWindow : null) == null;
-                        if (flag11)
+                        if (((callResult != null) ? callResult.InteractionWindow : null) == null)
                         {
-                            bool flag12 = string.IsNullOrEmpty((callResult != null) ? callResult.Message : null);
-                            if (flag12)
+                            if (string.IsNullOrEmpty((callResult != null) ? callResult.Message : null))
                             {
-                                bool flag13 = !flag;
-                                if (flag13)
+                                if (!flag)
                                 {
                                     string text2 = FunctionsHelper.GetFuncTitleFromFuncId(functionDefine.FuncId);
-                                    bool flag14 = string.IsNullOrEmpty(text2);
-                                    if (flag14)
+                                    if (string.IsNullOrEmpty(text2))
                                     {
                                         text2 = functionDefine.FuncId.ToString();
                                     }
@@ -286,8 +273,7 @@ namespace PellaRia
                                     // it is non-empty and differs from the key itself.
                                     string text3 = string.Format("CallFuncSuccessTip_{0}", (int)functionDefine.FuncId);
                                     string @string = Resources.ResourceManager.GetString(text3);
-                                    bool flag15 = !string.IsNullOrEmpty(@string) && @string != text3;
-                                    if (flag15)
+                                    if (!string.IsNullOrEmpty(@string) && @string != text3)
                                     {
                                         callResult.Message = @string;
                                     }
@@ -314,8 +300,7 @@ namespace PellaRia
         {
             try
             {
-                bool flag = this.MacroFunctionExecuted != null;
-                if (flag)
+                if (this.MacroFunctionExecuted != null)
                 {
                     MacrosExecutedEventArgs macrosExecutedEventArgs = new MacrosExecutedEventArgs();
                     macrosExecutedEventArgs.DataType = (EnumMacroCallbackDataType)dataType;
