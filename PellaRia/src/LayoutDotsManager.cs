@@ -35,30 +35,30 @@ namespace PellaRia
                 // document leaves the templates open.
                 if (this._thisWordApp.ActiveDocument.Equals(doc))
                 {
-                    bool flag2 = false;
+                    bool closeTemplates = false;
                     // All three cases mean that at most one non-template document remains. That
                     // case is either no templates with one open document, every open document
                     // being a template, or exactly one extra document. The count includes the
                     // document now closing.
                     if (this._Dots.Count == 0 && this._thisWordApp.Documents.Count == 1)
                     {
-                        flag2 = true;
+                        closeTemplates = true;
                     }
                     else
                     {
                         if (this._Dots.Count == this._thisWordApp.Documents.Count)
                         {
-                            flag2 = true;
+                            closeTemplates = true;
                         }
                         else
                         {
                             if (this._thisWordApp.Documents.Count - this._Dots.Count == 1)
                             {
-                                flag2 = true;
+                                closeTemplates = true;
                             }
                         }
                     }
-                    if (flag2)
+                    if (closeTemplates)
                     {
                         foreach (Document document in this._Dots.Values)
                         {
@@ -69,10 +69,10 @@ namespace PellaRia
                                     // Templates are closed with wdDoNotSaveChanges, so edits made
                                     // to a template are discarded. A failure on one template is
                                     // swallowed so the rest still close.
-                                    object obj = WdSaveOptions.wdDoNotSaveChanges;
-                                    object obj2 = Type.Missing;
-                                    object obj3 = Type.Missing;
-                                    document.Close(ref obj, ref obj2, ref obj3);
+                                    object saveChanges = WdSaveOptions.wdDoNotSaveChanges;
+                                    object originalFormat = Type.Missing;
+                                    object routeDocument = Type.Missing;
+                                    document.Close(ref saveChanges, ref originalFormat, ref routeDocument);
                                     OfficeCommon.ReleaseCOMObject(document);
                                 }
                             }
@@ -110,10 +110,10 @@ namespace PellaRia
                 {
                     if (document != null)
                     {
-                        object obj = WdSaveOptions.wdDoNotSaveChanges;
-                        object obj2 = Type.Missing;
-                        object obj3 = Type.Missing;
-                        document.Close(ref obj, ref obj2, ref obj3);
+                        object saveChanges = WdSaveOptions.wdDoNotSaveChanges;
+                        object originalFormat = Type.Missing;
+                        object routeDocument = Type.Missing;
+                        document.Close(ref saveChanges, ref originalFormat, ref routeDocument);
                         OfficeCommon.ReleaseCOMObject(document);
                     }
                 }

@@ -133,12 +133,12 @@ namespace PellaRia
                             }
                             else
                             {
-                                string text = FunctionsHelper.GetFuncTitleFromFuncId(func.FuncId);
-                                if (string.IsNullOrEmpty(text))
+                                string funcTitle = FunctionsHelper.GetFuncTitleFromFuncId(func.FuncId);
+                                if (string.IsNullOrEmpty(funcTitle))
                                 {
-                                    text = func.FuncId.ToString();
+                                    funcTitle = func.FuncId.ToString();
                                 }
-                                string message = string.Format(Resources.CallFuncFailedDefault, text);
+                                string message = string.Format(Resources.CallFuncFailedDefault, funcTitle);
                                 callResult.Message = message;
                             }
                             this._AppLogger.Error(string.Format("invalid function: {0}, respCode: {1}", func.ToJson(), respErrorCode));
@@ -258,12 +258,12 @@ namespace PellaRia
                             {
                                 if (!flag)
                                 {
-                                    string text2 = FunctionsHelper.GetFuncTitleFromFuncId(functionDefine.FuncId);
-                                    if (string.IsNullOrEmpty(text2))
+                                    string funcTitle = FunctionsHelper.GetFuncTitleFromFuncId(functionDefine.FuncId);
+                                    if (string.IsNullOrEmpty(funcTitle))
                                     {
-                                        text2 = functionDefine.FuncId.ToString();
+                                        funcTitle = functionDefine.FuncId.ToString();
                                     }
-                                    callResult.Message = string.Format(Resources.CallFuncFailedDefault, text2);
+                                    callResult.Message = string.Format(Resources.CallFuncFailedDefault, funcTitle);
                                     this._AppLogger.Error(callResult.Message);
                                 }
                                 else
@@ -271,11 +271,11 @@ namespace PellaRia
                                     // Success text is looked up by the numeric function id, for
                                     // example "CallFuncSuccessTip_12". The value is used only when
                                     // it is non-empty and differs from the key itself.
-                                    string text3 = string.Format("CallFuncSuccessTip_{0}", (int)functionDefine.FuncId);
-                                    string @string = Resources.ResourceManager.GetString(text3);
-                                    if (!string.IsNullOrEmpty(@string) && @string != text3)
+                                    string tipKey = string.Format("CallFuncSuccessTip_{0}", (int)functionDefine.FuncId);
+                                    string tip = Resources.ResourceManager.GetString(tipKey);
+                                    if (!string.IsNullOrEmpty(tip) && tip != tipKey)
                                     {
-                                        callResult.Message = @string;
+                                        callResult.Message = tip;
                                     }
                                 }
                             }
