@@ -139,10 +139,10 @@ namespace PellaRia
                 fontStyle.Italic = (style.Font.Italic != 0);
                 // Any underline type other than none, such as double or dotted, becomes true.
                 // Writing it back always produces a single underline.
-                fontStyle.Underline = ((int)style.Font.Underline != 0);
+                fontStyle.Underline = (style.Font.Underline != WdUnderline.wdUnderlineNone);
 
                 // 段落
-                if ((int)style.ParagraphFormat.Alignment == 0)
+                if (style.ParagraphFormat.Alignment == Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphLeft)
                 {
                     pStyle.ParagraphAlignment = "left";
                 }
@@ -167,7 +167,7 @@ namespace PellaRia
                 pStyle.ParagraphSpaceAfter = style.ParagraphFormat.SpaceAfter;
 
                 // 行距 Microsoft.Office.Interop.Word.WdLineSpacing
-                if ((int)style.ParagraphFormat.LineSpacingRule == 0)
+                if (style.ParagraphFormat.LineSpacingRule == Microsoft.Office.Interop.Word.WdLineSpacing.wdLineSpaceSingle)
                 {
                     pStyle.RowHeightType = EnumRowHeightType.SingleLine;
                 }
@@ -308,7 +308,7 @@ namespace PellaRia
                     style.ParagraphFormat.LineSpacingRule = WdLineSpacing.wdLineSpaceAtLeast;
                     style.ParagraphFormat.LineSpacing = pStyle.RowHeightValue;
                 }
-                else if ((int)pStyle.RowHeightType == -1 || pStyle.RowHeightType == EnumRowHeightType.ExactValue)
+                else if (pStyle.RowHeightType == EnumRowHeightType.Fixed || pStyle.RowHeightType == EnumRowHeightType.ExactValue)
                 {
                     style.ParagraphFormat.LineSpacingRule = WdLineSpacing.wdLineSpaceExactly;
 
