@@ -1220,7 +1220,7 @@ namespace PellaRia
                     return;
                 }
 
-                string tag = (button as RibbonButton).Tag as string;
+                string tag = button.Tag as string;
 
                 // The Tag is parsed as a FUNCTION_ID by name or by number, as in the
                 // remove-formats gallery. Only the two background ids below go on to the panel,

@@ -686,8 +686,8 @@ namespace PellaRia
                 {
                     ParagraphAlignment = alignment,
                     FirstLineIndent = range.ParagraphFormat.CharacterUnitFirstLineIndent,
-                    ParagraphSpaceBefore = (float)range.ParagraphFormat.SpaceBefore,
-                    ParagraphSpaceAfter = (float)range.ParagraphFormat.SpaceAfter,
+                    ParagraphSpaceBefore = range.ParagraphFormat.SpaceBefore,
+                    ParagraphSpaceAfter = range.ParagraphFormat.SpaceAfter,
                     RowHeightType = (EnumRowHeightType)range.ParagraphFormat.LineSpacingRule,
                     RowHeightValue = range.ParagraphFormat.LineSpacing,
                     TextIndentBefore = range.ParagraphFormat.CharacterUnitLeftIndent,

@@ -61,13 +61,13 @@ namespace PellaRia
                             // together with its neighbours.
                             inlineShape.Range.ParagraphFormat.KeepTogether = -1;
                             Range range = inlineShape.Range;
-                            inlineShape.Width = (float)width;
-                            inlineShape.Height = (float)height;
+                            inlineShape.Width = width;
+                            inlineShape.Height = height;
                             inlineShape.Range.ParagraphFormat.Alignment = alignment;
                             // Rotation is relative: IncrementRotation adds the angle to whatever
                             // rotation the shape already has, so running twice with 90 gives 180.
                             // After this call the picture is no longer inline.
-                            inlineShape.ConvertToShape().IncrementRotation((float)rotation);
+                            inlineShape.ConvertToShape().IncrementRotation(rotation);
                         }
                     }
                 }

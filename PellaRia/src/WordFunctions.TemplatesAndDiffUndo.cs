@@ -766,7 +766,7 @@ namespace PellaRia
                             rangeMark = paragraphRange.Duplicate;
                             rangeMark.Start += adjustedPosition;
                             rangeMark.End = rangeMark.Start + adjustedLength;
-                            rangeMark.Font.TextColor.RGB = (int)OfficeCommon.BrandColor6;
+                            rangeMark.Font.TextColor.RGB = OfficeCommon.BrandColor6;
                             //对比文字如有有删除线，在此去掉删除线
                             rangeMark.Font.StrikeThrough = 0;
                             // The bookmark name holds the paragraph index and the diff position,
