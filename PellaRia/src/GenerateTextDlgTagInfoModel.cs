@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using WF = System.Windows.Forms;
-using WXCT = System.Windows;
 
 
 namespace PellaRia
