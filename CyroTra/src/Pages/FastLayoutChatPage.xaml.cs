@@ -1217,8 +1217,7 @@ namespace CyroTra.Pages
             {
                 // The description is looked up under "FuncDesc_" plus the numeric enum value. A
                 // missing key gives null rather than an exception.
-                var tmp = string.Format("FuncDesc_{0}", (int)funcID);
-                funcDesc = Properties.Resources.ResourceManager.GetString(tmp);
+                funcDesc = Properties.Resources.ResourceManager.GetString(string.Format("FuncDesc_{0}", (int)funcID));
             }
             catch (Exception ex)
             {
