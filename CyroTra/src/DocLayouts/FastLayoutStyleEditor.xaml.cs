@@ -362,7 +362,7 @@ namespace CyroTra.DocLayouts
 
                 // 行距
                 this.lineSpacingRule.SelectedIndex = para.RowHeightType == EnumRowHeightType.Fixed ? (int)EnumRowHeightType.SpaceExactly : (int)para.RowHeightType;
-                this.lineSpacingValue.Value = (double)para.RowHeightValue;
+                this.lineSpacingValue.Value = para.RowHeightValue;
 
                 loadSucced = true;
 
@@ -432,11 +432,11 @@ namespace CyroTra.DocLayouts
         {
             try
             {
-                this.textBeforeSpacing.Value = (double)para.TextIndentBefore;
-                this.textAfterSpacing.Value = (double)para.TextIndentAfter;
-                this.firstLineSpacing.Value = (double)para.FirstLineIndent;
-                this.paraBeforeSpacing.Value = (double)para.ParagraphSpaceBefore;
-                this.paraAfterSpacing.Value = (double)para.ParagraphSpaceAfter;
+                this.textBeforeSpacing.Value = para.TextIndentBefore;
+                this.textAfterSpacing.Value = para.TextIndentAfter;
+                this.firstLineSpacing.Value = para.FirstLineIndent;
+                this.paraBeforeSpacing.Value = para.ParagraphSpaceBefore;
+                this.paraAfterSpacing.Value = para.ParagraphSpaceAfter;
             }
             catch (Exception ex)
             {
