@@ -1250,10 +1250,10 @@ namespace CyroTra.Pages
                 CheckBox checkBox = sender as CheckBox;
                 if (checkBox != null)
                 {
-                    bool retVal = checkBox.IsChecked.GetValueOrDefault();
+                    bool isChecked = checkBox.IsChecked.GetValueOrDefault();
                     if (this._LayoutTemplate?.Margin != null)
                     {
-                        this._LayoutTemplate.Margin.Enabled = retVal;
+                        this._LayoutTemplate.Margin.Enabled = isChecked;
                     }
                 }
             }
@@ -1270,10 +1270,10 @@ namespace CyroTra.Pages
                 CheckBox checkBox = sender as CheckBox;
                 if (checkBox != null)
                 {
-                    bool retVal = checkBox.IsChecked.GetValueOrDefault();
+                    bool isChecked = checkBox.IsChecked.GetValueOrDefault();
                     if (this._LayoutTemplate?.PageNumber != null)
                     {
-                        this._LayoutTemplate.PageNumber.Show = retVal;
+                        this._LayoutTemplate.PageNumber.Show = isChecked;
                     }
                 }
             }
@@ -1290,10 +1290,10 @@ namespace CyroTra.Pages
                 CheckBox checkBox = sender as CheckBox;
                 if (checkBox != null)
                 {
-                    bool retVal = checkBox.IsChecked.GetValueOrDefault();
+                    bool isChecked = checkBox.IsChecked.GetValueOrDefault();
                     if (this._LayoutTemplate?.PageRowCol2228 != null)
                     {
-                        this._LayoutTemplate.PageRowCol2228.Enabled = retVal;
+                        this._LayoutTemplate.PageRowCol2228.Enabled = isChecked;
                     }
                 }
             }
@@ -1310,10 +1310,10 @@ namespace CyroTra.Pages
                 CheckBox checkBox = sender as CheckBox;
                 if (checkBox != null)
                 {
-                    bool retVal = checkBox.IsChecked.GetValueOrDefault();
+                    bool isChecked = checkBox.IsChecked.GetValueOrDefault();
                     if (this._LayoutTemplate?.Signature != null)
                     {
-                        this._LayoutTemplate.Signature.Enabled = retVal;
+                        this._LayoutTemplate.Signature.Enabled = isChecked;
                     }
                 }
             }
