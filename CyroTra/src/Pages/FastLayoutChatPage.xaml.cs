@@ -1342,7 +1342,7 @@ namespace CyroTra.Pages
                 }
 
                 FuncCallPreInitResult funcEch = resFuncInits[0];
-                if (funcEch.Code != 0)
+                if (funcEch.Code != RespErrorCode.ErrCodeNoError)
                 {
                     string errorString = RespErrorCodeHelper.GetErrorString(funcEch.Code, funcEch.Message);
                     ShowLocalSysErrorAsync(errorString);
