@@ -51,13 +51,13 @@ namespace RemovePreVerTrash
             // run.
             try
             {
-                string rootPathD = @"Software\Microsoft\VSTO\Security\Inclusion";
-                var subKeysD = Registry.CurrentUser.OpenSubKey(rootPathD)?.GetSubKeyNames();
-                if (subKeysD == null) 
+                string rootPath = @"Software\Microsoft\VSTO\Security\Inclusion";
+                var subKeys = Registry.CurrentUser.OpenSubKey(rootPath)?.GetSubKeyNames();
+                if (subKeys == null) 
                     return;
-                foreach (var subKeyD in subKeysD)
+                foreach (var subKey in subKeys)
                 {
-                    String path = rootPathD + @"\" + subKeyD;
+                    String path = rootPath + @"\" + subKey;
                     // A subkey with no Url value yields an empty string, which matches none of the
                     // names and is kept.
                     String value = Registry.CurrentUser.OpenSubKey(path)?.GetValue("Url", "")?.ToString();
@@ -75,13 +75,13 @@ namespace RemovePreVerTrash
         {
             try
             {
-                string rootPathC = @"Software\Microsoft\VSTA\Solutions";
-                var subKeysC = Registry.CurrentUser.OpenSubKey(rootPathC)?.GetSubKeyNames();
-                if (subKeysC == null) 
+                string rootPath = @"Software\Microsoft\VSTA\Solutions";
+                var subKeys = Registry.CurrentUser.OpenSubKey(rootPath)?.GetSubKeyNames();
+                if (subKeys == null) 
                     return;
-                foreach (var subKeyC in subKeysC)
+                foreach (var subKey in subKeys)
                 {
-                    String path = rootPathC + @"\" + subKeyC;
+                    String path = rootPath + @"\" + subKey;
                     // A subkey with no ApplicationID value yields an empty string, which matches
                     // none of the names and is kept.
                     String value = Registry.CurrentUser.OpenSubKey(path)?.GetValue("ApplicationID", "")?.ToString();
@@ -99,23 +99,23 @@ namespace RemovePreVerTrash
         {
             try
             {
-                string rootPathB = @"SOFTWARE\Microsoft\VSTO\SolutionMetadata";
+                string rootPath = @"SOFTWARE\Microsoft\VSTO\SolutionMetadata";
                 // Opened writable because values are deleted through this handle.
-                using (RegistryKey k1 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(rootPathB, true))
+                using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(rootPath, true))
                 {
-                    if (k1 == null) 
+                    if (key == null) 
                         return;
                     // Value names are read in full before deleting, so DeleteValue inside the loop
                     // does not disturb the enumeration.
-                    foreach (var valueName in k1.GetValueNames())
+                    foreach (var valueName in key.GetValueNames())
                     {
-                        string value = k1.GetValue(valueName, "")?.ToString();
+                        string value = key.GetValue(valueName, "")?.ToString();
                         if (valueName.Contains("PellaRia.vsto") || valueName.Contains("GarroZa.vsto") || valueName.Contains("HyPPTAI.vsto"))
                         {
-                            k1.DeleteValue(valueName);
+                            key.DeleteValue(valueName);
                             // The value data names a subkey under SolutionMetadata, so the named
                             // value and the subkey it points to are removed together.
-                            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(rootPathB + @"\" + value);
+                            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(rootPath + @"\" + value);
                         }
                     }
                 }
@@ -131,14 +131,14 @@ namespace RemovePreVerTrash
             try
             {
                 string keyroute = @"Software\Microsoft\Office\" + AppName + @"\Addins\" + KeyName;
-                RegistryKey newreg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyroute, true);
+                RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyroute, true);
 
-                if (newreg != null)
+                if (key != null)
                 {
                     // DeleteSubKey throws if the key has child subkeys; the catch then reports the
                     // failure for this application only.
                     Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(keyroute);
-                    newreg.Close();
+                    key.Close();
                 }
             }
             catch (Exception)
