@@ -99,8 +99,7 @@ namespace OfficeAddInstaller
                 Version v2 = new Version(minVersion);
                 // CompareTo treats unset build or revision as lower, so "10.0" ranks below
                 // "10.0.0"; a runtime matches when its version is equal to or above the minimum.
-                int result = v.CompareTo(v2);
-                VerIsMatched = result >= 0;
+                VerIsMatched = v.CompareTo(v2) >= 0;
 
                 ret = true;
             }

@@ -94,8 +94,7 @@ namespace OfficeAddInstaller
             IsInited = false;
         
             _vstoInfo = new VstoInformation();
-            bool isInited = _vstoInfo.InitVstoRuntimeInfo(installerConfig.VstoMinVersion);
-            if (!isInited || !_vstoInfo.VerIsMatched)
+            if (!_vstoInfo.InitVstoRuntimeInfo(installerConfig.VstoMinVersion) || !_vstoInfo.VerIsMatched)
             {
                 _logger.Error("vsto Init failed, maybe not vsto not install.");
             }
