@@ -333,7 +333,7 @@ namespace Microsoft.Office.Interop.Excel
                 var texts = Sheet.Store.Keys
                     .Select(k => (r: (int)(k >> 15), c: (int)(k & 0x7FFF)))
                     .Where(p => columns ? p.c >= a.C1 && p.c <= a.C2 : p.r >= a.R1 && p.r <= a.R2)
-                    .Select(p => (p.r, p.c, text: (string)Calc.Display(Sheet.Read(p.r, p.c, false), Sheet.GetFormat(p.r, p.c, "NumberFormat") as string)));
+                    .Select(p => (p.r, p.c, text: Calc.Display(Sheet.Read(p.r, p.c, false), Sheet.GetFormat(p.r, p.c, "NumberFormat") as string)));
                 foreach (var group in texts.GroupBy(t => columns ? t.c : t.r))
                 {
                     if (columns)
