@@ -2,7 +2,7 @@ namespace CyroTra
 {
     /// <summary>
     /// Tells the text getter which part of the document to read. The first four keep the values
-    /// of 005's own copy; the other names are its callers' names for the same choices.
+    /// of PellaRia's own copy; the other names are its callers' names for the same choices.
     /// </summary>
     public enum EnumSelectionType
     {

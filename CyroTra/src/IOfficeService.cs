@@ -4,8 +4,8 @@ using CyroTra.DocLayouts;
 namespace CyroTra
 {
     /// <summary>
-    /// What the chat panel asks of the host add-in (implemented by 004 ExcelCommonOfficeService
-    /// and 005 WordCommonOfficeService).
+    /// What the chat panel asks of the host add-in (implemented by GarroZa ExcelCommonOfficeService
+    /// and PellaRia WordCommonOfficeService).
     /// </summary>
     public interface IOfficeService
     {
@@ -19,7 +19,7 @@ namespace CyroTra
     }
 
     /// <summary>
-    /// Word operations the layout pages call (implemented by 005 OfficeWordService).
+    /// Word operations the layout pages call (implemented by PellaRia OfficeWordService).
     /// </summary>
     public interface IOfficeWordService
     {
@@ -40,7 +40,7 @@ namespace CyroTra
     }
 
     /// <summary>
-    /// Excel operations (implemented by 004 OfficeExcelService).
+    /// Excel operations (implemented by GarroZa OfficeExcelService).
     /// </summary>
     public interface IOfficeExcelService
     {

@@ -1,7 +1,7 @@
 // Stand-in for VSTOInstaller.exe of the VSTO runtime (microsoft shared\VSTO\10.0), which can't be
 // had here. Given /i or /u (optionally /s) and a .vsto path laid out as <root>\<host>\<name>.vsto,
 // it registers or removes HKCU\Software\Microsoft\Office\<host>\Addins\<name>, the installer's
-// effect that 006's core checks. Its file version passes the core's minimum-version check.
+// effect that OfficeAddInstaller's core checks. Its file version passes the core's minimum-version check.
 using System;
 using System.IO;
 using System.Linq;

@@ -10,7 +10,7 @@ namespace CyroTra.Tests
         [Fact]
         public void WordRibbonTagsParseToTheIdsTheFunctionHandlerSwitchesOn()
         {
-            // Tag (or the N of its FuncTip_N key) of the 005 ribbon button, the id the ribbon expects from it,
+            // Tag (or the N of its FuncTip_N key) of the PellaRia ribbon button, the id the ribbon expects from it,
             // and the id WordFunctions.ParseAndFunctionCalling runs for it.
             var tags = new (string tag, FUNCTION_ID ribbon, FUNCTION_ID handler)[]
             {
@@ -38,10 +38,10 @@ namespace CyroTra.Tests
         [Fact]
         public void NumbersAndNamesTheAddinsSendReachThePanelPagesAndReadersThatHandleThem()
         {
-            // 005 casts 7 to open the template editor, the page that reads ExtendArgs["id"].
+            // PellaRia casts 7 to open the template editor, the page that reads ExtendArgs["id"].
             Assert.Equal(EnumNavPageIdx.FastLayoutIdxV2, (EnumNavPageIdx)7);
             Assert.Equal(EnumNavPageIdx.PAGE_DocLayoutTemplateEdit, (EnumNavPageIdx)7);
-            // 007's layout page asks for the document with list numbering, 005 reads it under AllWithNumbering.
+            // CyroTra's layout page asks for the document with list numbering, PellaRia reads it under AllWithNumbering.
             Assert.Equal(EnumSelectionType.AllWithNumbering, EnumSelectionType.FullDocumentWithListFormat);
             // The layout command prefix the ribbon types maps to the id the layout page sends.
             Assert.Equal(FUNCTION_ID.article_layout_v2, FunctionsHelper.GetFuncIdFromStringPrefix("/ai_layout_v2: text"));

@@ -66,7 +66,7 @@ namespace CyroTra.Controls
         }
 
         /// <summary>
-        /// Pages that 004/005 name but this dialog lacks open the General tab.
+        /// Pages that GarroZa/PellaRia name but this dialog lacks open the General tab.
         /// </summary>
         public void SwitchTabItem(EnumSettingPageIdx pageIdx)
         {

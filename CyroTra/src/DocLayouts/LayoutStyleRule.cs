@@ -12,7 +12,7 @@ namespace CyroTra.DocLayouts
     /// Line spacing of a rule. The values 0..5 are the line-spacing combo indexes of
     /// FastLayoutStyleEditor and Word's WdLineSpacing values (single, 1.5, double, at least,
     /// exactly, multiple). Fixed is -1, which no combo index gives: the editor shows it as
-    /// SpaceExactly, and 005 LayoutStylesManager applies -1 as an exact line height.
+    /// SpaceExactly, and PellaRia LayoutStylesManager applies -1 as an exact line height.
     /// </summary>
     public enum EnumRowHeightType
     {

@@ -1,7 +1,7 @@
 namespace CyroTra.DocLayouts
 {
     /// <summary>
-    /// The values of TemplatePageNumber.Position, as 005 WordPageNumberSetter reads them.
+    /// The values of TemplatePageNumber.Position, as PellaRia WordPageNumberSetter reads them.
     /// FastLayoutPageV2 fills its position list from these constants.
     /// </summary>
     public static class PageNumberPosition

@@ -1,7 +1,7 @@
 namespace CyroTra.Services
 {
     /// <summary>
-    /// Pages of the task pane. 005 casts 7 (edit a layout template: the page that reads
+    /// Pages of the task pane. PellaRia casts 7 (edit a layout template: the page that reads
     /// ExtendArgs["id"]) and 3 (the layout-applied message), which fix those two values.
     /// The add-ins' names are aliases of the page that handles their messages.
     /// </summary>

@@ -1,6 +1,6 @@
 // Stands in for Microsoft.Office.Core (the Office shared type library, office.dll): the ribbon
 // and task pane enums, IRibbonControl, the tri-state enum and the command bars of the VBA editor.
-// Only the members the add-ins (004, 005, 007) call.
+// Only the members the add-ins (GarroZa, PellaRia, CyroTra) call.
 using System.Collections;
 
 namespace Microsoft.Office.Core
