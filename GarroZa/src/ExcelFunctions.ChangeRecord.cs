@@ -35,7 +35,7 @@ namespace GarroZa
                         // starting at C3, rowIndex 1 and colIndex 1 give row 3, column 3.
                         int row = (int)(usedRange.Row + rowIndex - 1);
                         int column = (int)(usedRange.Column + colIndex - 1);
-                        object oldValue = (object) null;
+                        object oldValue = null;
                         bool inOriginal = rowIndex <= this._originalRows && colIndex <= this._originalCols;
                         if (inOriginal)
                         {
@@ -72,7 +72,7 @@ namespace GarroZa
                     }
                     ++rowIndex;
                 }
-                Console.WriteLine(string.Format("UpdateActualChangeRecord, changes count:{0}", (object) this._currentChanges.Count));
+                Console.WriteLine(string.Format("UpdateActualChangeRecord, changes count:{0}", this._currentChanges.Count));
                 return true;
             }
             catch (Exception)
@@ -81,7 +81,7 @@ namespace GarroZa
             }
             finally
             {
-                this._originalValues = (object[,]) null;
+                this._originalValues = null;
             }
             return result;
         }

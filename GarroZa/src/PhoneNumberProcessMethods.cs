@@ -45,7 +45,7 @@ namespace GarroZa
             string[] prefixes = new string[] { "13", "14", "15", "16", "17", "18", "19" };
 
             // 初始化随机数生成器
-            Random rand = new Random((int)(DateTime.Now.Millisecond ^ Guid.NewGuid().GetHashCode()));
+            Random rand = new Random(DateTime.Now.Millisecond ^ Guid.NewGuid().GetHashCode());
 
             // 随机选择一个前缀
             string prefix = prefixes[rand.Next(prefixes.Length)];

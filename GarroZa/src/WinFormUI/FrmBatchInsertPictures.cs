@@ -370,7 +370,7 @@ namespace GarroZa.WinFormUI
                             if (picHeight > oldHeight)
                             {
                                 // 则调整单元格的行的高度
-                                cellRange.RowHeight = (object)picHeight;
+                                cellRange.RowHeight = picHeight;
                             }
                             // 自定义尺寸下计算偏移量使之水平和垂直居中于相应的单元格中
                             float xOffset = (float)((cellRange.Width - picWidth) / 2);
