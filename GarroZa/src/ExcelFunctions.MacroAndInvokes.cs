@@ -630,14 +630,13 @@ namespace GarroZa
                 bool applyTableStyle = _IniOp.ReadBool("AppSetting", "ApplyTableStyle", false);
                 bool alignTableCell = _IniOp.ReadBool("AppSetting", "AlignTableCell", false);
                 bool insert_as_multi_table = _IniOp.ReadBool("AppSetting", "InsertAsMultiTable", true);
-                InsertTablesDlgContext tmpDlgContext = new InsertTablesDlgContext()
+                dlgContext = new InsertTablesDlgContext()
                 {
                     IsApplyTableStyle = applyTableStyle,
                     IsAlignTableCell = alignTableCell,
                     IsInsertAsMultiTable = insert_as_multi_table,
                     ShowInsertAsMultiTableOpt = true,
                 };
-                dlgContext = tmpDlgContext;
                 var shortMarkList = InsertTables.GenTableShortMarkdownList(tableDataList);
                 if (shortMarkList != null)
                 {

@@ -115,14 +115,12 @@ namespace GarroZa
                 {
                     foreach (Excel.Range range in selectedRange.Areas)
                     {
-                        string mt = range.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
-                        ranges.Add(mt);
+                        ranges.Add(range.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing]);
                     }
                 }
                 else
                 {
-                    string mt = selectedRange.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
-                    ranges.Add(mt);
+                    ranges.Add(selectedRange.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing]);
                 }
 
             }
