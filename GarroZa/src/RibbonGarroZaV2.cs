@@ -404,10 +404,7 @@ namespace GarroZa
         }
 
 
-        /// <summary>
-        /// This handler is wired to NumberAddBtn despite its name.
-        /// </summary>
-        private void NumberAddSubSplitBtn_Click(object sender, RibbonControlEventArgs e)
+        private void NumberAddBtn_Click(object sender, RibbonControlEventArgs e)
         {
             this.MyThisAddin.MyExcelFuncs.CellsOperation(EnumCellsOperationType.Add, 0);
         }
@@ -915,7 +912,7 @@ namespace GarroZa
             this.NumberAddBtn.Label = "+";
             this.NumberAddBtn.Name = "NumberAddBtn";
             this.NumberAddBtn.ShowImage = true;
-            this.NumberAddBtn.Click += new RibbonControlEventHandler(this.NumberAddSubSplitBtn_Click);
+            this.NumberAddBtn.Click += new RibbonControlEventHandler(this.NumberAddBtn_Click);
             //
             // NumberSubBtn
             //
