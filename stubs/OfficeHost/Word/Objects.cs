@@ -371,14 +371,13 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
+    /// <summary>The stand-in's documents hold no links: nothing the add-ins call makes one.</summary>
     public class Hyperlinks : IEnumerable
     {
-        private readonly List<Hyperlink> _items = new List<Hyperlink>();
+        public int Count => 0;
+        public Hyperlink this[int Index] => throw new ArgumentOutOfRangeException(nameof(Index));
 
-        public int Count => _items.Count;
-        public Hyperlink this[int Index] => _items[Index - 1];
-
-        public IEnumerator GetEnumerator() => _items.GetEnumerator();
+        public IEnumerator GetEnumerator() => Enumerable.Empty<Hyperlink>().GetEnumerator();
     }
 
     public class Hyperlink
