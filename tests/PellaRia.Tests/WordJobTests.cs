@@ -281,27 +281,32 @@ namespace PellaRia.Tests
 
         /// <summary>
         /// Opens the file in the next file dialog, as a user does: first its folder (Mono's dialog
-        /// starts in the folder it last used, which may be gone), then the file.
+        /// starts in the folder it last used, which may be gone), then the file, one a tick, and so on
+        /// while that dialog stays open. It waits a second first: a click while the dialog still
+        /// lists its first folder can block Mono's dialog for good.
         /// </summary>
         private static void AnswerFileDialog(string path)
         {
             var timer = new Timer { Interval = 200 };
+            Form dialog = null;
+            int step = 0;
             timer.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null)
+                if (dialog != null && !Application.OpenForms.Cast<Form>().Contains(dialog))
+                {
+                    timer.Stop();
+                    return;
+                }
+                dialog = dialog ?? Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (dialog == null || ++step < 5)
                 {
                     return;
                 }
-                timer.Stop();
                 var all = Controls(dialog).ToList();
                 ComboBox name = all.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
                 Button open = all.OfType<Button>().First(b => b.Text == "Open");
-                foreach (string text in new[] { Path.GetDirectoryName(path), path })
-                {
-                    name.Text = text;
-                    open.PerformClick();
-                }
+                name.Text = step % 2 == 1 ? Path.GetDirectoryName(path) : path;
+                open.PerformClick();
             };
             timer.Start();
         }
