@@ -47,6 +47,9 @@ namespace LocalService
             }
             listener.Stop();
             Console.WriteLine("Local service stopped");
+            // Under load, Mono at times keeps the process alive well after Main returns, so the
+            // service ends itself.
+            Environment.Exit(0);
         }
 
         static void Handle(HttpListenerContext ctx, string path)
