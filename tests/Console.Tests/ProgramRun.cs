@@ -3,6 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
+// One program at a time: Mono's test host at times crashed while several test classes started
+// and waited for child processes at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Console.Tests
 {
     /// <summary>Starts a built program under mono with its own HOME and ProgramData in a temporary folder.</summary>
