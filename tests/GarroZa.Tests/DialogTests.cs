@@ -127,6 +127,27 @@ namespace GarroZa.Tests
         }
 
         [Fact]
+        public void APictureInsertThatFailsSaysSo()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "GarroZaTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.png"), "");
+            // The annotation would go left of column A, outside the sheet.
+            var dlgCtx = new BatchInsertPictureDlgContext { PicturesDirectory = dir, ShowAnnotation = true, InsertPosition = EnumInsertPicturePosition.LeftCell, DestRange = "A1" };
+            var shown = new List<string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { shown.Add(f.Text); f.Close(); });
+            using (var frm = new FrmBatchInsertPictures(_App, _Ctx, _RangeHelper, dlgCtx))
+            {
+                frm.Show();
+                timer.Start();
+                Click(frm, "btnInsertPictures");
+                timer.Stop();
+            }
+            Assert.Single(shown);
+        }
+
+        [Fact]
         public void AJobsBackupIsRestoredThroughTheBackupManager()
         {
             // The add-in backs up only a workbook saved on a drive (a path with ':') or a share.

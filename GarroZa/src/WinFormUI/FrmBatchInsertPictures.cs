@@ -267,8 +267,8 @@ namespace GarroZa.WinFormUI
         private bool ProcessBatchInsertPictures(BatchInsertPictureDlgContext dlgCtx)
         {
             bool retVal = false;
-            // Exceptions are logged here and turned into a false result. They never reach the
-            // click handler's catch.
+            // Exceptions are logged and shown here and turned into a false result. They never
+            // reach the click handler's catch.
             try
             {
                 // 批量获取图片
@@ -421,6 +421,7 @@ namespace GarroZa.WinFormUI
             catch (Exception ex)
             {
                 _AppLogger.Error(ex, "ProcessBatchInsertPictures failed.");
+                MessageBox.Show(GlobalRes.InsertPicturesFailed, GlobalRes.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             return retVal;
