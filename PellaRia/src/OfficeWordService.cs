@@ -192,6 +192,7 @@ namespace PellaRia
                         tmpRange.Select();
                     }
                 }
+                isSucceed = true;
             }
             catch (Exception exMsg)
             {
@@ -203,8 +204,6 @@ namespace PellaRia
                 CyroTra.OfficeCommon.ReleaseCOMObject(wordDocument);
             }
 
-            // isSucceed is never set to true, so this method always returns false, even when
-            // selecting works.
             return isSucceed;
         }
 
