@@ -192,6 +192,8 @@ namespace PellaRia
                     
                     // 设置主页码(奇数页)
                     Range range = primaryContainer.Range;
+                    // The number goes after the text already there, which stays.
+                    range.Collapse(WdCollapseDirection.wdCollapseEnd);
                     // Format is trimmed before the test, so a null Format throws and the whole
                     // call returns false. Whitespace alone counts as no format.
                     if (string.IsNullOrEmpty(templatePageNumber.Format.Trim()))
@@ -220,6 +222,7 @@ namespace PellaRia
                         // range is reused for the even-page container, so every later line works
                         // on the even page and not the primary one.
                         range = evenPageContainer.Range;
+                        range.Collapse(WdCollapseDirection.wdCollapseEnd);
                         if (string.IsNullOrEmpty(templatePageNumber.Format.Trim()))
                         {
                             range.Fields.Add(range, WdFieldType.wdFieldPage);

@@ -190,7 +190,7 @@ namespace PellaRia.Tests
         }
 
         [Fact]
-        public void PageNumbersReplaceTheHeadersOldNumbersAndStayCenteredOnEvenPages()
+        public void PageNumbersReplaceOldNumbersKeepOtherTextAndStayCenteredOnEvenPages()
         {
             Word.Document doc = Open("Text");
             Word.Section section = doc.Sections[1];
@@ -198,10 +198,12 @@ namespace PellaRia.Tests
             header.Text = "1/1";
             header.Fields.Add(header.Characters[1], Word.WdFieldType.wdFieldPage);
             header.Fields.Add(header.Characters[3], Word.WdFieldType.wdFieldNumPages);
+            section.Footers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text = "Draft ";
 
             ApplyLayout(t => t.PageNumber.Show = t.PageNumber.OddEven = true);
 
             Assert.Equal(0, section.Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Fields.Count);
+            Assert.Equal("Draft 1\r", section.Footers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Range.Text);
             Assert.Equal(Word.WdParagraphAlignment.wdAlignParagraphCenter, section.Footers[Word.WdHeaderFooterIndex.wdHeaderFooterEvenPages].Range.ParagraphFormat.Alignment);
         }
 
