@@ -137,9 +137,9 @@ namespace GarroZa.Tests
             var shown = new List<string>();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { shown.Add(f.Text); f.Close(); });
-            using (var frm = new FrmBatchInsertPictures(_App, _Ctx, _RangeHelper, dlgCtx))
+            _AddIn.MyExcelFuncs.FuncBatchInsertPictures(dlgCtx);
+            using (var frm = Application.OpenForms.OfType<FrmBatchInsertPictures>().Single())
             {
-                frm.Show();
                 timer.Start();
                 Click(frm, "btnInsertPictures");
                 timer.Stop();
